@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FileManager_Amazon : FileManager_Local
+{
+
+}

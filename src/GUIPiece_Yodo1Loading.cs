@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GUIPiece_Yodo1Loading : GUIPiece
+{
+
+}

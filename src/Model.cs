@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Model : ScriptableObject
+{
+	public ModelMesh mesh;
+}

@@ -1,0 +1,3 @@
+public class StoreManager_Amazon : StoreManager_None
+{
+}
