@@ -10,7 +10,7 @@ public class Comment_TrickShot : Comment {
     {
         if (!TrickShotManager.Instance.IsTakingPauseTrickShot)
         {
-            if (TrickShotManager.Instance.CurrentState == TrickShotManager.State.Offering || TrickShotManager.Instance.CurrentState == TrickShotManager.State.Idle)
+            if (TrickShotManager.Instance.CurrentState == TrickShotManager.State.Offering || TrickShotManager.Instance.CurrentState == TrickShotManager.State.None)
             {
                 if (!CommentManager.Instance.IsShowingCommentator)
                 {

@@ -166,7 +166,8 @@ public enum LeaderboardUnits
 {
     Point,
     Second,
-    Metre
+    Metre,
+    None
 }
 
 public enum LeaderboardUserScope
@@ -236,7 +237,8 @@ public enum NetDisconnectReason
     ServerShutdown,
     ServerFull,
     ServerVersionMismatch,
-    ServerKicked
+    ServerKicked,
+    Redirect
 }
 
 public enum NetMessageRecipient

@@ -159,7 +159,7 @@ public class Mission_Multiplayer : Mission
 
         // && binds before ||: the connection is closed after a completed match unless it ended
         // through a lost connection, and always when no tokens remain.
-        if (result == Mission.StopMissionResult.Complete && m_disconnectReason != NetDisconnectReason.ConnectionLost || SaveGameManager.Tokens < 1)
+        if (result == Mission.StopMissionResult.Finish && m_disconnectReason != NetDisconnectReason.ConnectionLost || SaveGameManager.Tokens < 1)
         {
             Singleton<NetClient>.Instance.Disconnect();
             Singleton<NetServer>.Instance.Shutdown();

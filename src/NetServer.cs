@@ -87,6 +87,9 @@ public class NetServer : Singleton<NetServer>
 		}
 
 		InitImplementation<NetServerImpl_TNet>();
+		if (m_impl.Count == 0) {
+			return false;
+		}
 
 		m_serverBlackboard.Reset();
 		m_internalState = NetState.Starting;
@@ -290,7 +293,7 @@ public class NetServer : Singleton<NetServer>
 
 		// check protocol version
 		if (protocolVersion != NetManager.PROTOCOL_VERSION) {
-			Send(NetMessageType.RejectConnection, NetMessageRecipient.All, playerUID, (byte)NetConnectionRejection.OutOfDateProtocol);
+			Send(NetMessageType.RejectConnection, NetMessageRecipient.All, playerUID, (byte)NetRejectConnectionReason.VersionMismatch);
 			return;
 		}
 
@@ -302,7 +305,7 @@ public class NetServer : Singleton<NetServer>
 			// ignore exception (MiniJsonExtensions is sketchy)
 		}
 		if (data == null) {
-			Send(NetMessageType.RejectConnection, NetMessageRecipient.All, playerUID, (byte)NetConnectionRejection.OutOfDateProtocol);
+			Send(NetMessageType.RejectConnection, NetMessageRecipient.All, playerUID, (byte)NetRejectConnectionReason.VersionMismatch);
 			return;
 		}
 
@@ -310,7 +313,7 @@ public class NetServer : Singleton<NetServer>
 		negotiationData.FromHashtable(data);
 
 		if (!m_serverBlackboard.AddPlayer(playerUID)) {
-			Send(NetMessageType.RejectConnection, NetMessageRecipient.All, playerUID, (byte)NetConnectionRejection.GameFull);
+			Send(NetMessageType.RejectConnection, NetMessageRecipient.All, playerUID, (byte)NetRejectConnectionReason.ServerFull);
 			return;
 		}
 

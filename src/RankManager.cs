@@ -93,8 +93,8 @@ public class RankManager : Singleton<RankManager>
         {                   
             if (value != m_currentDifficulty)
             {
-                // SameAsPlayer is never stored; assigning it is ignored and raises no event.
-                if (value == Difficulty.SameAsPlayer)
+                // Unknown is never stored; assigning it is ignored and raises no event.
+                if (value == Difficulty.Unknown)
                     return;
                 
                 Dictionary<string, string> param = new Dictionary<string, string>();
@@ -187,12 +187,12 @@ public class RankManager : Singleton<RankManager>
 
     private void UpdateDifficulty()
     {
-        // defaultDifficulty is used only when the saved value maps to SameAsPlayer; it is then
+        // defaultDifficulty is used only when the saved value maps to Unknown; it is then
         // written back so the next read finds a concrete value.
         m_currentDifficulty = defaultDifficulty;
         int savedDifficulty = PlayerPrefs.GetInt(DifficultyKey);
         Difficulty d = DifficultyUtils.DifficultyFromInt(savedDifficulty);
-        if (d != Difficulty.SameAsPlayer)
+        if (d != Difficulty.Unknown)
         {
 			m_currentDifficulty = d;
         }

@@ -41,6 +41,16 @@ public class SaveGameDevice : SaveGameElement<SaveGameDevice>, IEquatable<SaveGa
     }
 
     /// <summary>
+    /// The same device seen in two copies keeps the larger coin and token counts.
+    /// </summary>
+    protected override bool MergeFrom(SaveGameDevice other) {
+        bool result = other.coins > coins || other.tokens > tokens;
+        coins = Math.Max(coins, other.coins);
+        tokens = Math.Max(tokens, other.tokens);
+        return result;
+    }
+
+    /// <summary>
     /// Key names here must match those read in Load. Renaming a key leaves older saves loading the
     /// default instead.
     /// </summary>

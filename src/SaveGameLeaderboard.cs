@@ -58,7 +58,7 @@ public class SaveGameLeaderboard : SaveGameElement<SaveGameLeaderboard>, ILeader
     public void Sort() {
         // HighestScore puts the largest score first; any other sorting puts the smallest first.
         // For example, scores 3, 9, 5 become 9, 5, 3 or 3, 5, 9.
-        m_entries.Sort((a, b) => m_sorting == LeaderboardSorting.HighestScore ?
+        m_entries.Sort((a, b) => m_sorting == LeaderboardSorting.Descending ?
             b.Score.CompareTo(a.Score) :
             a.Score.CompareTo(b.Score));
     }

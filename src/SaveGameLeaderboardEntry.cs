@@ -61,6 +61,15 @@ public class SaveGameLeaderboardEntry : SaveGameElement<SaveGameLeaderboardEntry
         m_isSubmitted = other.m_isSubmitted;
     }
 
+    /// <summary>
+    /// Once submitted, an entry stays submitted.
+    /// </summary>
+    protected override bool MergeFrom(SaveGameLeaderboardEntry other) {
+        bool result = other.m_isSubmitted && !m_isSubmitted;
+        m_isSubmitted = m_isSubmitted || other.m_isSubmitted;
+        return result;
+    }
+
     protected override void Save(Hashtable data) {
         data["icon_name"] = m_iconName;
         data["player_name"] = m_playerName;

@@ -875,7 +875,7 @@ public class SaveGameManager : MonoBehaviour
 
     private static void OnUpdateProfileTaskFinished(OnlineTask task)
     {
-        if (task.LastResult == OnlineClient.Result.Success)
+        if (task.LastResult == OnlineClient.Result.OK)
         {
             OnlineManager.Instance.SetPlayer(((OnlineTask_UpdateProfile)task).UpdatedPlayer);
         }
@@ -883,7 +883,7 @@ public class SaveGameManager : MonoBehaviour
 
     private static void OnDownloadSaveGameTaskFinished(OnlineTask task)
     {
-        if (task.LastResult == OnlineClient.Result.Success)
+        if (task.LastResult == OnlineClient.Result.OK)
         {
             // Set before parsing, so it stays true even if the merge below throws.
             _s_downloadSaveGame = true;
@@ -1006,7 +1006,7 @@ public class SaveGameManager : MonoBehaviour
 
     private static void OnUploadSaveGameTaskFinished(OnlineTask task)
     {
-        if (task.LastResult == OnlineClient.Result.Success)
+        if (task.LastResult == OnlineClient.Result.OK)
         {
             OnlineTask_UploadSaveGame uploadTask = ((OnlineTask_UploadSaveGame)task);
             // save the returned save game token so we don't conflict on the next upload

@@ -290,20 +290,20 @@ public class ShopValueManager
     {
         if (itemName.Contains("token"))
         {
-            SaveGameManager.AddTokens(dic[itemName].GetHashCode(), string.Empty);
-            Yodo1DataAnalytics.TalkingDataOnReward(dic[itemName].GetHashCode(), "GIFT_REWARD", Yodo1DataAnalytics.CurrencyType.TOKEN);
+            SaveGameManager.AddTokens(Convert.ToInt32(dic[itemName]), string.Empty);
+            Yodo1DataAnalytics.TalkingDataOnReward(Convert.ToInt32(dic[itemName]), "GIFT_REWARD", Yodo1DataAnalytics.CurrencyType.TOKEN);
         }
         else if (itemName.Contains("coin"))
         {
-            SaveGameManager.AddCoins(dic[itemName].GetHashCode(), string.Empty);
+            SaveGameManager.AddCoins(Convert.ToInt32(dic[itemName]), string.Empty);
         }
         else if (itemName.Contains("Item"))
         {
-            SaveGameManager.AddRewardItem(itemName, dic[itemName].GetHashCode(), string.Empty);
+            SaveGameManager.AddRewardItem(itemName, Convert.ToInt32(dic[itemName]), string.Empty);
         }
         else if (itemName.Contains("Mission"))
         {
-            SaveGameManager.AddRewardItem(itemName, dic[itemName].GetHashCode(), string.Empty);
+            SaveGameManager.AddRewardItem(itemName, Convert.ToInt32(dic[itemName]), string.Empty);
             SaveGameManager.SetTryMapCount(itemName,0);
             Singleton<Title>.Instance.CheckTryLabelStatus();
             if(GetDataFromItemName(itemName).TokenCost>0){
@@ -335,13 +335,13 @@ public class ShopValueManager
                     {
                         if (item1.Contains(type))
                         {
-                            return pack[item1].GetHashCode();
+                            return Convert.ToInt32(pack[item1]);
                         }
                     }
                 }
                 else if (key.Contains(type))
                 {
-                    return dic[key].GetHashCode();
+                    return Convert.ToInt32(dic[key]);
                 }
             }
         }
@@ -387,7 +387,7 @@ public class ShopValueManager
                 }
                 else
                 {
-                    AddItemList(ref itemList, key, dic[key].GetHashCode());
+                    AddItemList(ref itemList, key, Convert.ToInt32(dic[key]));
                 }
             }
 
@@ -412,12 +412,12 @@ public class ShopValueManager
                 var pack = JsonExtensions.dictionaryFromJson(dic[key].ToString());
                 foreach (var item1 in pack.Keys)
                 {
-                    AddItemList(ref itemList, item1, pack[item1].GetHashCode());
+                    AddItemList(ref itemList, item1, Convert.ToInt32(pack[item1]));
                 }
             }
             else
             {
-                AddItemList(ref itemList, key, dic[key].GetHashCode());
+                AddItemList(ref itemList, key, Convert.ToInt32(dic[key]));
             }
         }
 

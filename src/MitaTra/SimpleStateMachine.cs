@@ -5,8 +5,6 @@
  */
 using UnityEngine;
 
-namespace MitaTra
-{
     /// <summary>
     /// The constraints on T are ones that enum types satisfy.
     /// </summary>
@@ -79,6 +77,13 @@ namespace MitaTra
             }
         }
 
+        public void ResetStartTime()
+        {
+            // Restarts both timers of the current state without leaving it.
+            m_stateStartTime = Time.realtimeSinceStartup;
+            m_stateTotalDeltaTime = 0f;
+        }
+
         public void UpdateState()
         {
             // Time accumulates even before the first SetState, but SetState zeroes it, so game
@@ -96,4 +101,3 @@ namespace MitaTra
         public delegate void StateExitedDelegate(T state, T nextState);
         public delegate void StateUpdatedDelegate(T state, float stateRealTime, float stateGameTime);
     }
-}

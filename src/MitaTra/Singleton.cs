@@ -4,8 +4,6 @@
  */
 using UnityEngine;
 
-namespace MitaTra
-{
     public class Singleton<T> : MonoBehaviour where T : Singleton<T>
     {
         static private T s_instance;
@@ -30,4 +28,3 @@ namespace MitaTra
             }
         }
     }
-}

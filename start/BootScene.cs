@@ -1,0 +1,123 @@
+/*
+ * The boot scene, built in code as the Unity scene and its prefabs would hold it: the GameManager with its manager
+ * prefabs, and each area's part (Scene_*.cs). References that only show something are filled by one generic step
+ * with blank placeholder objects named after the field. Art is a blank placeholder.
+ */
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static partial class BootScene
+{
+	public class Context
+	{
+		public Settings				Settings;
+		public GameObject			SceneRoot;
+		public GameObject			PrefabRoot;
+		public List<GameObject>		ManagerPrefabs	= new List<GameObject>();
+
+		/// <summary>A new prefab: a child of the inactive prefab root, so it runs only as a clone.</summary>
+		public GameObject Prefab(string name, params Type[] components)
+		{
+			return Create(name, PrefabRoot.transform, components);
+		}
+
+		/// <summary>A new object of the scene, awoken when the scene is activated.</summary>
+		public GameObject SceneObject(string name, params Type[] components)
+		{
+			return Create(name, SceneRoot.transform, components);
+		}
+
+		public T Placeholder<T>(string name) where T : Object
+		{
+			return (T)BootScene.Placeholder(typeof(T), name, null);
+		}
+
+		static GameObject Create(string name, Transform parent, Type[] components)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent;
+			foreach (Type type in components)
+			{
+				go.AddComponent(type);
+			}
+			return go;
+		}
+	}
+
+	static partial void AddPlatform(Context ctx);
+	static partial void AddWorld(Context ctx);
+	static partial void AddMeta(Context ctx);
+	static partial void AddGui(Context ctx);
+	static partial void AddNet(Context ctx);
+
+	public static Context Build(Settings settings)
+	{
+		Context ctx = new Context();
+		ctx.Settings = settings;
+		ctx.PrefabRoot = new GameObject("Prefabs");
+		ctx.PrefabRoot.SetActive(false);
+		Object.DontDestroyOnLoad(ctx.PrefabRoot);
+		ctx.SceneRoot = new GameObject("Scene");
+		ctx.SceneRoot.SetActive(false);
+
+
+		AddPlatform(ctx);
+		AddWorld(ctx);
+		AddMeta(ctx);
+		AddGui(ctx);
+		AddNet(ctx);
+
+		FillPlaceholders(ctx.PrefabRoot);
+		FillPlaceholders(ctx.SceneRoot);
+		ctx.SceneRoot.SetActive(true);
+		return ctx;
+	}
+
+	/// <summary>
+	/// Gives every null reference that only shows something (engine and UI library components, art assets) a blank
+	/// placeholder named after the field. Data references are set by each area's part and left alone here.
+	/// </summary>
+	static void FillPlaceholders(GameObject root)
+	{
+		foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
+		{
+			for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+					if (!serialized || !IsDisplayOnly(field.FieldType) || field.GetValue(behaviour) as Object != null)
+					{
+						continue;
+					}
+					field.SetValue(behaviour, Placeholder(field.FieldType, field.Name, behaviour.transform));
+				}
+			}
+		}
+	}
+
+	static bool IsDisplayOnly(Type type)
+	{
+		if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type == typeof(GameObject) || type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
+		{
+			return false;
+		}
+		return type.Namespace == "UnityEngine" || type.Name.StartsWith("UI") || type.Name.StartsWith("Tween");
+	}
+
+	static Object Placeholder(Type type, string name, Transform parent)
+	{
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent;
+			return type == typeof(Transform) ? go.transform : go.AddComponent(type);
+		}
+		Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+		asset.name = name;
+		return asset;
+	}
+}

@@ -1,0 +1,75 @@
+/*
+ * Stand-ins for Unity's audio types (the engine is not here, and nothing is heard): sources hold their settings
+ * and play for their clip's length (looping ones until stopped); mixers hold their exposed values.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+
+	public class AudioClip : Object
+	{
+		public float length;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public float pitch = 1f;
+		public bool loop;
+		public bool mute;
+		public bool playOnAwake = true;
+		public float spatialBlend;
+		public AudioRolloffMode rolloffMode;
+		public float reverbZoneMix = 1f;
+		public float minDistance = 1f;
+		public float maxDistance = 500f;
+		public float dopplerLevel = 1f;
+		public bool bypassReverbZones;
+		public bool bypassListenerEffects;
+		public bool bypassEffects;
+		public Audio.AudioMixerGroup outputAudioMixerGroup;
+		bool m_Playing;
+		float m_StartTime;
+
+		/// <summary>Seconds into the clip (unscaled time since Play).</summary>
+		public float time { get { return m_Playing ? (Time.unscaledTime - m_StartTime) * Math.Abs(pitch) : 0f; } }
+		public bool isPlaying { get { return m_Playing && clip != null && (loop || time < clip.length); } }
+
+		protected internal override void HostEnabled() { if (playOnAwake) Play(); }
+		protected internal override void HostDisabled() { m_Playing = false; }
+
+		public void Play()
+		{
+			m_Playing = true;
+			m_StartTime = Time.unscaledTime;
+		}
+		public void Stop() { m_Playing = false; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume = 1f;
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
+
+		public bool SetFloat(string name, float value) { m_Values[name] = value; return true; }
+		public bool GetFloat(string name, out float value) { return m_Values.TryGetValue(name, out value); }
+	}
+
+	public class AudioMixerGroup : Object
+	{
+		public AudioMixer audioMixer;
+	}
+}
