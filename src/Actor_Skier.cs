@@ -682,7 +682,7 @@ public class Actor_Skier : Actor
 				if( r < waterPhysics.maxDepthCorrectionRotation )
 				{
 					float height = 0.0f;
-					Singleton<PhysicsManager>.Instance.GetGroundHeight( transform.position, out height );
+					Singleton<PhysicsManager>.Instance.GetGroundHeight( transform.position, ref height );
 					
 					float heightAboveBottom = transform.position.y - waterPhysics.radius - height;
 					
@@ -838,7 +838,7 @@ public class Actor_Skier : Actor
 					if( airPhysics.maxHeightAboveTerrainForInput > 0.0f && r > airPhysics.minGravityRotation )
 					{
 						float height = 0.0f;
-						if( Singleton<PhysicsManager>.Instance.GetGroundHeight( transform.position, out height ) )
+						if( Singleton<PhysicsManager>.Instance.GetGroundHeight( transform.position, ref height ) )
 						{
 							float heightAboveTerrain = transform.position.y-height;
 							if( heightAboveTerrain > airPhysics.minHeightAboveTerrainForInput )

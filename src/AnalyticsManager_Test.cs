@@ -9,6 +9,7 @@ public class AnalyticsManager_Test : AnalyticsManager
 	{
 		if (printLogs)
 		{
+			Debug.Log("Analytics event: " + eventName);
 		}
 	}
 
@@ -22,6 +23,7 @@ public class AnalyticsManager_Test : AnalyticsManager
 			{
 				sb.AppendFormat(", {0} = {1}", keyValueParams[i + 0], keyValueParams[i + 1]);
 			}
+			Debug.Log(sb.ToString());
 		}
 	}
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.SocialPlatforms;
-using UnityEngine.UI;
 using System.Linq;
 
 /// <summary>

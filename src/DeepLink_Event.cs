@@ -18,5 +18,8 @@ public class DeepLink_Event : DeepLink
 
     public override void Open()
     {
+        GUIScreen_HubEventMissions hubEventMissions = GUIScreen.Get<GUIScreen_HubEventMissions>();
+        hubEventMissions.SelectEvent(m_eventId);
+        GUIScreen.Get<GUIScreen_HubScreenTransition>().TransitionTo(hubEventMissions, "map", false, false);
     }
 }

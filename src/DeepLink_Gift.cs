@@ -16,6 +16,13 @@ public class DeepLink_Gift : DeepLink
 
     public DeepLink_Gift(string url) : base(url)
     {
+        string[] fields = url.Substring(Protocol.Length).Split('/');
+        if (fields.Length == 3 && int.TryParse(fields[2], out m_itemCount))
+        {
+            m_transactionId = fields[0];
+            m_itemName = fields[1];
+            m_hasBeenClaimed = SaveGameManager.HasTransaction(m_transactionId);
+        }
     }
 
     public override string Text { get { return m_hasBeenClaimed ? "NEWS_BUTTON_GIFT_CLAIMED" : "NEWS_BUTTON_GIFT_CLAIM"; } }
@@ -25,8 +32,14 @@ public class DeepLink_Gift : DeepLink
     /// </summary>
     public override bool CanOpen { get { return base.CanOpen && !m_hasBeenClaimed; } }
 
+    /// <summary>
+    /// Grants the gift under its transaction id, so the same gift cannot be claimed twice.
+    /// </summary>
     public override void Open()
     {
+        SaveGameManager.AddRewardItem(m_itemName, m_itemCount, m_transactionId);
+        SaveGameManager.Save();
+        m_hasBeenClaimed = true;
     }
 
     public static string GenerateURL(string itemName, int itemCount, string transactionId)

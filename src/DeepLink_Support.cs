@@ -1,5 +1,5 @@
 /// <summary>
-/// A support link whose button shows reply text; the rest of the url is not read.
+/// A support link whose button shows reply text; the rest of the url names a ticket or a category.
 /// </summary>
 public class DeepLink_Support : DeepLink
 {
@@ -9,11 +9,13 @@ public class DeepLink_Support : DeepLink
 
     public DeepLink_Support(string url) : base(url)
     {
+        m_data = url.Substring(DeepLink_Support.Protocol.Length);
     }
 
     public override string Text { get { return "NEWS_BUTTON_REPLY"; } }
 
     public override void Open()
     {
+        GUIScreen.Get<GUIScreen_HubSupport>().ShowForLink(m_data);
     }
 }

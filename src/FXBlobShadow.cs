@@ -15,7 +15,7 @@ public class FXBlobShadow : MonoBehaviour
 		Vector3 position = base.transform.position;
 		float groundHeight = 0f;
 		Vector2 groundNormal = Vector3.up;
-		if (Singleton<PhysicsManager>.Instance.GetGroundHeightAndNormal(position, out groundHeight, out groundNormal))
+		if (Singleton<PhysicsManager>.Instance.GetGroundHeightAndNormal(position, ref groundHeight, ref groundNormal))
 		{
 			base.transform.rotation = GeometryUtils.QuaternionFromUp(groundNormal);
 			Vector2 normalized = position;

@@ -36,7 +36,7 @@ public class GUIElement_GameTargetScore : GUIElement_Base
 		UpdateScoreText();
 		scoreLabel.enabled = true;
 
-		if (targetScoreData.Source == TargetScore.ScoreSource.Medal)
+		if (targetScoreData.Source == TargetScoreSource.Medal)
 		{
 			medalSprite.enabled = true;
 			medalSprite.spriteName = targetScoreData.IconName;

@@ -51,7 +51,7 @@ public class GUIElement_HubSettingsAccount : GUIElement_Base
 	public void OnShowing()
 	{
 		// Without force, this probably does nothing when the state is already None.
-		m_state.SetState(State.None, force:false);
+		m_state.SetState(State.None, allowReEntry:false);
 	}
 
 	public void OnHiding()
@@ -71,7 +71,7 @@ public class GUIElement_HubSettingsAccount : GUIElement_Base
 			newState = State.Disconnected;
 		}
 		
-		m_state.SetState(newState, force:false);
+		m_state.SetState(newState, allowReEntry:false);
 	}
 
 	private void OnStateEntered(State state)
@@ -230,7 +230,7 @@ public class GUIElement_HubSettingsAccount : GUIElement_Base
 	void Start()
 	{
 		// Forced so that entering None runs at start and sets up the initial visuals.
-		m_state.SetState(State.None, force:true);
+		m_state.SetState(State.None, allowReEntry:true);
 	}
 
 	void Update()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31.ObjectPools;
 
 public class GUIPiece_GameScore : GUIPiece
 {

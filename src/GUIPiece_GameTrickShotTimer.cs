@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31.Challenges;
 
 public class GUIPiece_GameTrickShotTimer : GUIPiece
 {

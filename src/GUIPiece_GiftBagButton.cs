@@ -36,7 +36,7 @@ public class GUIPiece_GiftBagButton : GUIPiece {
     /**
     * @brief:hide process
     */
-    protected virtual void OnHiding()
+    protected override void OnHiding()
     {
         base.OnHiding();
         this.StartCoroutine(ParticleActive(false));

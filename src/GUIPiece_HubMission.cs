@@ -818,7 +818,7 @@ public class GUIPiece_HubMission : GUIPiece
 				{
 					NetClient.Instance.ClientBlackboard.CancelStartGame();
 				}
-				else if (clientBlackboard.ScreenState == BlackboardScreenState.Normal)
+				else if (clientBlackboard.ScreenState == BlackboardScreenState.Lobby)
 				{
 					if (!HasEnoughMultiplayerPlayers())
 					{
@@ -1060,7 +1060,7 @@ public class GUIPiece_HubMission : GUIPiece
 		
 		// An error is shown only when no events came back; a failed result with cached events
 		// still lists them.
-		if (events.Count == 0 && result != OnlineClient.Result.Success)
+		if (events.Count == 0 && result != OnlineClient.Result.OK)
 		{
 			string errorMessage = GUIUtils.GetTermTranslation(OnlineClient.GetDisplayErrorMessage(result));
 

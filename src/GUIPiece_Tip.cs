@@ -51,7 +51,7 @@ public class GUIPiece_Tip : GUIPiece
 
     public void ShowTip(string title, string des,delegateDo CallSure, delegateDo CallCancel = null, ETipType type = ETipType.singleButton)
     {
-        OnShowing();
+        Show();
         bool isDouble = false;
         NGUITools.SetActive(nextTitle.gameObject, false);
         NGUITools.SetActive(titleLabel.gameObject, true);

@@ -106,6 +106,8 @@ public class GUIScreen_GameDead : GUIScreen
 	public override void OnOpening()
 	{
 		base.OnOpening();
+		tokenBooster.button.Clicked += OnTokenButtonClicked;
+		adBooster.button.Clicked += OnAdvertButtonClicked;
 
 		// Start the game dead state flow: slow down, show boosters, show second chance.
 		// All stages can be skipped by the user tapping.

@@ -11,8 +11,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Yodo1UnityBridge;
-using OnePF;
 
 public class GUIScreen_GameOver : GUIScreen
 {
@@ -227,7 +225,7 @@ public class GUIScreen_GameOver : GUIScreen
 		// Find ground below threat and move camera above it.
 		float groundHeight = 0.0f;
 		
-		if (Singleton<PhysicsManager>.Instance.GetGroundHeight(pos + Vector3.up, out groundHeight))
+		if (Singleton<PhysicsManager>.Instance.GetGroundHeight(pos + Vector3.up, ref groundHeight))
 		{
 			pos.y = Mathf.Max(groundHeight, pos.y);
 			pos.y += threatCameraVerticalOffset;
@@ -746,8 +744,8 @@ public class GUIScreen_GameOver : GUIScreen
 		if (Player.Instance)
 		{
 			// Remove player when outside the camera region.
-			int leftPosX = MainCamera.Instance.GetCameraLeftPosX();
-			int rightPosX = MainCamera.Instance.GetCameraRightPosX();
+			int leftPosX = MainCamera.Instance.GetCameraLeftPosX(Player.Instance.transform.position.z);
+			int rightPosX = MainCamera.Instance.GetCameraRightPosX(Player.Instance.transform.position.z);
 			
 			if ((Player.Instance.transform.position.x < (leftPosX - cullPlayerOffScreenThreshold))
 			 || (Player.Instance.transform.position.x > (rightPosX + cullPlayerOffScreenThreshold)))

@@ -1,4 +1,3 @@
-using ArabicSupport;
 using MitaTra;
 using UnityEngine;
 

@@ -465,7 +465,7 @@ public class GUIScreen_HubEventMissions : GUIScreen
 			// whether a video advert is currently available.
 			bool canShowAd = AdManager.CanShowAd("event_tokens", AdType.Video);
 			noTokensAdvertButton.gameObject.SetActive(canShowAd);
-			noTokensNoAdvertButtonTransition.SetVisible(!canShowAd, animate: true);
+			noTokensNoAdvertButtonTransition.SetVisible(!canShowAd, false);
 			m_stateMachine.SetState(State.OutOfTokens);
 		}
 	}
@@ -640,7 +640,7 @@ public class GUIScreen_HubEventMissions : GUIScreen
 		m_hasLoadedEvents = true;
 		// On failure the error text is set, but events passed in are still filtered. The Error
 		// state is used only if no open events remain.
-		if (result != OnlineClient.Result.SUCCESS)
+		if (result != OnlineClient.Result.OK)
 		{
 			string termTranslation = GUIUtils.GetTermTranslation(OnlineClient.GetDisplayErrorMessage(result));
 			GUIUtils.SetTerm(eventsErrorReasonLabel, eventsErrorReasonText, termTranslation);

@@ -107,7 +107,7 @@ public class GUIScreen_HubNews : GUIScreen
         // Snapped rather than faded so it never overlaps the result or error state.
         loadingTransition.SnapHide();
 
-        if (result == OnlineClient.Result.Success)
+        if (result == OnlineClient.Result.OK)
         {
             errorTransition.Hide();
 

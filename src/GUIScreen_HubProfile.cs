@@ -615,11 +615,11 @@ public class GUIScreen_HubProfile : GUIScreen
         else
         {
             // Before login the login error is shown; after login the last friend lookup error.
-            // None and InProgress do not count as errors.
+            // OK and InProgress do not count as errors.
             OnlineClient.Result error = OnlineManager.Instance.IsLoggedIn
                 ? OnlineManager.Instance.LastFriendLookupError
                 : OnlineManager.Instance.LastLoginError;
-            bool hasError = error != OnlineClient.Result.None && error != OnlineClient.Result.InProgress;
+            bool hasError = error != OnlineClient.Result.OK && error != OnlineClient.Result.InProgress;
             friendsTab.friendListTransition.SetVisible(false, false);
             friendsTab.loadingTransition.SetVisible(isLoading, false);
             friendsTab.errorTransition.SetVisible(!isLoading && hasError, false);

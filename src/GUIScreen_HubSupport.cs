@@ -276,13 +276,13 @@ public class GUIScreen_HubSupport : GUIScreen
                 if (stateRealTime >= sendingMinShowDuration && m_submitSupportTicketTask.Status == OnlineTaskStatus.Finished)
                 {
                     sendingTransition.SnapHide();
-                    if (m_submitSupportTicketTask.LastResult == OnlineResponseCode.Ok)
+                    if (m_submitSupportTicketTask.LastResult == OnlineClient.Result.OK)
                     {
                         sentTransition.Show();
                         GUIPiece.Get<GUIPiece_CommonBackButton>().Hide();
                         m_stateMachine.SetState(State.Sent);
                         // News is force-reloaded only after a successful send.
-                        OnlineManager.Instance.LoadNews(forceReload: true);
+                        OnlineManager.Instance.LoadNews(clearCache: true);
                     }
                     else
                     {

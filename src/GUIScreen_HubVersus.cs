@@ -192,7 +192,7 @@ public class GUIScreen_HubVersus : GUIScreen
 
 	private bool CanEnterMultiplayerGame()
 	{
-		return Singleton<NetServer>.Instance.State == NetworkState.Dormant && Singleton<NetClient>.Instance.IsReadyToConnect;
+		return Singleton<NetServer>.Instance.State == NetState.None && Singleton<NetClient>.Instance.IsReadyToConnect;
 	}
 
 	private void UpdateWifiHelpStatus()
@@ -1290,9 +1290,9 @@ public class GUIScreen_HubVersus : GUIScreen
 	{
 		// Callbacks
 		base.Awake();
-		m_stateMachine.StateEntered += new System.Action<State>(OnStateEntered);
-		m_stateMachine.StateExited += new System.Action<State, State>(OnStateExited);
-		m_stateMachine.StateUpdated += new System.Action<State, float, float>(OnStateUpdated);
+		m_stateMachine.StateEntered += new SimpleStateMachine<State>.StateEnteredDelegate(OnStateEntered);
+		m_stateMachine.StateExited += new SimpleStateMachine<State>.StateExitedDelegate(OnStateExited);
+		m_stateMachine.StateUpdated += new SimpleStateMachine<State>.StateUpdatedDelegate(OnStateUpdated);
 		helpButton.Clicked += new System.Action<GUIButton>(OnHelpButtonClicked);
 		enterGameCodeButton.Clicked += new System.Action<GUIButton>(OnEnterGameCodeButtonClicked);
 		gameCodeEditButton.Clicked += new System.Action<GUIButton>(OnGameCodeButtonClicked);

@@ -702,7 +702,7 @@ public class GUIScreen_Title : GUIScreen
 		{
 			bool ableToConnect = NetClient.Instance.IsReadyToConnect;
 			versus.joinGameButton.IsDisabled = !ableToConnect;
-			versus.hostGameButton.IsDisabled = NetServer.Instance.State != ServerState.Idle || !ableToConnect;
+			versus.hostGameButton.IsDisabled = NetServer.Instance.State != NetState.None || !ableToConnect;
 		}
 		else if (accountsTransition.IsShowing)
 		{
@@ -2049,7 +2049,7 @@ public class GUIScreen_Title : GUIScreen
 		else
 		{
 			OnlineClient.Result resultType = OnlineManager.Instance.IsLoggedIn ? OnlineManager.Instance.LastFriendLookupError : OnlineManager.Instance.LastLoginError;
-			bool isError = resultType != OnlineClient.Result.Success && resultType != OnlineClient.Result.InProgress;
+			bool isError = resultType != OnlineClient.Result.OK && resultType != OnlineClient.Result.InProgress;
 			friends.friendListTransition.SetVisible(false, false);
 			friends.loadingFriendsTransition.SetVisible(isLoading, false);
 			friends.loadFriendsErrorTransition.SetVisible(!isLoading && isError, false);

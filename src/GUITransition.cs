@@ -42,7 +42,7 @@ public class GUITransition : MonoBehaviour
     public Color    showColor           = Color.white;
     public Color    hideColor           = Color.white;
 
-    public TransitionSoundType soundType = TransitionSoundType.None;
+    public TransitionSoundType soundType = TransitionSoundType.Silent;
 
     public bool deactivateOnHide        = true;
 

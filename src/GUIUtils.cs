@@ -164,7 +164,7 @@ public static class GUIUtils
 		{
 			SetUIRenderQueue setUIRenderQueue = obj.gameObject.AddComponent<SetUIRenderQueue>();
 			setUIRenderQueue.m_target = parent;
-			setUIRenderQueue.m_type = (isInFront) ? SetUIRenderQueue.RenderType.Front : SetUIRenderQueue.RenderType.Back;
+			setUIRenderQueue.m_type = (isInFront) ? SetUIRenderQueue.RenderType.FRONT : SetUIRenderQueue.RenderType.BACK;
 		}
 	}
 

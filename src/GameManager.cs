@@ -86,6 +86,10 @@ public class GameManager : MonoBehaviour
             newManager.transform.parent = transform.parent;
             newManager.name = go.name;
         }
+        if (platformManagerPrefab)
+        {
+            (Instantiate(platformManagerPrefab) as PlatformManager).transform.parent = transform.parent;
+        }
 
         RandomUtils.InitialSeed = UnityEngine.Random.seed;
 	}

@@ -178,7 +178,10 @@ public class Item : MonoBehaviour
 		}
 		set
 		{
-			SaveGameManager.CurrentSaveGame.SetItemViewed(name, !value);
+			if(Unlocked)
+			{
+				SaveGameManager.CurrentSaveGame.SetItemViewed(name, !value);
+			}
 		}
 	}
 

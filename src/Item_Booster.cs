@@ -12,10 +12,10 @@ public class Item_Booster : Item
 	/// </summary>
 	public static Action<Item_Booster> Used;
 
-	[Header("Booster")]
 	/// <summary>
 	/// The player state swapped in when the booster is used (a mount or a rescue player).
 	/// </summary>
+	[Header("Booster")]
 	public Player playerPrefab;
 
 	/// <summary>

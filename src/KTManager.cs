@@ -1,7 +1,4 @@
 using UnityEngine;
-using ValsaRel;
-using ArabicSupport;
-using kt_module;
 
 #pragma warning disable 414
 public class KTManager : MonoBehaviour

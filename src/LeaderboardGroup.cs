@@ -1,13 +1,17 @@
 /*
- * The leaderboards of one mission: its units and sorting, and the local top ten from the save
- * game (cached until ClearCachedData).
+ * The leaderboards of one mission: its units and sorting, the local top ten from the save game,
+ * and one online board per scope (all cached until ClearCachedData).
  */
+using System;
+using System.Collections.Generic;
+
 public class LeaderboardGroup
 {
 	private readonly string m_missionId;
 	private readonly LeaderboardUnits m_units;
 	private readonly LeaderboardSorting m_sorting;
 	private SaveGameLeaderboard m_localLeaderboard;
+	private Dictionary<LeaderboardScope, OnlineLeaderboard> m_onlineLeaderboards = new Dictionary<LeaderboardScope, OnlineLeaderboard>();
 
 	public LeaderboardGroup(string missionId, LeaderboardUnits units, LeaderboardSorting sorting)
 	{
@@ -44,8 +48,32 @@ public class LeaderboardGroup
 		return m_localLeaderboard;
 	}
 
+	/// <summary>
+	/// The online board of a scope, loading it when it is not loaded yet; onLoaded hears the result
+	/// of the load this call starts.
+	/// </summary>
+	public OnlineLeaderboard GetOnlineLeaderboard(LeaderboardScope scope, Action<OnlineLeaderboard, OnlineClient.Result> onLoaded)
+	{
+		OnlineLeaderboard leaderboard;
+		if(!m_onlineLeaderboards.TryGetValue(scope, out leaderboard))
+		{
+			leaderboard = new OnlineLeaderboard(m_missionId, m_units, scope, onLoaded);
+			m_onlineLeaderboards[scope] = leaderboard;
+		}
+		if(!leaderboard.IsLoaded)
+		{
+			leaderboard.Load();
+		}
+		return leaderboard;
+	}
+
 	public void ClearCachedData()
 	{
 		m_localLeaderboard = null;
+		foreach(OnlineLeaderboard leaderboard in m_onlineLeaderboards.Values)
+		{
+			leaderboard.ClearCachedData();
+		}
+		m_onlineLeaderboards.Clear();
 	}
 }

@@ -80,6 +80,7 @@ public class LocManager : Singleton<LocManager>
 	private void Start()
 	{
 		// This runs in Start rather than Awake so that the defaults are already captured.
+		LocalizationManager.CurrentLanguage = "Chinese (PRC)";
 		SetUpLanguageFonts();
 	}
 
@@ -98,8 +99,6 @@ public class LocManager : Singleton<LocManager>
 
 	private void SetUpLanguageFonts()
 	{
-		LocalizationManager.CurrentLanguage = "Chinese (PRC)";
-
 		string languageName = LocalizationManager.CurrentLanguage;
 		// An exact case-insensitive name match is tried first. Only if none is found does the
 		// looser same-language test run, so a precise entry wins over a regional sibling.

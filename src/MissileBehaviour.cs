@@ -417,7 +417,7 @@ public class MissileBehaviour : MonoBehaviour
 		float height = 0;
 		// At or below the ground at this x counts as a hit, and with no ground information there
 		// is never a terrain hit.
-		if ( Singleton<PhysicsManager>.Instance.GetGroundHeight( transform.position.x, out height ) )
+		if ( Singleton<PhysicsManager>.Instance.GetGroundHeight( transform.position.x, ref height ) )
 		{
 			return transform.position.y <= height;
 		}

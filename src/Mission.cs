@@ -36,6 +36,7 @@ public abstract class Mission : Item
 	public static Action<Mission> Finished;
 
 	[Header("Mission")]
+	public string description;
 	public string transitionName;
 	public string mapCameraNode;
 	public Vector3 startPos = Vector3.zero;
@@ -96,6 +97,14 @@ public abstract class Mission : Item
 	public string MissionId
 	{
 		get { return name; }
+	}
+
+	/// <summary>
+	/// The mission's description shown on the map panel.
+	/// </summary>
+	public string Description
+	{
+		get { return description; }
 	}
 
 	public virtual int Score
@@ -428,6 +437,8 @@ public abstract class Mission : Item
 				Location.Instance.Reload();
 			}
 		}
+		// A run starts without a player; one left from another mission's run goes.
+		PlayerManager.RemovePlayer(PlayerManager.PlayerType.Human_Local);
 
 		s_instance = this;
 		s_overallRunCount++;
@@ -494,7 +505,6 @@ public abstract class Mission : Item
 	{
 		CancelInvoke("SpawnPlayer");
 		Unsubscribe();
-		GUIScreen.Get<GUIScreen_GameRestart>().ReadyToRestart -= OnRestartScreenReady;
 		PlayerManager.RemovePlayer(PlayerManager.PlayerType.Human_Local);
 		DespawnStartingMount();
 		m_state = RunState.Idle;
@@ -669,7 +679,6 @@ public abstract class Mission : Item
 		if(IsRunningOrStopped)
 		{
 			Unsubscribe();
-			GUIScreen.Get<GUIScreen_GameRestart>().ReadyToRestart -= OnRestartScreenReady;
 			DespawnStartingMount();
 		}
 		if(s_instance == this)
@@ -835,16 +844,44 @@ public abstract class Mission : Item
 		TrickShotManager.PhotoTaken += OnPhotoTaken;
 	}
 
+	/// <summary>
+	/// Screens already gone (the scene being torn down) are skipped.
+	/// </summary>
 	private void Unsubscribe()
 	{
-		GUIScreen.Get<GUIScreen_GameLoad>().GameLoaded -= OnGameLoadScreenLoaded;
-		GUIScreen.Get<GUIScreen_Game>().Opening -= OnGameScreenOpening;
-		GUIScreen.Get<GUIScreen_Game>().Closing -= OnGameScreenClosing;
-		GUIScreen.Get<GUIScreen_GamePause>().Opening -= OnPauseScreenOpening;
-		GUIScreen.Get<GUIScreen_GamePause>().Closing -= OnPauseScreenClosingInternal;
-		GUIScreen.Get<GUIScreen_GamePhoto>().Opening -= OnTrickShotScreenOpening;
-		GUIScreen.Get<GUIScreen_GamePhoto>().Closing -= OnTrickShotScreenClosing;
-		GUIScreen.Get<GUIScreen_GameDead>().Opening -= OnGameDeadScreenOpening;
+		GUIScreen_GameLoad loadScreen = GUIScreen.Get<GUIScreen_GameLoad>();
+		if(loadScreen)
+		{
+			loadScreen.GameLoaded -= OnGameLoadScreenLoaded;
+		}
+		GUIScreen_Game gameScreen = GUIScreen.Get<GUIScreen_Game>();
+		if(gameScreen)
+		{
+			gameScreen.Opening -= OnGameScreenOpening;
+			gameScreen.Closing -= OnGameScreenClosing;
+		}
+		GUIScreen_GamePause pauseScreen = GUIScreen.Get<GUIScreen_GamePause>();
+		if(pauseScreen)
+		{
+			pauseScreen.Opening -= OnPauseScreenOpening;
+			pauseScreen.Closing -= OnPauseScreenClosingInternal;
+		}
+		GUIScreen_GamePhoto photoScreen = GUIScreen.Get<GUIScreen_GamePhoto>();
+		if(photoScreen)
+		{
+			photoScreen.Opening -= OnTrickShotScreenOpening;
+			photoScreen.Closing -= OnTrickShotScreenClosing;
+		}
+		GUIScreen_GameDead deadScreen = GUIScreen.Get<GUIScreen_GameDead>();
+		if(deadScreen)
+		{
+			deadScreen.Opening -= OnGameDeadScreenOpening;
+		}
+		GUIScreen_GameRestart restartScreen = GUIScreen.Get<GUIScreen_GameRestart>();
+		if(restartScreen)
+		{
+			restartScreen.ReadyToRestart -= OnRestartScreenReady;
+		}
 		PlayerManager.PlayerAdded -= OnPlayerAdded;
 		Collectable_Coin.Collected -= OnCoinCollected;
 		Collectable_Token.Collected -= OnTokenCollected;

@@ -320,7 +320,7 @@ public class Mission_MultiplayerChallengeAttack : Mission_Multiplayer
 			// cycle; the final challenge is never picked here.
 			if(elapsedTime >= (float) challenge.multiplayerRequirements.startTime && challenge != finalChallenge)
 			{
-				serverBlackboard.SetChallenge(challenge.name, challenge.multiplayerRequirements.activeDuration, challenge.multiplayerRequirements.failOnComplete);
+				serverBlackboard.SetChallenge(challenge.name, challenge.multiplayerRequirements.activeDuration, challenge.multiplayerRequirements.failOnComplete, false);
 				return true;
 			}
 		}

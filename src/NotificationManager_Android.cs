@@ -13,7 +13,12 @@ using UnityEngine;
 	
 		
 		void Start () {
-
+			GoogleCloudMessagingManager.notificationReceivedEvent += OnRemoteNotificationReceived;
+			GoogleCloudMessagingManager.registrationSucceededEvent += OnRemoteRegistrationSucceeded;
+			GoogleCloudMessagingManager.registrationFailedEvent += OnRemoteRegistrationFailed;
+			GoogleCloudMessagingManager.unregistrationSucceededEvent += OnRemoteUnregistrationSucceeded;
+			GoogleCloudMessagingManager.unregistrationFailedEvent += OnRemoteUnregistrationFailed;
+			GoogleCloudMessaging.register(projectNumber);
 		}
 		
 		protected override void DoScheduleLocalNotification (string key, long secondsFromNow, string title, string subtitle, string icon, Hashtable data)

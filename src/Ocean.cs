@@ -158,6 +158,20 @@ public class Ocean : MonoBehaviour
     }
 
     /// <summary>
+    /// The height at posX and the surface normal there, from the slope to one segment further on.
+    /// </summary>
+    public bool GetHeightAndNormal(float posX, ref float height, ref Vector2 normal)
+    {
+        float nextHeight = 0f;
+        if (!GetHeight(posX, ref height) || !GetHeight(posX + segmentWidth, ref nextHeight))
+        {
+            return false;
+        }
+        normal = new Vector2(height - nextHeight, segmentWidth).normalized;
+        return true;
+    }
+
+    /// <summary>
     /// Walks only the segments under the x-range of the given bounds and returns the distance to
     /// the first surface edge the line crosses, left to right.
     /// </summary>

@@ -125,7 +125,7 @@ public abstract class OnlineAccount : MonoBehaviour
 	{
 		// Never reports an error while processing. InProgress is the neutral "no result" state
 		// that ClearError and deauthentication reset to.
-		get { return !m_isProcessing && ( ( m_lastResult != OnlineClient.Result.Success && m_lastResult != OnlineClient.Result.InProgress ) || !String.IsNullOrEmpty( m_lastAuthFailReason ) ); }
+		get { return !m_isProcessing && ( ( m_lastResult != OnlineClient.Result.OK && m_lastResult != OnlineClient.Result.InProgress ) || !String.IsNullOrEmpty( m_lastAuthFailReason ) ); }
 	}
 
 	public bool IsAuthenticated
@@ -403,7 +403,7 @@ public abstract class OnlineAccount : MonoBehaviour
 	{
 		m_lastResult = task.LastResult;
 
-		if( task.LastResult == OnlineClient.Result.Success ) 
+		if( task.LastResult == OnlineClient.Result.OK ) 
 		{
 			// The cast assumes this callback is registered only for OnlineTask_LinkAccount.
 			OnlineTask_LinkAccount linkAccountTask = (OnlineTask_LinkAccount)task;

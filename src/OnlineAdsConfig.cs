@@ -25,8 +25,26 @@ public class OnlineAdsConfig
         IgnoredZones = new List<string>();
     }
 
-    public OnlineAdsConfig(Hashtable data)
+    /// <summary>
+    /// Reads the login config's "ads" table: "queue" (manager ids in order), "cycle", "managers"
+    /// (id to {cycle_cap, session_cap}) and "ignored_zones". Missing keys keep the defaults.
+    /// </summary>
+    public OnlineAdsConfig(Hashtable data) : this()
     {
+        Queue = HashtableUtils.GetList<string>(data, "queue");
+        Cycle = HashtableUtils.GetBool(data, "cycle", true);
 
+        Hashtable managersData = HashtableUtils.GetHashtable(data, "managers");
+        foreach (string id in managersData.Keys)
+        {
+            Hashtable managerData = HashtableUtils.GetHashtable(managersData, id);
+            ManagerConfigDict[id] = new OnlineAdManagerConfig
+            {
+                cycleCap = HashtableUtils.GetInt(managerData, "cycle_cap", 1),
+                sessionCap = HashtableUtils.GetInt(managerData, "session_cap", -1),
+            };
+        }
+
+        IgnoredZones = HashtableUtils.GetList<string>(data, "ignored_zones");
     }
 }

@@ -365,7 +365,7 @@ public class OnlineClient : MonoBehaviour
 			try
 			{
 				request = (Request)args.UserState;
-				byte[] resultBytes = args.Result;
+				byte[] resultBytes = args.Error == null ? args.Result : null;
 				
 				ProcessResponse(request, args.Error, resultBytes);
 			}
@@ -389,7 +389,7 @@ public class OnlineClient : MonoBehaviour
 			try
 			{
 				request = (Request)args.UserState;
-                byte[] resultBytes = args.Result;
+                byte[] resultBytes = args.Error == null ? args.Result : null;
 
                 ProcessResponse(request, args.Error, resultBytes);
 			}

@@ -74,8 +74,16 @@ public class OnlineLeaderboard : ILeaderboard
         }
     }
 
+    /// <summary>
+    /// Queues a load of this board unless one is already queued or running; the callback given to
+    /// the constructor hears the result.
+    /// </summary>
     public void Load()
     {
+        if (OnlineManager.Instance.FindTask<OnlineTask_LoadLeaderboard>(t => t.Url == ListUrl) == null)
+        {
+            OnlineManager.Instance.AddTask(new OnlineTask_LoadLeaderboard(m_id, m_scope, ListUrl), OnLoadLeaderboardTaskFinished);
+        }
     }
 
     /// <summary>

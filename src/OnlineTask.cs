@@ -156,7 +156,7 @@ public abstract class OnlineTask
         // task so it never stays in Processing.
         try
         {
-            if (m_lastResult == OnlineClient.Result.Ok)
+            if (m_lastResult == OnlineClient.Result.OK)
             {
                 DoHandleRequestSuccess();
             }

@@ -69,7 +69,7 @@ public class Player : MonoBehaviour
 		/// <summary>
 		/// A landing further than this from the ground's up is a crash.
 		/// </summary>
-		public float maxLandingAngle = 75f;
+		public float maxLandingAngle = 90f;
 		/// <summary>
 		/// A crash further than this from the ground's up lands head first.
 		/// </summary>
@@ -134,8 +134,10 @@ public class Player : MonoBehaviour
 	private float m_enabledTime;
 	private float m_liftInput;
 	private bool m_wasOnGround;
+	private bool m_isFirstStep;
 	private float m_lastRotation;
 	private float m_airRotation;
+	private float m_airFacing;
 	private Trick m_currentTrick;
 	private float m_trickTimer;
 
@@ -280,8 +282,8 @@ public class Player : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Swaps in the damaged state, or the piledrive state when the player is upside down against
-	/// the ground, and raises DamageTaken with both players.
+	/// Swaps in the damaged state, or the piledrive state (stuck where it hit) when the player is
+	/// upside down against the ground, and raises DamageTaken with both players.
 	/// </summary>
 	protected virtual bool HandleDamageCollision(DamageFlags damageFlags)
 	{
@@ -299,7 +301,7 @@ public class Player : MonoBehaviour
 		{
 			FinishTrick(false);
 		}
-		Player player = PlayerManager.ReplacePlayer(this, prefab, transform.position, transform.rotation, m_actor.Velocity, FlamePowerup.Level.None);
+		Player player = PlayerManager.ReplacePlayer(this, prefab, transform.position, transform.rotation, piledrive ? Vector2.zero : m_actor.Velocity, FlamePowerup.Level.None);
 		Player_Piledrive player_Piledrive = player as Player_Piledrive;
 		if (player_Piledrive)
 		{
@@ -487,7 +489,7 @@ public class Player : MonoBehaviour
 			Collided(this, contactInfo);
 		}
 		Hazard hazard = contactInfo.collider.GetComponent<Hazard>();
-		if (hazard)
+		if (hazard && !(hazard is Hazard_Rect))
 		{
 			Hit(hazard);
 		}
@@ -535,9 +537,16 @@ public class Player : MonoBehaviour
 	{
 		bool onGround = m_actor.OnGround;
 		float rotation = m_actor.Rotation;
-		if (m_wasOnGround && !onGround)
+		if (m_isFirstStep)
+		{
+			// The first step only reads the state: a body taken from the pool has not yet been
+			// moved to its new pose.
+			m_isFirstStep = false;
+		}
+		else if (m_wasOnGround && !onGround)
 		{
 			m_airRotation = 0f;
+			m_airFacing = Mathf.Sign(Vector3.Dot(transform.right, Vector3.right));
 			if (LeftGround != null)
 			{
 				LeftGround(this);
@@ -549,9 +558,9 @@ public class Player : MonoBehaviour
 		}
 		else if (!onGround)
 		{
-			// Facing right, a positive turn lifts the nose: a full turn that way is a backflip.
-			float facing = Mathf.Sign(Vector3.Dot(transform.right, Vector3.right));
-			m_airRotation += Mathf.DeltaAngle(m_lastRotation, rotation) * facing;
+			// Facing right at take-off, a positive turn lifts the nose: a full turn that way is a
+			// backflip.
+			m_airRotation += Mathf.DeltaAngle(m_lastRotation, rotation) * m_airFacing;
 			if (m_airRotation >= 360f)
 			{
 				m_airRotation -= 360f;
@@ -609,9 +618,9 @@ public class Player : MonoBehaviour
 		m_isDisabling = false;
 		m_enabledTime = Time.time;
 		m_liftInput = 0f;
-		m_wasOnGround = m_actor.OnGround;
-		m_lastRotation = m_actor.Rotation;
+		m_isFirstStep = true;
 		m_airRotation = 0f;
+		m_airFacing = 1f;
 		m_currentTrick = null;
 		m_actor.Collided += OnActorCollided;
 		m_actor.Burned += OnActorBurned;

@@ -7,7 +7,6 @@
  */
 using System.Collections;
 using UnityEngine;
-using LanvaNo.ScorpionTales.Assets.Scripts.BattleCardGameHud;
 
 public class PostcardRenderer : MonoBehaviour {
 

@@ -103,6 +103,20 @@ public class River : MonoBehaviour
         return true;
     }
 
+    /// <summary>
+    /// The height at posX and the surface normal there, from the slope to one segment further on.
+    /// </summary>
+    public bool GetHeightAndNormal(float posX, ref float height, ref Vector3 normal)
+    {
+        float nextHeight = 0f;
+        if (!GetHeight(posX, ref height) || !GetHeight(posX + segmentWidth, ref nextHeight))
+        {
+            return false;
+        }
+        normal = new Vector3(height - nextHeight, segmentWidth, 0f).normalized;
+        return true;
+    }
+
     private float GetDepth(Vector3 pos)
     {
         float height = 0;

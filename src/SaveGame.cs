@@ -243,10 +243,17 @@ public class SaveGame
 		return m_itemCounts.TryGetValue(itemName, out count) ? count : 0;
 	}
 
+	/// <summary>
+	/// Sets the viewed flag of an unlocked item, making its record if it has none yet.
+	/// </summary>
 	public void SetItemViewed(string itemName, bool viewed)
 	{
+		if(GetItem(itemName) == null)
+		{
+			GiveItem(itemName, 0);
+		}
 		SaveGameItem item = GetItem(itemName);
-		if(item != null && item.HasBeenViewed != viewed)
+		if(item.HasBeenViewed != viewed)
 		{
 			item.HasBeenViewed = viewed;
 			m_isModified = true;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using App.Utility;
 
 /// <summary>
 /// Local leaderboard equivalent for payloads that need to be cached on the device and submitted later

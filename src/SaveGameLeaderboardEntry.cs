@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using App.Utility;
 
 /// <summary>
 /// Represents an entry to a local leaderboard.

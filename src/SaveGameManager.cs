@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
-using ArabicSupport;
 
 /// <summary>
 /// Static facade over one SaveGame instance; every static member except the PlayerPrefs-backed
@@ -828,11 +826,21 @@ public class SaveGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// forceDownload is ignored; synchronising only writes the local file.
+    /// Writes the local file, then downloads the server copy when asked to or when none has been
+    /// downloaded yet, and otherwise uploads the changes saved since the last upload.
     /// </summary>
     public static void Synchronise(bool forceDownload = false)
     {
         Save();
+
+        if (forceDownload || !_s_downloadSaveGame)
+        {
+            DownloadSaveGame();
+        }
+        else if (s_requireUploadSaveGame)
+        {
+            UploadSaveGame();
+        }
     }
 
     public static void DeleteAll()
@@ -847,6 +855,10 @@ public class SaveGameManager : MonoBehaviour
 
     private static void DownloadSaveGame()
     {
+        if (OnlineManager.Instance.FindTask<OnlineTask_DownloadSaveGame>() == null)
+        {
+            OnlineManager.Instance.AddTask(new OnlineTask_DownloadSaveGame(), OnDownloadSaveGameTaskFinished);
+        }
     }
 
     private static void UploadSaveGame()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValsaRel.TelleRia;
 
 public class SevenReward: LoginReward
 {

@@ -90,7 +90,7 @@ public class SleepingTrigger : MonoBehaviour
 			model.SetBool(stirAnimationBool, false);
 
 			ListUtils.ForEach(this.particles, p => p.enableEmission = true);
-			ListUtils.ForEach(this.sounds, s => s.StopSound());
+			ListUtils.ForEach(this.sounds, s => s.PlaySound());
 
 			// Cleared only after the stir finishes, so entries during a stir do not queue a second
 			// one.

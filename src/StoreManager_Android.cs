@@ -27,7 +27,8 @@ using System.Collections.Generic;
         
         public override void RestoreTransactions ()
         {
-            
+            // Every product here is a pack granted when bought: nothing is left to restore.
+            HandleRestoreTransactionsSucceeded();
         }
         
         

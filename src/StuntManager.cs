@@ -8,7 +8,6 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using P31Util;
 
 public class StuntManager : Singleton<StuntManager>
 {

@@ -1,8 +1,8 @@
 /*
  * Scores getting away from the threat. When the threat comes within closeDistance of the local
  * player and the player then pulls away beyond escapeDistance, the escape scores. A player inside
- * the threat that cannot die by it rides the avalanche instead: RideAvalanche is raised once each
- * time it is carried in.
+ * the threat that cannot die by it (and is not dead already) rides the avalanche instead:
+ * RideAvalanche is raised once each time it is carried in.
  */
 using System;
 using UnityEngine;
@@ -22,7 +22,7 @@ public class Stunt_NarrowEscape : Stunt
 	private void FixedUpdate()
 	{
 		Player player = Player.Instance;
-		if (!player || !Threat.Instance || player.IsDisabling)
+		if (!player || !Threat.Instance || player.IsDisabling || player is Player_Dead)
 		{
 			return;
 		}

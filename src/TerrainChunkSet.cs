@@ -217,12 +217,12 @@ public class TerrainChunkSet : MonoBehaviour
 		// The first try leaves the queue as it is. The second reshuffles. The third also clears
 		// the chain start so that the same chunk may follow itself.
 		m_hasFinishedInitialChunks = true;
-		if (SelectNextChunkFromQueue(posWidth)) { return true; }
+		if (SelectNextChunkFromQueue(posDist)) { return true; }
 		ShuffleChunkQueue();
-		if (SelectNextChunkFromQueue(posWidth)) { return true; }
+		if (SelectNextChunkFromQueue(posDist)) { return true; }
 		m_chainStartChunk = null;
 		ShuffleChunkQueue();
-		return SelectNextChunkFromQueue(posWidth);
+		return SelectNextChunkFromQueue(posDist);
 	}
 	
 	/// <summary>

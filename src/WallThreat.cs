@@ -246,8 +246,7 @@ public abstract class WallThreat : Threat
 			m_isOnGround = false;
 		}
 
-		// This is an x step, not a height change.
-		m_lastHeightDelta = desiredPosition.x - actualPosition.x;
+		m_lastHeightDelta = desiredPosition.y - actualPosition.y;
 
 		// Perform the movement
 		if (m_rigidbody)
@@ -359,7 +358,7 @@ public abstract class WallThreat : Threat
 	protected virtual void OnLocationOriginChanged(Vector3 offset)
 	{
 		transform.position += offset;
-		// The origin shift moved the transform, so the last x step is no longer meaningful.
+		// The origin shift moved the transform, so the last height step is no longer meaningful.
 		m_lastHeightDelta = 0.0f;
 	}
 

@@ -4,20 +4,9 @@ using UnityEngine;
 using System;
 
 using Yodo1JSON;
-using Yodo1DAS;
 
-using ChartboostLite;
-using R31Core;
-using CodeStage.AntiCheat.ObscuredTypes;
-using ChartboostLite.Events;
 
-using defGame;
 using System.Security.Cryptography;
-using CrossPromotion.U3D.API;
-using CrossPromotion.U3D;
-using CrossPromotion.U3D.Enums;
-using CrossPromotion.U3D.Interface;
-using CrossPromotion.U3D.Model;
 
 public class Yodo1SDKManager : MonoBehaviour {
 	public static Yodo1SDKManager instance;
@@ -145,6 +134,8 @@ public class Yodo1SDKManager : MonoBehaviour {
 	{
 		Message,
 		Other,
+		Amigo,
+		Trd,
 	}
 	
 	public static PayType payType = PayType.Message;
@@ -208,7 +199,7 @@ public class Yodo1SDKManager : MonoBehaviour {
 
 		closeChannelList = GetWsitchByKeyValue(CLOSECHANNELLIST);
 		
-		string channelName = Yodo1U3dUtils.GetPublishChannelCode ();
+		channelName = Yodo1U3dUtils.GetPublishChannelCode ();
 		if (channelName.Equals("UC")||channelName.Equals("WANDOUJIA"))
 		{
 			isUseOtherPayForOneButton = true;

@@ -17,6 +17,7 @@ public static partial class BootScene
 		public GameObject			SceneRoot;
 		public GameObject			PrefabRoot;
 		public List<GameObject>		ManagerPrefabs	= new List<GameObject>();
+		public GameManager			GameManager;
 
 		/// <summary>A new prefab: a child of the inactive prefab root, so it runs only as a clone.</summary>
 		public GameObject Prefab(string name, params Type[] components)
@@ -63,6 +64,7 @@ public static partial class BootScene
 		ctx.SceneRoot = new GameObject("Scene");
 		ctx.SceneRoot.SetActive(false);
 
+		ctx.GameManager = ctx.SceneObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
 
 		AddPlatform(ctx);
 		AddWorld(ctx);
@@ -70,6 +72,7 @@ public static partial class BootScene
 		AddGui(ctx);
 		AddNet(ctx);
 
+		ctx.GameManager.managerPrefabs = ctx.ManagerPrefabs.ToArray();
 		FillPlaceholders(ctx.PrefabRoot);
 		FillPlaceholders(ctx.SceneRoot);
 		ctx.SceneRoot.SetActive(true);
@@ -77,26 +80,44 @@ public static partial class BootScene
 	}
 
 	/// <summary>
-	/// Gives every null reference that only shows something (engine and UI library components, art assets) a blank
-	/// placeholder named after the field. Data references are set by each area's part and left alone here.
+	/// Gives every null reference that only shows something (engine and UI library components, GUI widgets, art
+	/// assets; on GUI components also plain objects) a blank placeholder named after the field, and so on down
+	/// the placeholders' own fields (three levels: widgets may hold each other). Data references are set by each area's part and left alone here.
 	/// </summary>
 	static void FillPlaceholders(GameObject root)
 	{
 		foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
 		{
-			for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			FillPlaceholders(behaviour, 0);
+		}
+	}
+
+	static void FillPlaceholders(Object owner, int depth)
+	{
+		bool isGui = IsGui(owner.GetType());
+		for (Type type = owner.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject); type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+				bool displayOnly = IsDisplayOnly(field.FieldType) || isGui && field.FieldType == typeof(GameObject);
+				if (!serialized || !displayOnly || field.GetValue(owner) as Object != null)
 				{
-					bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
-					if (!serialized || !IsDisplayOnly(field.FieldType) || field.GetValue(behaviour) as Object != null)
-					{
-						continue;
-					}
-					field.SetValue(behaviour, Placeholder(field.FieldType, field.Name, behaviour.transform));
+					continue;
+				}
+				Object placeholder = Placeholder(field.FieldType, field.Name, owner is Component ? ((Component)owner).transform : null);
+				field.SetValue(owner, placeholder);
+				if ((placeholder is MonoBehaviour || placeholder is ScriptableObject) && depth < 3)
+				{
+					FillPlaceholders(placeholder, depth + 1);
 				}
 			}
 		}
+	}
+
+	static bool IsGui(Type type)
+	{
+		return type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("GUI");
 	}
 
 	static bool IsDisplayOnly(Type type)
@@ -105,7 +126,11 @@ public static partial class BootScene
 		{
 			return false;
 		}
-		return type.Namespace == "UnityEngine" || type.Name.StartsWith("UI") || type.Name.StartsWith("Tween");
+		if (typeof(GUIScreen).IsAssignableFrom(type) || typeof(GUIPiece).IsAssignableFrom(type) || type == typeof(GUIScreenManager))
+		{
+			return false;
+		}
+		return type.Namespace == "UnityEngine" || IsGui(type);
 	}
 
 	static Object Placeholder(Type type, string name, Transform parent)
@@ -115,6 +140,12 @@ public static partial class BootScene
 			GameObject go = new GameObject(name);
 			go.transform.parent = parent;
 			return type == typeof(Transform) ? go.transform : go.AddComponent(type);
+		}
+		if (type == typeof(GameObject))
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent;
+			return go;
 		}
 		Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 		asset.name = name;

@@ -10,6 +10,7 @@ public static class Program
 	{
 		Settings settings = Settings.FromEnvironment();
 		Session session = new Session(settings);
+		session.RealTime = true;
 		Console.WriteLine("ready: type wait SECONDS, tap [X Y], press [X Y], release, click NAME, type TEXT, back, screen, quit");
 		string line;
 		while (!session.Quit && (line = Console.ReadLine()) != null)

@@ -8,13 +8,18 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public class Session
 {
 	public BootScene.Context	Scene;
 
+	/// <summary>Whether frames take their time on the wall clock too, so that two starts on one machine talk as they run.</summary>
+	public bool					RealTime;
+
 	public Session(Settings settings)
 	{
+		StartServer(settings);
 		EngineHost.Init(settings.DataPath);
 		EngineHost.FrameTime = settings.FrameTime;
 		Scene = BootScene.Build(settings);
@@ -23,6 +28,25 @@ public class Session
 
 	public bool Quit { get { return EngineHost.QuitRequested; } }
 
+	/// <summary>
+	/// Brings up the game server's stand-in in-process when the server address names this machine, unless it runs
+	/// already or another process answers on the port (a second start beside the first).
+	/// </summary>
+	static void StartServer(Settings settings)
+	{
+		if (!settings.ServerIsLocal || OnlineServer.GameServer.IsRunning)
+		{
+			return;
+		}
+		try
+		{
+			OnlineServer.GameServer.Start(settings.ServerPort);
+		}
+		catch (System.Net.HttpListenerException)
+		{
+		}
+	}
+
 	/// <summary>Advances the player loop by whole frames covering the given game seconds.</summary>
 	public void Wait(float seconds)
 	{
@@ -30,6 +54,10 @@ public class Session
 		for (int i = 0; i < frames && !EngineHost.QuitRequested; ++i)
 		{
 			EngineHost.RunFrame();
+			if (RealTime)
+			{
+				System.Threading.Thread.Sleep((int)(EngineHost.FrameTime * 1000));
+			}
 		}
 	}
 
@@ -61,6 +89,10 @@ public class Session
 			Pointer(arg, false);
 			Wait(EngineHost.FrameTime);
 			return "";
+		case "click":
+			return Click(arg);
+		case "type":
+			return Type(arg);
 		case "back":
 			Input.HostKey(KeyCode.Escape);
 			Wait(EngineHost.FrameTime);
@@ -87,11 +119,69 @@ public class Session
 		Input.HostSetPointer(s_pointer, down);
 	}
 
-	/// <summary>What a player would see: the frame, and the managers awake.</summary>
+	/// <summary>Presses and clicks the named button (active, not disabled), as a tap on it would.</summary>
+	public string Click(string name)
+	{
+		GameObject target = null;
+		foreach (GUIButton button in Object.FindObjectsOfType<GUIButton>())
+		{
+			if (button.name == name && button.gameObject.activeInHierarchy && !button.IsDisabled)
+			{
+				target = button.gameObject;
+				break;
+			}
+		}
+		if (target == null)
+		{
+			GameObject found = GameObject.Find(name);
+			if (found == null || found.GetComponent<Collider>() == null && found.GetComponent<UIEventTrigger>() == null)
+			{
+				return "no button " + name + "\n";
+			}
+			target = found;
+		}
+		UICamera.HostClick(target);
+		Wait(EngineHost.FrameTime);
+		return "";
+	}
+
+	/// <summary>Types text into the selected input field, else the first one shown.</summary>
+	public string Type(string text)
+	{
+		UIInput input = UICamera.selectedObject != null ? UICamera.selectedObject.GetComponent<UIInput>() : null;
+		if (input == null)
+		{
+			input = Object.FindObjectsOfType<UIInput>().FirstOrDefault(i => i.gameObject.activeInHierarchy);
+		}
+		if (input == null)
+		{
+			return "no input field shown\n";
+		}
+		input.value = text;
+		Wait(EngineHost.FrameTime);
+		return "";
+	}
+
+	/// <summary>What a player would see: open screens (top first), showing pieces, clickable buttons, visible label texts.</summary>
 	public string Screen()
 	{
 		StringBuilder text = new StringBuilder();
 		text.AppendLine("frame " + Time.frameCount + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+		List<string> screens = new List<string>();
+		for (int i = 0; i < GUIScreenManager.ScreenCount; ++i)
+		{
+			screens.Add(GUIScreenManager.GetScreen(i).GetType().Name);
+		}
+		text.AppendLine("screens: " + string.Join(", ", screens));
+		text.AppendLine("pieces: " + string.Join(", ", Object.FindObjectsOfType<GUIPiece>().Where(p => p.IsShowing).Select(p => p.GetType().Name).Distinct()));
+		text.AppendLine("buttons: " + string.Join(", ", Object.FindObjectsOfType<GUIButton>().Where(b => b.gameObject.activeInHierarchy && !b.IsDisabled).Select(b => b.name).Distinct()));
+		foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
+		{
+			if (label.isActiveAndEnabled && label.finalAlpha > 0f && !string.IsNullOrEmpty(label.text))
+			{
+				text.AppendLine("  " + label.name + ": " + label.text);
+			}
+		}
 		return text.ToString();
 	}
 }

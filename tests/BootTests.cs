@@ -15,7 +15,7 @@ public class BootTests
 		int frame = Time.frameCount;
 		session.Execute("wait 1");
 
-
+		Assert.Same(session.Scene.GameManager, GameManager.Instance);
 		foreach (GameObject prefab in session.Scene.ManagerPrefabs)
 		{
 			Assert.NotNull(GameObject.Find(prefab.name));

@@ -8,7 +8,6 @@
  * Stop calls discard data that has not yet been delivered.
  */
 using UnityEngine;
-using UnityEngine.UI;
 using System;
 using System.Runtime.InteropServices;
 using System.Collections;

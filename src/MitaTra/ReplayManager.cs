@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using System;
-using MiniJSON;
 using AOT;
 
 namespace MitaTra {

@@ -4,7 +4,6 @@
  * inherits all of this unchanged.
  */
 using UnityEngine;
-using MiniJSON;
 using AOT;
 
 namespace MitaTra {

@@ -7,7 +7,6 @@
  * machine.
  */
 using UnityEngine;
-using MiniJSON;
 using AOT;
 
 namespace MitaTra {
@@ -55,7 +54,7 @@ namespace MitaTra {
 		{
 			if (m_stateMachine.State != State.None)
 			{
-				HandleStartRecordingFinished("Invalid test state: " + m_stateMachine);
+				HandleStartRecordingFinished("Invalid test state: " + m_stateMachine.State);
 				return;
 			}
 			
@@ -66,7 +65,7 @@ namespace MitaTra {
 		{
 			if (m_stateMachine.State != State.Recording)
 			{
-				HandleStopRecordingFinished("Invalid test state: " + m_stateMachine);
+				HandleStopRecordingFinished("Invalid test state: " + m_stateMachine.State);
 				return;
 			}
 			
@@ -80,7 +79,7 @@ namespace MitaTra {
 		{
 			if (m_stateMachine.State != State.None)
 			{
-				HandlePreviewRecordingFinished("Invalid test state: " + m_stateMachine);
+				HandlePreviewRecordingFinished("Invalid test state: " + m_stateMachine.State);
 				return;
 			}
 			

@@ -26,7 +26,11 @@ public abstract class AbstractGoTween
 	private int m_iterationsStarted;
 
 	public GoTweenState state { get; protected set; }
-	public GoUpdateType updateType { get; protected set; }
+	/// <summary>
+	/// Real time unless said otherwise: the GUI times its transitions in unscaled time and tweens
+	/// them while the game is paused.
+	/// </summary>
+	public GoUpdateType updateType { get; protected set; } = GoUpdateType.Unscaled;
 	public float totalElapsedTime { get; private set; }
 	public int completedIterations { get; private set; }
 

@@ -74,7 +74,7 @@ public class GoTweenConfig
 
 public class GoTweenCollectionConfig
 {
-	internal GoUpdateType m_updateType;
+	internal GoUpdateType m_updateType = GoUpdateType.Unscaled;
 
 	public GoTweenCollectionConfig setUpdateType(GoUpdateType updateType)
 	{

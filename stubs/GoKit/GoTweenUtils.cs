@@ -38,7 +38,7 @@ public enum GoLoopType
 }
 
 /// <summary>
-/// Which clock drives a tween: the scaled frame time or the real (unscaled) one.
+/// Which clock drives a tween: the game's scaled frame time or real (unscaled) time.
 /// </summary>
 public enum GoUpdateType
 {

@@ -34,7 +34,7 @@ public class UICamera : MonoBehaviour
 		{
 			foreach (UICamera uiCamera in s_cameras)
 			{
-				Camera camera = uiCamera != null ? uiCamera.GetComponent<Camera>() : null;
+				Camera camera = uiCamera != null ? uiCamera.cachedCamera : null;
 				if (camera != null)
 				{
 					return camera;
@@ -42,6 +42,14 @@ public class UICamera : MonoBehaviour
 			}
 			return Camera.main;
 		}
+	}
+
+	/// <summary>
+	/// The camera this UICamera sits on.
+	/// </summary>
+	public Camera cachedCamera
+	{
+		get { return GetComponent<Camera>(); }
 	}
 
 	public static GameObject selectedObject

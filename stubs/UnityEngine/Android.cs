@@ -17,11 +17,8 @@ namespace UnityEngine
 
 		public void Dispose() { }
 
-		public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { return Convert<T>(Invoke(methodName, args)); }
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Convert<T>(Invoke(methodName, args)); }
-		public T Get<T>(string fieldName) { return Convert<T>(Read(fieldName)); }
 		public T GetStatic<T>(string fieldName) { return Convert<T>(Read(fieldName)); }
 
 		object Invoke(string methodName, object[] args)

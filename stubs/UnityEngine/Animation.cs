@@ -19,13 +19,14 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		internal AnimationClip m_Clip;
+		internal Animation m_Owner;
 		internal bool m_Playing;
 		float m_Time, m_SetAt;
 
-		public string name { get { return m_Clip.name; } }
 		public AnimationClip clip { get { return m_Clip; } }
 		public float speed = 1f;
 		public WrapMode wrapMode;
+		public bool enabled { get { return m_Playing; } set { time = time; m_Playing = value; } }
 		public float length { get { return m_Clip.length; } }
 		public float time
 		{
@@ -33,14 +34,16 @@ namespace UnityEngine
 			set { m_Time = value; m_SetAt = Time.time; }
 		}
 		public float normalizedTime { get { return length > 0f ? time / length : 1f; } set { time = value * length; } }
-		internal bool Running { get { return m_Playing && ((wrapMode != WrapMode.Default ? wrapMode : m_Clip.wrapMode) == WrapMode.Loop || time < length); } }
+		internal bool Running { get { return m_Playing && (Wrap == WrapMode.Loop || Wrap == WrapMode.PingPong || Wrap == WrapMode.ClampForever || time < length); } }
+		WrapMode Wrap { get { return wrapMode != WrapMode.Default ? wrapMode : m_Clip.wrapMode != WrapMode.Default ? m_Clip.wrapMode : m_Owner.wrapMode; } }
 	}
 
-	public class Animation : Behaviour, IEnumerable<AnimationState>
+	/// <summary>The clips it can play are its default clip and those the scene added with AddClip.</summary>
+	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
-		readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+		public WrapMode wrapMode;
+		Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
 
 		public AnimationState this[string name] { get { return State(name); } }
 
@@ -48,14 +51,14 @@ namespace UnityEngine
 		{
 			AnimationState state;
 			if (!m_States.TryGetValue(name, out state) && clip != null && clip.name == name)
-				m_States[name] = state = new AnimationState { m_Clip = clip };
+				m_States[name] = state = new AnimationState { m_Clip = clip, m_Owner = this };
 			return state;
 		}
 
-		public void AddClip(AnimationClip clip, string newName) { m_States[newName] = new AnimationState { m_Clip = clip }; }
+		public AnimationClip GetClip(string name) { AnimationState s = State(name); return s != null ? s.clip : null; }
+		public void AddClip(AnimationClip clip, string newName) { m_States[newName] = new AnimationState { m_Clip = clip, m_Owner = this }; }
 
 		public bool isPlaying { get { foreach (AnimationState s in m_States.Values) if (s.Running) return true; return false; } }
-		public bool IsPlaying(string name) { AnimationState s = State(name); return s != null && s.Running; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation)
@@ -69,10 +72,8 @@ namespace UnityEngine
 			return true;
 		}
 		public void Stop() { foreach (AnimationState s in m_States.Values) { s.time = s.time; s.m_Playing = false; } }
+		/// <summary>Nothing is posed (no skeleton is drawn).</summary>
 		public void Sample() { }
-
-		public IEnumerator<AnimationState> GetEnumerator() { return m_States.Values.GetEnumerator(); }
-		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 
 	public struct AnimatorStateInfo
@@ -84,7 +85,7 @@ namespace UnityEngine
 	/// <summary>Holds the parameters the scripts set; no state machine runs.</summary>
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
+		Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 		public bool logWarnings = true;
 		public float speed = 1f;
 
@@ -97,7 +98,6 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { m_Parameters[name] = value; }
 		public int GetInteger(string name) { return Get<int>(name); }
 		public void SetTrigger(string name) { m_Parameters[name] = true; }
-		public void ResetTrigger(string name) { m_Parameters.Remove(name); }
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject

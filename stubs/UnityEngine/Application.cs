@@ -49,7 +49,7 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		static string s_DeviceId;
+		internal static string s_DeviceId;
 
 		/// <summary>A random id made once and kept in the data folder.</summary>
 		public static string deviceUniqueIdentifier

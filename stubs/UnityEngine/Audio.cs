@@ -12,6 +12,7 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length;
+		public int samples;
 	}
 
 	public class AudioSource : Behaviour
@@ -32,22 +33,31 @@ namespace UnityEngine
 		public bool bypassListenerEffects;
 		public bool bypassEffects;
 		public Audio.AudioMixerGroup outputAudioMixerGroup;
+		public int timeSamples;
 		bool m_Playing;
-		float m_StartTime;
+		float m_StartTime, m_StartOffset;
 
-		/// <summary>Seconds into the clip (unscaled time since Play).</summary>
-		public float time { get { return m_Playing ? (Time.unscaledTime - m_StartTime) * Math.Abs(pitch) : 0f; } }
+		/// <summary>Seconds into the clip (it runs on in unscaled time while playing).</summary>
+		public float time
+		{
+			get { return m_StartOffset + (m_Playing ? (Time.unscaledTime - m_StartTime) * Math.Abs(pitch) : 0f); }
+			set { m_StartOffset = value; m_StartTime = Time.unscaledTime; }
+		}
 		public bool isPlaying { get { return m_Playing && clip != null && (loop || time < clip.length); } }
 
 		protected internal override void HostEnabled() { if (playOnAwake) Play(); }
-		protected internal override void HostDisabled() { m_Playing = false; }
+		protected internal override void HostDisabled() { Stop(); }
 
 		public void Play()
 		{
 			m_Playing = true;
 			m_StartTime = Time.unscaledTime;
 		}
-		public void Stop() { m_Playing = false; }
+		public void Stop()
+		{
+			m_Playing = false;
+			m_StartOffset = 0f;
+		}
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}

@@ -24,6 +24,8 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor;
 		public RenderTexture targetTexture;
+		public Shader replacementShader;
+		public string replacementTag;
 		bool m_HasAspect, m_HasProjection;
 		float m_Aspect;
 		Matrix4x4 m_Projection;
@@ -52,6 +54,11 @@ namespace UnityEngine
 				float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
 				return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
 			}
+			set
+			{
+				float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
+				rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+			}
 		}
 		public float aspect
 		{
@@ -71,11 +78,11 @@ namespace UnityEngine
 			}
 			set { m_Projection = value; m_HasProjection = true; }
 		}
-		public void ResetProjectionMatrix() { m_HasProjection = false; }
+		public void SetReplacementShader(Shader shader, string replacementTag) { replacementShader = shader; this.replacementTag = replacementTag; }
 
 		/// <summary>World to camera space (camera space looks down -z, as in Unity).</summary>
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
+		Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
+		Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
@@ -94,16 +101,10 @@ namespace UnityEngine
 			return cameraToWorldMatrix.MultiplyPoint3x4(near + (far - near) * t);
 		}
 
-		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
+		Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
+		Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-		public Ray ViewportPointToRay(Vector3 v)
-		{
-			Vector3 from = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-			return new Ray(from, ViewportToWorldPoint(new Vector3(v.x, v.y, farClipPlane)) - from);
-		}
-		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
 		/// <summary>Nothing is drawn: there is no renderer.</summary>
 		public void Render() { }

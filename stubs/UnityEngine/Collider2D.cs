@@ -133,7 +133,7 @@ namespace UnityEngine
 			Shape shape = null;
 			if (local.Count == 1 && radius > 0f)
 				shape = new CircleShape(radius, 1f) { Position = local[0] };
-			else if (IsClosed && local.Count >= 3)
+			else if (IsClosed && local.Count >= 3 && new Vertices(local).GetArea() > 1e-6f)
 				shape = new PolygonShape(new Vertices(local), 1f);
 			else if (!IsClosed && local.Count >= 2)
 				shape = new ChainShape(new Vertices(local), false);

@@ -169,11 +169,6 @@ namespace UnityEngine
 			s_Timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Timers.Exists(t => t.owner == (object)owner && (method == null || t.method == method));
-		}
-
 		/// <summary>Calls the Invoke timers that are due (scaled time); repeating ones are set again.</summary>
 		internal static void RunInvokes()
 		{

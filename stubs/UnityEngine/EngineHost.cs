@@ -26,13 +26,16 @@ namespace UnityEngine
 		static readonly Dictionary<Type, FieldInfo[]> s_SerializedFields = new Dictionary<Type, FieldInfo[]>();
 		const BindingFlags k_Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		/// <summary>Sets the data folder (Application.persistentDataPath), loads PlayerPrefs from it and resets Time.</summary>
+		/// <summary>Sets the data folder (Application.persistentDataPath, the device id's file), loads PlayerPrefs from it and resets Time and Input.</summary>
 		public static void Init(string dataPath)
 		{
 			Directory.CreateDirectory(dataPath);
 			Application.persistentDataPath = dataPath;
+			Application.OpenedURLs.Clear();
+			SystemInfo.s_DeviceId = null;
 			PlayerPrefs.HostLoad(Path.Combine(dataPath, "PlayerPrefs.txt"));
 			Time.HostReset();
+			Input.HostReset();
 			QuitRequested = false;
 		}
 
@@ -95,6 +98,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
+			FillDefaults(c, c.GetType(), 0);
 			c.HostAdded();
 			if (c is MonoBehaviour)
 				s_Behaviours.Add((MonoBehaviour)c);
@@ -319,7 +323,13 @@ namespace UnityEngine
 			{
 				Object copy = (Object)Create(original.GetType());
 				CopyFields(original, copy, original.GetType(), map, 0);
+				FillDefaults(copy, copy.GetType(), 0);
 				copy.m_Name = original.m_Name + "(Clone)";
+				if (copy is ScriptableObject)
+				{
+					Call(copy, "Awake", null, false);
+					Call(copy, "OnEnable", null, false);
+				}
 				return copy;
 			}
 			GameObject root = CloneTree(source, map);
@@ -328,6 +338,7 @@ namespace UnityEngine
 				if (pair.Key is Component && !(pair.Key is Transform))
 				{
 					CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map, 0);
+					FillDefaults(pair.Value, pair.Value.GetType(), 0);
 					if (pair.Key is Behaviour)
 						((Behaviour)pair.Value).m_Enabled = ((Behaviour)pair.Key).m_Enabled;
 				}
@@ -365,7 +376,6 @@ namespace UnityEngine
 			go.m_ActiveSelf = source.m_ActiveSelf;
 			go.layer = source.layer;
 			go.tag = source.tag;
-			go.isStatic = source.isStatic;
 			go.hideFlags = source.hideFlags;
 			map[source] = go;
 			Transform st = source.transform, t = go.transform;
@@ -440,6 +450,30 @@ namespace UnityEngine
 			if (t.Namespace != null && t.Namespace.StartsWith("System"))
 				return false;
 			return t.IsValueType || (t.Attributes & TypeAttributes.Serializable) != 0 || IsEngineType(t);
+		}
+
+		/// <summary>
+		/// As Unity's serializer leaves a script: null serialized strings become empty, null arrays and lists empty
+		/// ones, null [Serializable] class fields new instances (filled the same way, to Unity's depth limit).
+		/// </summary>
+		static void FillDefaults(object obj, Type type, int depth)
+		{
+			if (depth > 7 || IsEngineType(type))
+				return;
+			foreach (FieldInfo f in SerializedFields(type))
+			{
+				Type t = f.FieldType;
+				if (t.IsValueType || typeof(Object).IsAssignableFrom(t))
+					continue;
+				object value = f.GetValue(obj);
+				if (value == null)
+				{
+					value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Create(t);
+					f.SetValue(obj, value);
+				}
+				if (!(value is string) && !(value is IList))
+					FillDefaults(value, t, depth + 1);
+			}
 		}
 
 		static void CopyFields(object source, object target, Type type, Dictionary<Object, Object> map, int depth)

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
 	public sealed class GameObject : Object
 	{
@@ -31,12 +30,8 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy { get { return m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy); } }
-		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -73,16 +68,8 @@ namespace UnityEngine
 					return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (c.GetType().Name == type && !c.m_Destroyed)
-					return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { List<T> l = new List<T>(); GetComponents(l); return l.ToArray(); }
 		public void GetComponents<T>(List<T> results) { results.Clear(); Collect(typeof(T), results, false, false); }
-		public Component[] GetComponents(Type type) { List<Component> l = new List<Component>(); Collect(type, l, false, false); return l.ToArray(); }
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
@@ -97,8 +84,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
 		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Collect(typeof(T), results, true, includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { List<Component> l = new List<Component>(); Collect(type, l, true, includeInactive); return l.ToArray(); }
 
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 		public Component GetComponentInParent(Type type)
@@ -112,16 +97,6 @@ namespace UnityEngine
 				}
 			return null;
 		}
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> l = new List<T>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.gameObject.activeInHierarchy)
-					t.gameObject.Collect(typeof(T), l, false, true);
-			return l.ToArray();
-		}
-
 		/// <summary>Adds the components of the type on this object (and its children, depth first) to the list.</summary>
 		internal void Collect<T>(Type type, List<T> into, bool children, bool includeInactive)
 		{
@@ -143,28 +118,6 @@ namespace UnityEngine
 			if (!EngineHost.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (Transform t in m_Transform.SelfAndDescendants())
-				received |= EngineHost.Send(t.gameObject, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				received |= EngineHost.Send(t.gameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-		}
 
 		/// <summary>An active object by name, or by a "/"-separated path (a leading "/" anchors it at a root).</summary>
 		public static GameObject Find(string name)
@@ -179,24 +132,6 @@ namespace UnityEngine
 					return t.gameObject;
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { GameObject[] all = FindGameObjectsWithTag(tag); return all.Length > 0 ? all[0] : null; }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> l = new List<GameObject>();
-			foreach (GameObject go in EngineHost.AllGameObjects())
-				if (go.activeInHierarchy && go.tag == tag)
-					l.Add(go);
-			return l.ToArray();
-		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
-			go.AddComponent<MeshRenderer>();
-			return go;
 		}
 	}
 }

@@ -22,11 +22,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -46,6 +42,13 @@ namespace UnityEngine
 		/// <summary>Holds the key down for the next frame only.</summary>
 		public static void HostKey(KeyCode key) { s_FedKeys.Add(key); }
 
+		internal static void HostReset()
+		{
+			s_FedDown = s_Down = s_WasDown = false;
+			s_FedKeys.Clear();
+			s_Keys.Clear();
+		}
+
 		internal static void HostLatch()
 		{
 			s_WasDown = s_Down;
@@ -58,22 +61,21 @@ namespace UnityEngine
 		}
 
 		public static Vector3 mousePosition { get { return new Vector3(s_Position.x, s_Position.y, 0f); } }
-		public static bool GetMouseButton(int button) { return button == 0 && s_Down; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down && !s_WasDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !s_Down && s_WasDown; }
 
 		public static int touchCount { get { return s_Down || s_WasDown ? 1 : 0; } }
-		public static Touch[] touches { get { return touchCount == 1 ? new Touch[] { GetTouch(0) } : new Touch[0]; } }
 		public static Touch GetTouch(int index)
 		{
 			if (index != 0 || touchCount == 0)
 				throw new ArgumentException("Index out of bounds.");
 			TouchPhase phase = !s_Down ? TouchPhase.Ended : !s_WasDown ? TouchPhase.Began : s_Position != s_LastPosition ? TouchPhase.Moved : TouchPhase.Stationary;
-			return new Touch { fingerId = 0, position = s_Position, deltaPosition = s_WasDown ? s_Position - s_LastPosition : Vector2.zero, deltaTime = Time.unscaledDeltaTime, tapCount = 1, phase = phase };
+			return new Touch { position = s_Position, phase = phase };
 		}
 
-		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key) || (key == KeyCode.Mouse0 && s_Down); }
-		public static bool GetKeyDown(KeyCode key) { return s_Keys.Contains(key) || (key == KeyCode.Mouse0 && GetMouseButtonDown(0)); }
+		/// <summary>A key fed by HostKey is down, and pressed, for that one frame.</summary>
+		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return s_Keys.Contains(key); }
 		/// <summary>A key by its Unity name ("escape", "joystick button 0", ...).</summary>
 		public static bool GetKey(string name)
 		{

@@ -11,8 +11,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool m_Started;
 
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -20,9 +18,6 @@ namespace UnityEngine
 			object result = EngineHost.Call(this, methodName, value, true);
 			return result is IEnumerator ? Coroutines.Start(this, (IEnumerator)result, methodName) : null;
 		}
-		[Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_MethodName == methodName); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
@@ -30,10 +25,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.Invoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Coroutines.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Coroutines.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Coroutines.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Coroutines.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object

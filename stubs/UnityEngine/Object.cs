@@ -45,15 +45,10 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (obj) EngineHost.DestroyLater(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (obj) EngineHost.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		/// <summary>There is no scene loading in the stand-in: every object already lives until it is destroyed.</summary>
 		public static void DontDestroyOnLoad(Object target) { }
 
-		public static Object FindObjectOfType(Type type) { Object[] found = FindObjectsOfType(type); return found.Length > 0 ? found[0] : null; }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 
 		/// <summary>Active game objects and their components of the type (inactive ones are left out, as in Unity).</summary>

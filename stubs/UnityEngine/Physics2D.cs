@@ -170,6 +170,7 @@ namespace UnityEngine
 		/// <summary>The colliders along the ray (nearest hit of each), nearest first; returns how many were stored.</summary>
 		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, float minDepth = -Mathf.Infinity, float maxDepth = Mathf.Infinity)
 		{
+			SyncTransforms();
 			Dictionary<Collider2D, RaycastHit2D> nearest = new Dictionary<Collider2D, RaycastHit2D>();
 			Vector2 dir = direction.normalized;
 			float length = float.IsInfinity(distance) ? k_MaxQueryDistance : distance;
@@ -204,6 +205,7 @@ namespace UnityEngine
 		/// </summary>
 		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, float minDepth = -Mathf.Infinity, float maxDepth = Mathf.Infinity)
 		{
+			SyncTransforms();
 			Dictionary<Collider2D, RaycastHit2D> nearest = new Dictionary<Collider2D, RaycastHit2D>();
 			Vector2 dir = direction.normalized;
 			float length = float.IsInfinity(distance) ? k_MaxQueryDistance : Math.Max(distance, 0f);
@@ -258,6 +260,7 @@ namespace UnityEngine
 		/// <summary>A collider that overlaps the circle, or null.</summary>
 		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = -Mathf.Infinity, float maxDepth = Mathf.Infinity)
 		{
+			SyncTransforms();
 			CircleShape circle = new CircleShape(radius, 1f);
 			ATransform circleXf = new ATransform(ToAether(point), 0f);
 			AABB box = new AABB(ToAether(point - Vector2.one * radius), ToAether(point + Vector2.one * radius));
@@ -294,13 +297,12 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>The engine's physics step of dt seconds (see the file comment).</summary>
-		public static void HostStep(float dt)
+		/// <summary>
+		/// Reads into the world what scripts changed on transforms since the last look (poses, scales, layers), as
+		/// Unity syncs transforms before each step and each query.
+		/// </summary>
+		static void SyncTransforms()
 		{
-			if (dt <= 0f)
-				return;
-			World world = World;
-
 			foreach (Collider2D collider in s_StaticColliders.ToArray())
 			{
 				Transform t = collider.transform;
@@ -321,16 +323,12 @@ namespace UnityEngine
 					collider.Refilter();
 				}
 			}
-
-			List<Rigidbody2D> bodies = new List<Rigidbody2D>(s_Bodies);
-			AVector2[] savedVelocities = new AVector2[bodies.Count];
-			for (int i = 0; i < bodies.Count; i++)
+			foreach (Rigidbody2D rb in s_Bodies)
 			{
-				Rigidbody2D rb = bodies[i];
-				Body body = rb.m_Body;
 				Transform t = rb.transform;
 				if (t.position != rb.m_SyncedPosition || t.rotation != rb.m_SyncedRotation)
 				{
+					Body body = rb.m_Body;
 					float angle = body.Rotation + Mathf.DeltaAngle(rb.m_SyncedRotation.eulerAngles.z, t.rotation.eulerAngles.z) * Mathf.Deg2Rad;
 					body.SetTransform(new AVector2(t.position.x, t.position.y), angle);
 					body.Awake = true;
@@ -338,17 +336,34 @@ namespace UnityEngine
 					rb.m_SyncedRotation = t.rotation;
 					rb.m_SyncedAngle = angle;
 				}
-				if (rb.m_HasMoveRotation)
-				{
-					body.SetTransform(body.Position, rb.m_MoveRotation * Mathf.Deg2Rad);
-					rb.m_HasMoveRotation = false;
-				}
+			}
+		}
+
+		/// <summary>The engine's physics step of dt seconds (see the file comment).</summary>
+		public static void HostStep(float dt)
+		{
+			if (dt <= 0f)
+				return;
+			World world = World;
+			SyncTransforms();
+
+			List<Rigidbody2D> bodies = new List<Rigidbody2D>(s_Bodies);
+			AVector2[] savedVelocities = new AVector2[bodies.Count];
+			float[] savedAngularVelocities = new float[bodies.Count];
+			for (int i = 0; i < bodies.Count; i++)
+			{
+				Rigidbody2D rb = bodies[i];
+				Body body = rb.m_Body;
+				// MovePosition and MoveRotation give the body the velocity that reaches the target in this step and
+				// hand its own velocity back afterwards.
 				savedVelocities[i] = body.LinearVelocity;
+				savedAngularVelocities[i] = body.AngularVelocity;
 				if (rb.m_HasMovePosition)
-				{
 					body.LinearVelocity = (ToAether(rb.m_MovePosition) - body.Position) / dt;
+				if (rb.m_HasMoveRotation)
+					body.AngularVelocity = (rb.m_MoveRotation * Mathf.Deg2Rad - body.Rotation) / dt;
+				if (rb.m_HasMovePosition || rb.m_HasMoveRotation)
 					body.Awake = true;
-				}
 				if (body.BodyType == BodyType.Dynamic && rb.gravityScale != 1f && rb.gravityScale != 0f && body.Awake)
 					body.ApplyForce(ToAether(s_Gravity * (rb.gravityScale * body.Mass)));
 			}
@@ -362,10 +377,10 @@ namespace UnityEngine
 				if (body == null)
 					continue;
 				if (rb.m_HasMovePosition)
-				{
 					body.LinearVelocity = savedVelocities[i];
-					rb.m_HasMovePosition = false;
-				}
+				if (rb.m_HasMoveRotation)
+					body.AngularVelocity = savedAngularVelocities[i];
+				rb.m_HasMovePosition = rb.m_HasMoveRotation = false;
 				Transform t = rb.transform;
 				if (body.BodyType != BodyType.Static && (body.Position.X != t.position.x || body.Position.Y != t.position.y || body.Rotation != rb.m_SyncedAngle))
 				{

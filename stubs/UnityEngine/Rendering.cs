@@ -13,18 +13,30 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material[] sharedMaterials = new Material[0];
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
+		public Material[] materials = new Material[0];
 
 		public Material sharedMaterial
 		{
-			get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-			set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; }
+			get { return materials.Length > 0 ? materials[0] : null; }
+			set { if (materials.Length == 0) materials = new Material[1]; materials[0] = value; }
 		}
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+
+		/// <summary>The world-space box around the mesh drawn (an empty box at the object when there is none).</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				MeshFilter filter = GetComponent<MeshFilter>();
+				Mesh mesh = filter != null ? filter.mesh : null;
+				if (mesh == null)
+					return new Bounds(transform.position, Vector3.zero);
+				Bounds local = mesh.bounds, world = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
+				for (int i = 0; i < 8; i++)
+					world.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? local.max.x : local.min.x, (i & 2) != 0 ? local.max.y : local.min.y, (i & 4) != 0 ? local.max.z : local.min.z)));
+				return world;
+			}
+		}
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -33,7 +45,6 @@ namespace UnityEngine
 	{
 		public Transform[] bones = new Transform[0];
 		public Transform rootBone;
-		public Mesh sharedMesh;
 	}
 
 	public class SpriteRenderer : Renderer
@@ -42,7 +53,17 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class LineRenderer : Renderer { }
+	public class LineRenderer : Renderer
+	{
+		public Vector3[] positions = new Vector3[0];
+		public float startWidth = 1f, endWidth = 1f;
+		public Color startColor = Color.white, endColor = Color.white;
+
+		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
+		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+	}
 
 	public class Material : Object
 	{
@@ -61,29 +82,18 @@ namespace UnityEngine
 
 		T Get<T>(string name) { object v; return m_Properties.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return m_Properties.ContainsKey("_MainTex_ST") ? Get<Vector2>("_MainTex_ST") : Vector2.one; } set { m_Properties["_MainTex_ST"] = value; } }
+		public Color color { get { return Get<Color>("_Color"); } set { m_Properties["_Color"] = value; } }
+		public Texture mainTexture { get { return Get<Texture>("_MainTex"); } set { m_Properties["_MainTex"] = value; } }
+		public Vector2 mainTextureOffset { get { return Get<Vector2>("_MainTex_Offset"); } set { m_Properties["_MainTex_Offset"] = value; } }
+		public Vector2 mainTextureScale { get { return m_Properties.ContainsKey("_MainTex_Scale") ? Get<Vector2>("_MainTex_Scale") : Vector2.one; } set { m_Properties["_MainTex_Scale"] = value; } }
 
-		public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
 		public void SetFloat(string name, float value) { m_Properties[name] = value; }
-		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetColor(string name, Color value) { m_Properties[name] = value; }
-		public Color GetColor(string name) { return Get<Color>(name); }
-		public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
-		public Vector4 GetVector(string name) { return Get<Vector4>(name); }
-		public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
-		public Texture GetTexture(string name) { return Get<Texture>(name); }
-		public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_Offset"] = value; }
-		public Vector2 GetTextureOffset(string name) { return Get<Vector2>(name + "_Offset"); }
 	}
 
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
 
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void SetGlobalTexture(string name, Texture value) { s_Globals[name] = value; }
 		public static void SetGlobalFloat(string name, float value) { s_Globals[name] = value; }
 		public static void SetGlobalVector(string name, Vector4 value) { s_Globals[name] = value; }
@@ -99,6 +109,10 @@ namespace UnityEngine
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+
+		/// <summary>Nothing is rendered, so there are no pixels to read.</summary>
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void Apply() { }
 	}
 
 	public class RenderTexture : Texture
@@ -111,24 +125,29 @@ namespace UnityEngine
 
 	public class Sprite : Object { }
 
+	/// <summary>Holds its arrays; setting the vertices recalculates the bounds, as in Unity.</summary>
 	public class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0];
+		Vector3[] m_Vertices = new Vector3[0];
 		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
 
+		public Vector3[] vertices { get { return m_Vertices; } set { m_Vertices = value ?? new Vector3[0]; RecalculateBounds(); } }
+
+		public void MarkDynamic() { }
+
 		public void RecalculateBounds()
 		{
-			if (vertices.Length == 0)
+			if (m_Vertices.Length == 0)
 			{
 				bounds = new Bounds();
 				return;
 			}
-			Vector3 min = vertices[0], max = vertices[0];
-			foreach (Vector3 v in vertices)
+			Vector3 min = m_Vertices[0], max = m_Vertices[0];
+			foreach (Vector3 v in m_Vertices)
 			{
 				min = Vector3.Min(min, v);
 				max = Vector3.Max(max, v);
@@ -139,8 +158,7 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+		public Mesh mesh;
 	}
 
 	public class TextMesh : Component
@@ -171,7 +189,7 @@ namespace UnityEngine
 	public static class Graphics
 	{
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+		public static void Blit(Texture source, Material mat) { }
 	}
 
 	/// <summary>Editor scene-view drawing: holds the colour and matrix; nothing is drawn.</summary>

@@ -19,11 +19,11 @@ namespace UnityEngine
 		bool m_IsKinematic;
 		bool m_FreezeRotation;
 		bool m_Simulated = true;
-		Vector2 m_Velocity;
-		float m_AngularVelocity;
+		[NonSerialized] Vector2 m_Velocity;
+		[NonSerialized] float m_AngularVelocity;
 
 		[NonSerialized] internal Body m_Body;
-		[NonSerialized] internal List<Collider2D> m_Colliders = new List<Collider2D>();
+		[NonSerialized] internal List<Collider2D> m_Colliders;
 		/// <summary>The transform pose last read into or written from the body, to see moves made by script.</summary>
 		[NonSerialized] internal Vector3 m_SyncedPosition;
 		[NonSerialized] internal Quaternion m_SyncedRotation;
@@ -171,6 +171,8 @@ namespace UnityEngine
 		{
 			if (m_Body != null)
 				return;
+			if (m_Colliders == null)
+				m_Colliders = new List<Collider2D>();
 			Transform t = transform;
 			m_SyncedPosition = t.position;
 			m_SyncedRotation = t.rotation;

@@ -1,0 +1,111 @@
+/*
+ * The boot scene's GUI: the UI root (UIRoot, the GUI camera with UICamera, GUIScreenManager) with one object per
+ * screen and piece, inactive until opened or shown, and the screen transition manager. Each element list gets a
+ * template of the element kind its owner adds to it; what only shows something is filled by the generic step.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class BootScene
+{
+	/// <summary>The element kind each owner's list holds, as the owners' AddElement calls name it.</summary>
+	static readonly Dictionary<string, Type> s_listElements = new Dictionary<string, Type>
+	{
+		{ "GUIElement_GameNetPlayerPoints.pointList", typeof(GUIElement_CommonToggleSprite) },
+		{ "GUIElement_HubFriendsPlayer.accountList", typeof(GUIElement_HubFriendsPlayerAccount) },
+		{ "GUIElement_ShopItemSetCategory.itemList", typeof(GUIElement_ShopItem) },
+		{ "GUIPiece_GameBooster.boosterList", typeof(GUIElement_GameBooster) },
+		{ "GUIPiece_GameNetChallenge.countToggleList", typeof(GUIElement_CommonToggleSprite) },
+		{ "GUIPiece_GameNetPoints.playerPointsList", typeof(GUIElement_GameNetPlayerPoints) },
+		{ "GUIPiece_GiftList.giftList", typeof(GUIElement_ShopItem) },
+		{ "GUIPiece_HubMission.thumbnailList", typeof(GUIElement_HubMissionThumbnail) },
+		{ "GUIScreen_GameLoad.boosterList", typeof(GUIElement_GameBooster) },
+		{ "GUIScreen_GameNetPodium.playerPlacementList", typeof(GUIElement_GameNetPodiumPlacement) },
+		{ "GUIScreen_HubEventMissions.objectiveList", typeof(GUIElement_HubMissionObjective) },
+		{ "GUIScreen_HubNews.newsItemList", typeof(GUIElement_HubNewsItem) },
+		{ "GUIScreen_HubPhotos.thumbnailList", typeof(GUIElement_HubPhotoThumbnail) },
+		{ "GUIScreen_HubProfile.challengesList", typeof(GUIElement_HubChallenge) },
+		{ "GUIScreen_HubProfile.friendList", typeof(GUIElement_HubFriendsPlayer) },
+		{ "GUIScreen_HubProfile.itemList", typeof(GUIElement_HubItemProgress) },
+		{ "GUIScreen_HubProfile.starsList", typeof(GUIElement_CommonStar) },
+		{ "GUIScreen_HubSettings.accountList", typeof(GUIElement_HubSettingsAccount) },
+		{ "GUIScreen_HubSettings.elemList", typeof(GUIElement_HubAccountPlayerName) },
+		{ "GUIScreen_HubShop.categoryList", typeof(GUIElement_ShopItemSetCategory) },
+		{ "GUIScreen_HubSupport.categoryList", typeof(GUIElement_HubSupportCategory) },
+		{ "GUIScreen_HubVersus.missionList", typeof(GUIElement_HubNetLobbyMission) },
+		{ "GUIScreen_HubVersus.netAddressList", typeof(GUIElement_NetAddress) },
+		{ "GUIScreen_HubVersus.playerList", typeof(GUIElement_HubNetLobbyPlayer) },
+		{ "GUIScreen_HubVersus.serverList", typeof(GUIElement_HubNetLobbyServer) },
+		{ "GUIScreen_Title.accountList", typeof(GUIElement_HubSettingsAccount) },
+		{ "GUIScreen_Title.challengeList", typeof(GUIElement_HubChallenge) },
+		{ "GUIScreen_Title.friendList", typeof(GUIElement_HubFriendsPlayer) },
+		{ "GUIScreen_Title.itemList", typeof(GUIElement_HubItemProgress) },
+		{ "GUIScreen_Tutorials.pageDotList", typeof(GUIElement_HubTutorialsPageDot) },
+	};
+
+	static partial void AddGui(Context ctx)
+	{
+		GameObject root = ctx.SceneObject("GUI", typeof(UIRoot), typeof(UIPanel));
+		GameObject cameraObject = new GameObject("GUICamera");
+		cameraObject.transform.parent = root.transform;
+		Camera camera = cameraObject.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 1f;
+		UICamera uiCamera = cameraObject.AddComponent<UICamera>();
+
+		GameObject screens = new GameObject("Screens");
+		screens.transform.parent = root.transform;
+		screens.AddComponent<GUIScreenManager>().uiCamera = uiCamera;
+		Type[] kinds = typeof(GUIScreen).Assembly.GetTypes()
+			.Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(GUIScreen)) || t.IsSubclassOf(typeof(GUIPiece))))
+			.OrderBy(t => t.Name).ToArray();
+		foreach (Type kind in kinds)
+		{
+			GameObject go = new GameObject(kind.Name);
+			go.transform.parent = screens.transform;
+			go.SetActive(false);
+			go.AddComponent(kind);
+		}
+
+		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenTransitionManager", typeof(ScreenTransitionManager)));
+		AddListTemplates(ctx, root);
+	}
+
+	/// <summary>Gives each element list below root (the screens, and the element kinds' own lists) its element template.</summary>
+	static void AddListTemplates(Context ctx, GameObject root)
+	{
+		Dictionary<Type, GameObject> templates = new Dictionary<Type, GameObject>();
+		List<Component> owners = root.GetComponentsInChildren<MonoBehaviour>(true).Cast<Component>().ToList();
+		for (int i = 0; i < owners.Count; ++i)
+		{
+			Component owner = owners[i];
+			foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				Type element;
+				if (field.FieldType != typeof(GUIElementList) || !s_listElements.TryGetValue(field.DeclaringType.Name + "." + field.Name, out element))
+				{
+					continue;
+				}
+				GUIElementList list = (GUIElementList)field.GetValue(owner);
+				if (list == null)
+				{
+					GameObject go = new GameObject(field.Name);
+					go.transform.parent = owner.transform;
+					list = go.AddComponent<GUIElementList>();
+					field.SetValue(owner, list);
+				}
+				GameObject template;
+				if (!templates.TryGetValue(element, out template))
+				{
+					template = ctx.Prefab(element.Name, element);
+					templates[element] = template;
+					owners.Add(template.GetComponent(element));
+				}
+				list.elementTemplate = template;
+			}
+		}
+	}
+}

@@ -1,0 +1,36 @@
+/*
+ * The boot scene's net part: the manager prefabs NetManager (with the popup texts shown when a LAN
+ * game is lost), NetClient, NetServer and NetDiscovery, as the game's prefabs would hold them.
+ * GameManager instantiates them; the transports are created by these managers when needed.
+ */
+using UnityEngine;
+
+static partial class BootScene
+{
+	static partial void AddNet(Context ctx)
+	{
+		NetManager netManager = ctx.Prefab("NetManager", typeof(NetManager)).GetComponent<NetManager>();
+		netManager.popupStringsOnDisconnect = new NetManager.DisconnectedPopupData[]
+		{
+			NetPopup(NetDisconnectReason.ConnectionLost, "Connection lost", "The connection to the game was lost."),
+			NetPopup(NetDisconnectReason.ServerShutdown, "Game over", "The host has left the game."),
+			NetPopup(NetDisconnectReason.ServerFull, "Game full", "This game has no room for another player."),
+			NetPopup(NetDisconnectReason.ServerVersionMismatch, "Wrong version", "The host is playing another version of the game."),
+			NetPopup(NetDisconnectReason.ServerKicked, "Removed", "The host removed you from the game."),
+		};
+		ctx.ManagerPrefabs.Add(netManager.gameObject);
+
+		ctx.ManagerPrefabs.Add(ctx.Prefab("NetClient", typeof(NetClient)));
+		ctx.ManagerPrefabs.Add(ctx.Prefab("NetServer", typeof(NetServer)));
+		ctx.ManagerPrefabs.Add(ctx.Prefab("NetDiscovery", typeof(NetDiscovery)));
+	}
+
+	static NetManager.DisconnectedPopupData NetPopup(NetDisconnectReason reason, string title, string message)
+	{
+		NetManager.DisconnectedPopupData data = new NetManager.DisconnectedPopupData();
+		data.disconnectReason = reason;
+		data.title = title;
+		data.messages = new string[] { message };
+		return data;
+	}
+}

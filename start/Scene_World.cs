@@ -1,0 +1,423 @@
+/*
+ * The boot scene's world part, as the level scene and the game's prefabs would hold it: the world
+ * managers (physics queries, pool, terrain, stunts, collectables, spawning, sound, photos, powerups),
+ * the Location with its spawn and camera settings, the main camera, a terrain chunk set of spline
+ * slopes with edge colliders on the ground layer, the player state prefabs with their actors and
+ * bodies, the mounts, the threat, the collectable chains, the hazards and triggers spawned along the
+ * run, and one powerup of each kind. Art is a blank placeholder.
+ */
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+static partial class BootScene
+{
+	public const int GroundLayer = 8;
+	public const int CeilingLayer = 9;
+
+	static partial void AddWorld(Context ctx)
+	{
+		LayerMask ground = 1 << GroundLayer;
+
+		// The managers GameManager instantiates.
+		PhysicsManager physics = ctx.Prefab("PhysicsManager", typeof(PhysicsManager)).GetComponent<PhysicsManager>();
+		physics.groundLayerMask = ground;
+		physics.ceilingLayerMask = 1 << CeilingLayer;
+		ctx.ManagerPrefabs.Add(physics.gameObject);
+		ctx.ManagerPrefabs.Add(ctx.Prefab("Pool", typeof(Pool)));
+		ctx.ManagerPrefabs.Add(ctx.Prefab("Terrain", typeof(Terrain)));
+		ctx.ManagerPrefabs.Add(ctx.Prefab("SoundManager", typeof(SoundManager)));
+		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenshotManager", typeof(ScreenshotManager)));
+		ctx.ManagerPrefabs.Add(ctx.Prefab("TrickShotManager", typeof(TrickShotManager)));
+		ctx.ManagerPrefabs.Add(ctx.Prefab("PowerupManager", typeof(PowerupManager)));
+		CollectableManager collectables = ctx.Prefab("CollectableManager", typeof(CollectableManager)).GetComponent<CollectableManager>();
+		collectables.collisionLayerMask = ground;
+		ctx.ManagerPrefabs.Add(collectables.gameObject);
+		ctx.ManagerPrefabs.Add(WorldStunts(ctx));
+
+		// The player states.
+		Player skier = WorldPlayer(ctx, "Player_Skier", typeof(Player_Skier), typeof(Actor_Skier), "skier");
+		Player tumble = WorldPlayer(ctx, "Player_Tumble", typeof(Player_Tumble), typeof(Actor), "tumble");
+		Player piledrive = WorldPlayer(ctx, "Player_Piledrive", typeof(Player_Piledrive), typeof(Actor), "piledrive");
+		Player dead = WorldPlayer(ctx, "Player_Dead", typeof(Player_Dead), typeof(Actor), "dead");
+		Player iceCube = WorldPlayer(ctx, "Player_IceCube", typeof(Player_IceCube), typeof(Actor_Skier), "icecube");
+		Player snowball = WorldPlayer(ctx, "Player_Snowball", typeof(Player_Snowball), typeof(Actor), "snowball");
+		Player_Mounted penguin = (Player_Mounted)WorldPlayer(ctx, "Player_Penguin", typeof(Player_Mounted), typeof(Actor_Skier), "penguin");
+		Player_Mounted yeti = (Player_Mounted)WorldPlayer(ctx, "Player_Yeti", typeof(Player_Mounted), typeof(Actor_Skier), "yeti");
+		Player_SecondChance secondChance = (Player_SecondChance)WorldPlayer(ctx, "Player_SecondChance", typeof(Player_SecondChance), typeof(Actor), "secondchance");
+		Player_Sleeping sleeping = (Player_Sleeping)WorldPlayer(ctx, "Player_Sleeping", typeof(Player_Sleeping), typeof(Actor_Skier), "skier");
+
+		foreach (Player player in new Player[] { skier, penguin, yeti, sleeping })
+		{
+			player.tricks = WorldTricks();
+			player.statePrefabs.damaged = tumble;
+			player.statePrefabs.piledrive = piledrive;
+			player.statePrefabs.dead = dead;
+			player.statePrefabs.frozen = iceCube;
+			player.statePrefabs.snowball = snowball;
+		}
+		foreach (Player player in new Player[] { tumble, piledrive, iceCube, snowball, secondChance })
+		{
+			player.statePrefabs.dead = dead;
+		}
+		iceCube.statePrefabs.damaged = tumble;
+		foreach (Player player in new Player[] { tumble, piledrive, dead })
+		{
+			player.GetComponent<Rigidbody2D>().drag = 1.5f;
+		}
+		((Player_Tumble)tumble).recoverPrefab = skier;
+		((Player_Piledrive)piledrive).recoverPrefab = skier;
+		((Player_Snowball)snowball).breakPrefab = skier;
+		((Player_Mounted)iceCube).autoDismountSettings.delay = 0f;
+		penguin.autoDismountSettings.delay = 12f;
+		penguin.autoDismountSettings.dismountPrefab = skier;
+		yeti.autoDismountSettings.delay = 8f;
+		yeti.autoDismountSettings.dismountPrefab = skier;
+		secondChance.rotationPivot = WorldChild(secondChance.gameObject, "RotationPivot");
+		secondChance.particleSystemsRoot = secondChance.rotationPivot.transform;
+		secondChance.particleSystems = new ParticleSystem[0];
+		secondChance.jetpackSounds = WorldChild(secondChance.gameObject, "JetpackSounds").AddComponent<JetpackSounds>();
+		secondChance.jetpackSounds.audioSourceSettings = ScriptableObject.CreateInstance<AudioSourceSettings>();
+		sleeping.playerModel = WorldChild(sleeping.gameObject, "Model").AddComponent<ModelRenderer>();
+		sleeping.breakOutEffect = WorldEffect(ctx, "BreakOutEffect");
+
+		StartingMount startingMount = ctx.Prefab("StartingMount_Pod", typeof(StartingMount)).GetComponent<StartingMount>();
+		startingMount.playerPrefab = skier;
+		startingMount.playerAttachments = new Attachment[0];
+		startingMount.excludeTitleSpawnParams = new List<SpawnParams>();
+
+		// The level.
+		Location location = ctx.SceneObject("Location", typeof(Location)).GetComponent<Location>();
+		location.spawnSettings.initialChunkSet = WorldTerrain(ctx);
+		location.spawnSettings.threatPrefab = WorldThreat(ctx);
+		location.spawnSettings.collectableChains = WorldCollectables(ctx);
+		location.spawnSettings.powerups = WorldPowerups(ctx, penguin);
+		location.environmentSettings.cameraSettings = WorldChild(location.gameObject, "CameraSettings").AddComponent<CameraSettings>();
+		location.environmentSettings.cameraSettings.terrainHeightLayerMask = ground;
+
+		SpawnManager spawnManager = ctx.SceneObject("SpawnManager", typeof(SpawnManager)).GetComponent<SpawnManager>();
+		spawnManager.layer = SpawnLayer.Game;
+		spawnManager.groundLayerMask = ground;
+		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti);
+
+		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 0f, -50f);
+		camera.GetComponent<Camera>().fieldOfView = 26.56f;
+		camera.GetComponent<MainCamera>().audioListener = camera.GetComponent<AudioListener>();
+	}
+
+	static GameObject WorldChild(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		child.transform.localPosition = Vector3.zero;
+		return child;
+	}
+
+	static GameObject WorldEffect(Context ctx, string name)
+	{
+		return ctx.Prefab(name, typeof(TimedDestroy));
+	}
+
+	/// <summary>
+	/// A player state prefab: body, circle collider, actor, flame and the state component, in the
+	/// order their Awake calls need.
+	/// </summary>
+	static Player WorldPlayer(Context ctx, string name, Type playerType, Type actorType, string category)
+	{
+		GameObject go = ctx.Prefab(name, typeof(Rigidbody2D), typeof(CircleCollider2D), actorType, typeof(FlamePowerup), playerType);
+		go.GetComponent<CircleCollider2D>().radius = 0.5f;
+		Actor actor = go.GetComponent<Actor>();
+		actor.basePhysics.groundRaycastLayerMask = 1 << GroundLayer;
+		actor.basePhysics.suction = 20f;
+		actor.voSettings.enableChatterVO = false;
+		Actor_Skier skier = actor as Actor_Skier;
+		if (skier)
+		{
+			skier.groundPhysics.minSpeed = 10f;
+			skier.groundPhysics.acceleration = 10f;
+			skier.groundPhysics.suction = 20f;
+			skier.groundPhysics.drag = 0.05f;
+			skier.airPhysics.drag = 0.02f;
+		}
+		Player player = go.GetComponent<Player>();
+		player.category = category;
+		player.lookAtOffset = new Vector3(0f, 1f, 0f);
+		return player;
+	}
+
+	static Player.Trick[] WorldTricks()
+	{
+		string[] names = { "Back scratcher", "Daffy", "Superman", "Tail grab" };
+		Player.Trick[] tricks = new Player.Trick[names.Length];
+		for (int i = 0; i < tricks.Length; i++)
+		{
+			tricks[i] = new Player.Trick();
+			tricks[i].description = names[i];
+			tricks[i].direction = (Player.TrickDirection)i;
+			tricks[i].score = 150f;
+			tricks[i].duration = 0.4f;
+		}
+		return tricks;
+	}
+
+	static GameObject WorldStunts(Context ctx)
+	{
+		GameObject go = ctx.Prefab("StuntManager", typeof(StuntManager));
+		List<Stunt> stunts = new List<Stunt>();
+
+		Stunt_Trick trick = ctx.Prefab("Stunt_Trick", typeof(Stunt_Trick)).GetComponent<Stunt_Trick>();
+		trick.consecutiveTricks = new Stunt_Trick.ConsecutiveTrickConfig[3];
+		for (int i = 0; i < 3; i++)
+		{
+			trick.consecutiveTricks[i] = new Stunt_Trick.ConsecutiveTrickConfig();
+			trick.consecutiveTricks[i].comboIncrease = 1;
+			trick.consecutiveTricks[i].ignitionLevel = (FlamePowerup.Level)i;
+		}
+		stunts.Add(trick);
+
+		Stunt_Backflip backflip = ctx.Prefab("Stunt_Backflip", typeof(Stunt_Backflip)).GetComponent<Stunt_Backflip>();
+		backflip.backflipDescriptors = new Stunt_Backflip.BackflipDescriptor[2];
+		backflip.backflipDescriptors[0] = new Stunt_Backflip.BackflipDescriptor();
+		backflip.backflipDescriptors[1] = new Stunt_Backflip.BackflipDescriptor();
+		backflip.backflipDescriptors[1].description = "Multi backflip!";
+		stunts.Add(backflip);
+
+		Stunt_RailSlide rail = ctx.Prefab("Stunt_RailSlide", typeof(Stunt_RailSlide)).GetComponent<Stunt_RailSlide>();
+		rail.lineDescriptors = new Stunt_RailSlide.LineDescriptor[1];
+		rail.lineDescriptors[0] = new Stunt_RailSlide.LineDescriptor();
+		rail.lineDescriptors[0].lineCategory = "rail";
+		rail.lineDescriptors[0].playerDescriptors = new Stunt_RailSlide.PlayerDescriptor[] { new Stunt_RailSlide.PlayerDescriptor() };
+		rail.lineDescriptors[0].playerDescriptors[0].playerCategory = "skier";
+		stunts.Add(rail);
+
+		Stunt_BypassMount bypass = ctx.Prefab("Stunt_BypassMount", typeof(Stunt_BypassMount)).GetComponent<Stunt_BypassMount>();
+		bypass.mountDescriptors = new Stunt_BypassMount.MountDescriptor[] { new Stunt_BypassMount.MountDescriptor() };
+		stunts.Add(bypass);
+
+		Stunt_LineSlide line = ctx.Prefab("Stunt_LineSlide", typeof(Stunt_LineSlide)).GetComponent<Stunt_LineSlide>();
+		line.lineCategories.Add("rope");
+		stunts.Add(line);
+
+		stunts.Add(ctx.Prefab("Stunt_Glide", typeof(Stunt_Glide)).GetComponent<Stunt>());
+		stunts.Add(ctx.Prefab("Stunt_NarrowEscape", typeof(Stunt_NarrowEscape)).GetComponent<Stunt>());
+		stunts.Add(ctx.Prefab("Stunt_TrickShot", typeof(Stunt_TrickShot)).GetComponent<Stunt>());
+
+		go.GetComponent<StuntManager>().stunts = stunts.ToArray();
+		return go;
+	}
+
+	/// <summary>
+	/// The terrain: a set that starts on a gentle run-in and then draws slopes, rollers and kickers
+	/// for ever. Each chunk's ground is an edge collider through points of its curve.
+	/// </summary>
+	static TerrainChunkSet WorldTerrain(Context ctx)
+	{
+		TerrainChunkSet set = ctx.Prefab("TerrainChunkSet_Mountain", typeof(TerrainChunkSet)).GetComponent<TerrainChunkSet>();
+		set.startingHeight = 0f;
+		set.initialChunk = WorldChunk(ctx, "Chunk_RunIn", 120f, -20f, 0f, 0f);
+		set.chunks = new TerrainChunk[]
+		{
+			WorldChunk(ctx, "Chunk_Slope", 150f, -60f, 0f, 0f),
+			WorldChunk(ctx, "Chunk_Rollers", 160f, -40f, 6f, 0f),
+			WorldChunk(ctx, "Chunk_Kicker", 140f, -50f, 0f, 8f),
+		};
+		set.nextChunkSets = new TerrainChunkSet[0];
+		return set;
+	}
+
+	/// <summary>
+	/// A chunk falling by drop over its length along a smooth S curve, with rollers of the given
+	/// height and, at its middle, a kicker of the given height.
+	/// </summary>
+	static TerrainChunk WorldChunk(Context ctx, string name, float length, float drop, float rollerHeight, float kickerHeight)
+	{
+		const float SegmentWidth = 2f;
+		int count = Mathf.RoundToInt(length / SegmentWidth) + 1;
+		Vector2[] points = new Vector2[count];
+		TerrainChunkSegment[] segments = new TerrainChunkSegment[count];
+		for (int i = 0; i < count; i++)
+		{
+			float x = i * SegmentWidth;
+			float t = x / length;
+			float y = drop * (0.5f - 0.5f * Mathf.Cos(t * Mathf.PI)) + rollerHeight * Mathf.Sin(t * Mathf.PI * 4f) * Mathf.Sin(t * Mathf.PI);
+			float kicker = Mathf.Clamp01(1f - Mathf.Abs(t - 0.5f) * 10f);
+			y += kickerHeight * (t < 0.5f ? kicker : 0f);
+			points[i] = new Vector2(x, y);
+			segments[i] = new TerrainChunkSegment();
+			segments[i].position = points[i];
+		}
+		for (int i = 0; i < count; i++)
+		{
+			Vector2 along = points[Mathf.Min(i + 1, count - 1)] - points[Mathf.Max(i - 1, 0)];
+			segments[i].normal = new Vector3(-along.y, along.x, 0f).normalized;
+		}
+
+		PhysicsMaterial2D snow = new PhysicsMaterial2D("Snow");
+		snow.friction = 0f;
+		GameObject mesh = ctx.Prefab(name + "_Mesh", typeof(EdgeCollider2D));
+		mesh.layer = GroundLayer;
+		mesh.GetComponent<EdgeCollider2D>().points = points;
+		mesh.GetComponent<EdgeCollider2D>().sharedMaterial = snow;
+
+		TerrainChunkVariant variant = new TerrainChunkVariant();
+		variant.length = length;
+		variant.heightDelta = drop;
+		variant.segmentWidth = SegmentWidth;
+		variant.segments = segments;
+		variant.layers = new TerrainChunkLayer[0];
+		variant.localBounds = new Bounds(new Vector3(length * 0.5f, drop * 0.5f, 0f), new Vector3(length, Mathf.Abs(drop) + 2f * (rollerHeight + kickerHeight) + 10f, 10f));
+		variant.mesh = mesh;
+		variant.settings = new TerrainChunkVariantSettings();
+		variant.settings.length = length;
+
+		TerrainChunk chunk = ctx.Prefab(name, typeof(TerrainChunk)).GetComponent<TerrainChunk>();
+		chunk.settings = new TerrainChunkSettings();
+		chunk.settings.segmentWidth = SegmentWidth;
+		chunk.spawnSettings = new TerrainChunkSpawnSettings();
+		chunk.spawnSettings.nextChunks = new TerrainChunk[0];
+		chunk.spawnSettings.chunkCategory = name;
+		chunk.meshSettings = new TerrainChunkMeshSettings();
+		chunk.meshSettings.surfacePhysicsMaterial = snow;
+		chunk.variants = new TerrainChunkVariant[] { variant };
+		return chunk;
+	}
+
+	/// <summary>
+	/// The chasing storm the missions spawn behind the player.
+	/// </summary>
+	static Threat WorldThreat(Context ctx)
+	{
+		DustStorm storm = ctx.Prefab("Threat_Avalanche", typeof(AudioSource), typeof(DustStorm)).GetComponent<DustStorm>();
+		storm.category = "avalanche";
+		storm.distanceModifiers = new DustStorm.DistanceModifier[0];
+		return storm;
+	}
+
+	static T WorldCollectable<T>(Context ctx, string name, string category) where T : Collectable
+	{
+		GameObject go = ctx.Prefab(name, typeof(CircleCollider2D), typeof(T));
+		go.GetComponent<CircleCollider2D>().isTrigger = true;
+		go.GetComponent<CircleCollider2D>().radius = 0.75f;
+		T collectable = go.GetComponent<T>();
+		collectable.category = category;
+		return collectable;
+	}
+
+	static CollectableChain WorldChain(Context ctx, Collectable collectable, int nodeCount, float minSeparation, float maxSeparation)
+	{
+		CollectableChain chain = ctx.Prefab("Chain_" + collectable.name, typeof(CollectableChain)).GetComponent<CollectableChain>();
+		chain.collectablePrefab = collectable;
+		chain.nodeCount = nodeCount;
+		chain.spawnSettings.minSeparation = minSeparation;
+		chain.spawnSettings.maxSeparation = maxSeparation;
+		return chain;
+	}
+
+	static List<CollectableChain> WorldCollectables(Context ctx)
+	{
+		return new List<CollectableChain>
+		{
+			WorldChain(ctx, WorldCollectable<Collectable_Coin>(ctx, "Coin", "coin"), 6, 40f, 80f),
+			WorldChain(ctx, WorldCollectable<Collectable_Token>(ctx, "Token", "token"), 1, 400f, 700f),
+			WorldChain(ctx, WorldCollectable<Collectable_Point>(ctx, "Point", "point"), 3, 150f, 300f),
+			WorldChain(ctx, WorldCollectable<Collectable_Time>(ctx, "Time", "time"), 1, 300f, 500f),
+			WorldChain(ctx, WorldCollectable<Collectable_RandomPowerup>(ctx, "RandomPowerup", "powerup"), 1, 250f, 450f),
+			WorldChain(ctx, WorldCollectable<Collectable_TrickShot>(ctx, "TrickShot", "trickshot"), 1, 600f, 900f),
+		};
+	}
+
+	static List<Powerup> WorldPowerups(Context ctx, Player pocketMount)
+	{
+		List<Powerup> powerups = new List<Powerup>();
+		powerups.Add(ctx.Prefab("Powerup_Flip", typeof(Powerup_Flip)).GetComponent<Powerup>());
+		powerups.Add(ctx.Prefab("Powerup_ReverseControls", typeof(Powerup_ReverseControls)).GetComponent<Powerup>());
+		powerups.Add(ctx.Prefab("Powerup_SuperBlueBoost", typeof(Powerup_SuperBlueBoost)).GetComponent<Powerup>());
+		Powerup_Slap slap = ctx.Prefab("Powerup_Slap", typeof(Powerup_Slap)).GetComponent<Powerup_Slap>();
+		slap.effect = WorldEffect(ctx, "SlapEffect");
+		powerups.Add(slap);
+		Powerup_Magnet magnet = ctx.Prefab("Powerup_Magnet", typeof(Powerup_Magnet)).GetComponent<Powerup_Magnet>();
+		GameObject backpack = ctx.Prefab("MagnetBackpack", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(MagnetBackpack));
+		backpack.GetComponent<Rigidbody2D>().isKinematic = true;
+		backpack.GetComponent<CircleCollider2D>().isTrigger = true;
+		backpack.GetComponent<CircleCollider2D>().radius = 8f;
+		magnet.magnetBackpackPrefab = backpack.GetComponent<MagnetBackpack>();
+		powerups.Add(magnet);
+		Powerup_Missile missile = ctx.Prefab("Powerup_Missile", typeof(Powerup_Missile)).GetComponent<Powerup_Missile>();
+		missile.prefab = ctx.Prefab("Missile", typeof(Hazard), typeof(PowerupOwner), typeof(MissileBehaviour));
+		powerups.Add(missile);
+		Powerup_Obelisk obelisk = ctx.Prefab("Powerup_Obelisk", typeof(Powerup_Obelisk)).GetComponent<Powerup_Obelisk>();
+		obelisk.spawnParams = WorldSpawnParams("Obelisk", ctx.Prefab("Obelisk", typeof(BoxCollider2D), typeof(Hazard), typeof(PowerupOwner), typeof(ObeliskBehaviour)), 0f, 0f);
+		powerups.Add(obelisk);
+		Powerup_PocketMount pocket = ctx.Prefab("Powerup_PocketMount", typeof(Powerup_PocketMount)).GetComponent<Powerup_PocketMount>();
+		pocket.playerReferenceName = pocketMount.name;
+		PlayerReference reference = ctx.Prefab("Players_" + pocketMount.name, typeof(PlayerReference)).GetComponent<PlayerReference>();
+		reference.playerPrefab = pocketMount;
+		Resources.HostRegister("Players/" + pocketMount.name, reference.gameObject);
+		powerups.Add(pocket);
+		return powerups;
+	}
+
+	static SpawnParams WorldSpawnParams(string category, GameObject prefab, float minSeparation, float maxSeparation)
+	{
+		SpawnParams spawnParams = ScriptableObject.CreateInstance<SpawnParams>();
+		spawnParams.name = category;
+		spawnParams.category = category;
+		spawnParams.prefab = prefab;
+		spawnParams.separation = new FloatRange(minSeparation, maxSeparation);
+		return spawnParams;
+	}
+
+	static GameObject WorldTrigger(Context ctx, string name, Vector2 size, params Type[] components)
+	{
+		List<Type> types = new List<Type> { typeof(BoxCollider2D) };
+		types.AddRange(components);
+		GameObject go = ctx.Prefab(name, types.ToArray());
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		go.GetComponent<BoxCollider2D>().size = size;
+		go.GetComponent<BoxCollider2D>().offset = new Vector2(0f, size.y * 0.5f);
+		return go;
+	}
+
+	/// <summary>
+	/// What the spawn manager places along the run: mounts to touch, an animal that knocks skiers
+	/// over unless jumped, freezing ice, snowballs, boost pads and burning coals.
+	/// </summary>
+	static List<SpawnParams> WorldSpawns(Context ctx, Player penguin, Player yeti)
+	{
+		List<SpawnParams> spawns = new List<SpawnParams>();
+
+		PlayerSkierMountTrigger mount = WorldTrigger(ctx, "Mount_Penguin", new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
+		mount.prefab = penguin;
+		mount.mountCategory = "penguin";
+		mount.randomAttachments = new Attachment[0];
+		spawns.Add(WorldSpawnParams("penguin", mount.gameObject, 250f, 400f));
+
+		InteractionTrigger yetiNpc = WorldTrigger(ctx, "Npc_Yeti", new Vector2(2f, 4f), typeof(InteractionTrigger)).GetComponent<InteractionTrigger>();
+		yetiNpc.category = "yeti";
+		yetiNpc.knockOverPlayer = true;
+		yetiNpc.mountConfig.prefab = yeti;
+		spawns.Add(WorldSpawnParams("yeti", yetiNpc.gameObject, 300f, 500f));
+
+		FreezeTrigger ice = ctx.Prefab("Hazard_Ice", typeof(FreezeTrigger)).GetComponent<FreezeTrigger>();
+		ice.size = new Vector2(3f, 3f);
+		spawns.Add(WorldSpawnParams("ice", ice.gameObject, 500f, 800f));
+
+		SnowballTrigger snow = ctx.Prefab("Hazard_Snowball", typeof(SnowballTrigger)).GetComponent<SnowballTrigger>();
+		snow.size = new Vector2(3f, 3f);
+		spawns.Add(WorldSpawnParams("snowball", snow.gameObject, 450f, 750f));
+
+		GameObject boost = ctx.Prefab("BoostPad", typeof(BoxCollider2D), typeof(BoostTrigger));
+		boost.layer = GroundLayer;
+		boost.GetComponent<BoxCollider2D>().size = new Vector2(6f, 0.5f);
+		spawns.Add(WorldSpawnParams("boost", boost, 200f, 350f));
+
+		GameObject coals = ctx.Prefab("BurnCoals", typeof(BoxCollider2D), typeof(BurnTrigger));
+		coals.layer = GroundLayer;
+		coals.GetComponent<BoxCollider2D>().size = new Vector2(6f, 0.5f);
+		spawns.Add(WorldSpawnParams("burn", coals, 350f, 600f));
+
+		return spawns;
+	}
+}
