@@ -97,7 +97,12 @@ public abstract class GUIPiece : MonoBehaviour
 		Register(this);
 	}
 
-	protected virtual void Start() {}
+	/// <summary> A piece not shown by its first frame goes inactive until shown. </summary>
+	protected virtual void Start()
+	{
+		if (!IsShowing)
+			gameObject.SetActive(false);
+	}
 
 	internal static void Register(GUIPiece piece)
 	{

@@ -176,9 +176,12 @@ public class GUIScreenManager : Singleton<GUIScreenManager>
 
 	private void Start()
 	{
+		// Screens awake with the scene; those not opened by now go inactive until opened.
 		foreach (GUIScreen screen in GetComponentsInChildren<GUIScreen>(true))
 		{
 			screen.OnStart();
+			if (!screen.IsOpen && !screen.IsClosing)
+				screen.gameObject.SetActive(false);
 		}
 		if (initialScreen && s_stack.Count == 0)
 		{

@@ -13,7 +13,7 @@ public class GUIScreen_HubShop : GUIScreen
 	[Serializable]
 	public class Tab
 	{
-		public string title;
+		public string title = "SHOP";
 		public string[] itemSetNames = new string[0];
 		/// <summary> A tab of products bought with money (coin and token packs). </summary>
 		public bool isProductTab;

@@ -1,8 +1,8 @@
 /*
  * The tutorial pages: the page sets not yet viewed (or, with none new, every set viewed before),
  * one page at a time with its picture, text and page dots. Next and previous step through the
- * pages; a set counts as viewed once its last page is passed. A page's action button goes to the
- * hub screen it names. Closing returns to the screen below.
+ * pages; closing (or going past the last page) marks the sets shown as viewed and returns to the
+ * screen below. A page's action button goes to the hub screen it names.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,7 +12,9 @@ public class GUIScreen_Tutorials : GUIScreen
 	public const string HasShownIntroKey = "has_shown_intro";
 
 	public UILabel descriptionLabel;
-	public TextureResourceLoader pageImage;
+	public UITexture pageTexture;
+	/// <summary> Resources folder of the page pictures. </summary>
+	public string textureFolder = "Texture/";
 	public GUIElementList pageDotList;
 	public GUIButton nextButton;
 	public GUIButton previousButton;
@@ -83,29 +85,28 @@ public class GUIScreen_Tutorials : GUIScreen
 
 		TutorialManager.Page page = m_pages[index].Value;
 		GUIUtils.SetTerm(descriptionLabel, page.Description);
-		pageImage.TextureName = page.textureName;
-		actionButton.gameObject.SetActive(page.buttonAction != TutorialButtonAction.NoButton);
-		GUIUtils.SetTerm(actionButtonLabel, page.buttonText);
+		pageTexture.mainTexture = Resources.Load<Texture>(textureFolder + page.textureName);
+		bool hasAction = page.buttonAction != TutorialButtonAction.NoButton;
+		actionButton.gameObject.SetActive(hasAction);
+		if (hasAction)
+			GUIUtils.SetTerm(actionButtonLabel, page.buttonText);
 		for (int i = 0; i < pageDotList.ElementCount; ++i)
 			pageDotList.GetElementAt<GUIElement_HubTutorialsPageDot>(i).IsSelected = i == index;
 	}
 
-	/// <summary> Marks the sets of the pages passed as viewed. </summary>
-	private void MarkViewed(int throughIndex)
+	/// <summary> Marks every set shown as viewed. </summary>
+	private void MarkViewed()
 	{
-		for (int i = 0; i <= throughIndex && i < m_pages.Count; ++i)
+		foreach (KeyValuePair<TutorialManager.PageSet, TutorialManager.Page> page in m_pages)
 		{
-			TutorialManager.PageSet pageSet = m_pages[i].Key;
-			bool isLastOfSet = i + 1 >= m_pages.Count || m_pages[i + 1].Key != pageSet;
-			if (isLastOfSet)
-				TutorialManager.Instance.MarkPageSetViewed(pageSet);
+			TutorialManager.Instance.MarkPageSetViewed(page.Key);
 		}
 		SaveGameManager.Save();
 	}
 
 	private void Close()
 	{
-		MarkViewed(m_pageIndex);
+		MarkViewed();
 		if (!GUIScreenManager.PopScreen())
 			GUIScreenManager.SetScreen<GUIScreen_Title>();
 	}

@@ -43,7 +43,7 @@ public class Location : MonoBehaviour
 	public SpawnSettings spawnSettings = new SpawnSettings();
 	public EnvironmentSettings environmentSettings = new EnvironmentSettings();
 	public Pool.Preallocation[] preallocations = new Pool.Preallocation[0];
-	public float originShiftDistance = 2000f;
+	public float originShiftDistance = 10000f;
 
 	private Vector3 m_accumulatedOriginOffset;
 	private bool m_isLoaded;
@@ -65,7 +65,7 @@ public class Location : MonoBehaviour
 		}
 		Vector3 position = new Vector3(posX, Terrain.Instance.GetExtrapolatedHeight(posX), 0f);
 		Threat threat = Instantiate(spawnSettings.threatPrefab, position, Quaternion.identity);
-		threat.transform.parent = transform;
+		threat.transform.parent = GameManager.Instance.transform;
 	}
 
 	/// <summary>

@@ -372,7 +372,6 @@ public abstract class Mission : Item
 	public void OnTokenChanceUsed(Item_Booster booster)
 	{
 		SaveGameManager.RemoveTokens(GetSecondchanceCost());
-		SaveGameManager.ReliveTokenCount++;
 		UseSecondChance(booster);
 	}
 

@@ -3,8 +3,8 @@
  * the end of the frame renders the main camera into a new image (the width of the screen, shifted
  * by the photo offset, at full size with high quality photos and half size without) and hands
  * back its id. Images are kept by id; Load/Unload put an image (or its thumbnail, a quarter-size
- * copy) on a UI texture and take it off. Sharing saves the photo to the album through the
- * platform SDK, where the platform offers sharing.
+ * copy) on a UI texture and take it off. Sharing posts the photo through the platform SDK, where
+ * the platform offers sharing, and logs the SDK's answer.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -72,8 +72,14 @@ public class ScreenshotManager : Singleton<ScreenshotManager>
 	{
 		if (m_images.ContainsKey(screenshotId) && IsSharingAvailable())
 		{
-			Yodo1SDKManager.SaveSharePhotoToAlbum(m_images[screenshotId].name);
+			Yodo1SDKManager.instance.ShareCallback = OnShared;
+			Yodo1SDKManager.PostStatus(string.Empty, Yodo1U3dConstants.Yodo1SNSType.Yodo1SNSTypeWeixinMoments, m_images[screenshotId].name, string.Empty);
 		}
+	}
+
+	private void OnShared(bool result)
+	{
+		Debug.Log("Photo shared: " + result);
 	}
 
 	public void LoadImage(UITexture texture, int screenshotId)

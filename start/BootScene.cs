@@ -94,18 +94,57 @@ public static partial class BootScene
 
 	static void FillPlaceholders(Object owner, int depth)
 	{
-		bool isGui = IsGui(owner.GetType());
-		for (Type type = owner.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject); type = type.BaseType)
+		FillPlaceholders(owner, owner is Component ? ((Component)owner).transform : null, IsGui(owner.GetType()), depth);
+	}
+
+	/// <summary>Whether the type is one of the game's [Serializable] parts (a plain class the inspector shows inline).</summary>
+	static bool IsSerializablePart(Type type)
+	{
+		return type.IsClass && type.Assembly == typeof(GameManager).Assembly && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false);
+	}
+
+	/// <summary>Fills the fields of owner, a component, an asset or a [Serializable] part of one.</summary>
+	static void FillPlaceholders(object owner, Transform parent, bool isGui, int depth)
+	{
+		for (Type type = owner.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject) && type != typeof(object); type = type.BaseType)
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
-				bool displayOnly = IsDisplayOnly(field.FieldType) || isGui && field.FieldType == typeof(GameObject);
-				if (!serialized || !displayOnly || field.GetValue(owner) as Object != null)
+				if (!serialized || field.IsInitOnly)
 				{
 					continue;
 				}
-				Object placeholder = Placeholder(field.FieldType, field.Name, owner is Component ? ((Component)owner).transform : null);
+				Type fieldType = field.FieldType;
+				if (IsSerializablePart(fieldType) && depth < 3)
+				{
+					object part = field.GetValue(owner) ?? Activator.CreateInstance(fieldType, true);
+					field.SetValue(owner, part);
+					FillPlaceholders(part, parent, isGui, depth + 1);
+					continue;
+				}
+				if (depth > 0 && fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) && IsSerializablePart(fieldType.GetGenericArguments()[0]) && depth < 3)
+				{
+					// A blank widget's list of settings gets one entry of defaults, as a new component in the editor would.
+					System.Collections.IList list = (System.Collections.IList)field.GetValue(owner);
+					if (list != null && list.Count == 0)
+					{
+						object entry = Activator.CreateInstance(fieldType.GetGenericArguments()[0], true);
+						FillPlaceholders(entry, parent, isGui, depth + 1);
+						list.Add(entry);
+					}
+					continue;
+				}
+				bool displayOnly = IsDisplayOnly(fieldType) || isGui && fieldType == typeof(GameObject);
+				if (displayOnly && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject) && fieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+				{
+					continue;
+				}
+				if (!displayOnly || field.GetValue(owner) as Object != null)
+				{
+					continue;
+				}
+				Object placeholder = Placeholder(fieldType, field.Name, parent);
 				field.SetValue(owner, placeholder);
 				if ((placeholder is MonoBehaviour || placeholder is ScriptableObject) && depth < 3)
 				{

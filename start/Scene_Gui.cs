@@ -58,7 +58,8 @@ public static partial class BootScene
 
 		GameObject screens = new GameObject("Screens");
 		screens.transform.parent = root.transform;
-		screens.AddComponent<GUIScreenManager>().uiCamera = uiCamera;
+		GUIScreenManager screenManager = screens.AddComponent<GUIScreenManager>();
+		screenManager.uiCamera = uiCamera;
 		Type[] kinds = typeof(GUIScreen).Assembly.GetTypes()
 			.Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(GUIScreen)) || t.IsSubclassOf(typeof(GUIPiece))))
 			.OrderBy(t => t.Name).ToArray();
@@ -69,6 +70,7 @@ public static partial class BootScene
 			go.SetActive(false);
 			go.AddComponent(kind);
 		}
+		screenManager.initialScreen = screens.transform.Find("GUIScreen_TitleLoad").GetComponent<GUIScreen>();
 
 		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenTransitionManager", typeof(ScreenTransitionManager)));
 		AddListTemplates(ctx, root);

@@ -78,6 +78,9 @@ static partial class BootScene
 		secondChance.particleSystems = new ParticleSystem[0];
 		secondChance.jetpackSounds = WorldChild(secondChance.gameObject, "JetpackSounds").AddComponent<JetpackSounds>();
 		secondChance.jetpackSounds.audioSourceSettings = ScriptableObject.CreateInstance<AudioSourceSettings>();
+		Player_IceCube ice = (Player_IceCube)iceCube;
+		ice.iceCubeMesh = WorldChild(ice.gameObject, "IceCube").AddComponent<MeshRenderer>();
+		ice.iceCubeMesh.material = new Material((Shader)null);
 		sleeping.playerModel = WorldChild(sleeping.gameObject, "Model").AddComponent<ModelRenderer>();
 		sleeping.breakOutEffect = WorldEffect(ctx, "BreakOutEffect");
 
@@ -121,6 +124,18 @@ static partial class BootScene
 	}
 
 	/// <summary>
+	/// A hazard's hit animation: one blank clip the hazard rewinds on enable and plays on a hit.
+	/// </summary>
+	static void WorldHazardAnimation(Hazard hazard)
+	{
+		Animation animation = WorldChild(hazard.gameObject, "OnHitAnimation").AddComponent<Animation>();
+		animation.clip = new AnimationClip();
+		animation.clip.name = hazard.name + "_Hit";
+		animation.AddClip(animation.clip, animation.clip.name);
+		hazard.onHitAnimation = animation;
+	}
+
+	/// <summary>
 	/// A player state prefab: body, circle collider, actor, flame and the state component, in the
 	/// order their Awake calls need.
 	/// </summary>
@@ -140,6 +155,7 @@ static partial class BootScene
 			skier.groundPhysics.suction = 20f;
 			skier.groundPhysics.drag = 0.05f;
 			skier.airPhysics.drag = 0.02f;
+			skier.airPhysics.minGravityRotation = -40f;
 		}
 		Player player = go.GetComponent<Player>();
 		player.category = category;
@@ -220,8 +236,8 @@ static partial class BootScene
 		set.chunks = new TerrainChunk[]
 		{
 			WorldChunk(ctx, "Chunk_Slope", 150f, -60f, 0f, 0f),
-			WorldChunk(ctx, "Chunk_Rollers", 160f, -40f, 6f, 0f),
-			WorldChunk(ctx, "Chunk_Kicker", 140f, -50f, 0f, 8f),
+			WorldChunk(ctx, "Chunk_Rollers", 160f, -40f, 4f, 0f),
+			WorldChunk(ctx, "Chunk_Kicker", 140f, -50f, 0f, 5f),
 		};
 		set.nextChunkSets = new TerrainChunkSet[0];
 		return set;
@@ -291,7 +307,7 @@ static partial class BootScene
 	{
 		DustStorm storm = ctx.Prefab("Threat_Avalanche", typeof(AudioSource), typeof(DustStorm)).GetComponent<DustStorm>();
 		storm.category = "avalanche";
-		storm.distanceModifiers = new DustStorm.DistanceModifier[0];
+		storm.distanceModifiers = new DustStorm.DistanceModifier[] { new DustStorm.DistanceModifier() };
 		return storm;
 	}
 
@@ -346,9 +362,12 @@ static partial class BootScene
 		powerups.Add(magnet);
 		Powerup_Missile missile = ctx.Prefab("Powerup_Missile", typeof(Powerup_Missile)).GetComponent<Powerup_Missile>();
 		missile.prefab = ctx.Prefab("Missile", typeof(Hazard), typeof(PowerupOwner), typeof(MissileBehaviour));
+		missile.prefab.GetComponent<MissileBehaviour>().audioSourceSettings = ScriptableObject.CreateInstance<AudioSourceSettings>();
+		WorldHazardAnimation(missile.prefab.GetComponent<Hazard>());
 		powerups.Add(missile);
 		Powerup_Obelisk obelisk = ctx.Prefab("Powerup_Obelisk", typeof(Powerup_Obelisk)).GetComponent<Powerup_Obelisk>();
 		obelisk.spawnParams = WorldSpawnParams("Obelisk", ctx.Prefab("Obelisk", typeof(BoxCollider2D), typeof(Hazard), typeof(PowerupOwner), typeof(ObeliskBehaviour)), 0f, 0f);
+		WorldHazardAnimation(obelisk.spawnParams.prefab.GetComponent<Hazard>());
 		powerups.Add(obelisk);
 		Powerup_PocketMount pocket = ctx.Prefab("Powerup_PocketMount", typeof(Powerup_PocketMount)).GetComponent<Powerup_PocketMount>();
 		pocket.playerReferenceName = pocketMount.name;
@@ -402,10 +421,12 @@ static partial class BootScene
 
 		FreezeTrigger ice = ctx.Prefab("Hazard_Ice", typeof(FreezeTrigger)).GetComponent<FreezeTrigger>();
 		ice.size = new Vector2(3f, 3f);
+		WorldHazardAnimation(ice);
 		spawns.Add(WorldSpawnParams("ice", ice.gameObject, 500f, 800f));
 
 		SnowballTrigger snow = ctx.Prefab("Hazard_Snowball", typeof(SnowballTrigger)).GetComponent<SnowballTrigger>();
 		snow.size = new Vector2(3f, 3f);
+		WorldHazardAnimation(snow);
 		spawns.Add(WorldSpawnParams("snowball", snow.gameObject, 450f, 750f));
 
 		GameObject boost = ctx.Prefab("BoostPad", typeof(BoxCollider2D), typeof(BoostTrigger));

@@ -12,7 +12,6 @@ using UnityEngine;
 public class KTPlayRewardsItem
 {
 	public string typeId;
-	public string name;
 	public long value;
 }
 

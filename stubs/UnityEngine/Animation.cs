@@ -87,7 +87,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 		public bool logWarnings = true;
-		public float speed = 1f;
 
 		T Get<T>(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
 

@@ -24,9 +24,7 @@ namespace UnityEngine
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
 		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public float this[int index]
 		{
@@ -34,39 +32,8 @@ namespace UnityEngine
 			set { switch (index) { case 0: r = value; break; case 1: g = value; break; case 2: b = value; break; case 3: a = value; break; default: throw new IndexOutOfRangeException("Invalid Color index!"); } }
 		}
 
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
 		public static Color Lerp(Color a, Color b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		public static Color LerpUnclamped(Color a, Color b, float t) { return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
-
-		public static Color HSVToRGB(float H, float S, float V)
-		{
-			if (S == 0f) return new Color(V, V, V);
-			float h = Mathf.Repeat(H, 1f) * 6f;
-			int i = (int)Math.Floor(h);
-			float f = h - i, p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
-			switch (i)
-			{
-				case 0: return new Color(V, t, p);
-				case 1: return new Color(q, V, p);
-				case 2: return new Color(p, V, t);
-				case 3: return new Color(p, q, V);
-				case 4: return new Color(t, p, V);
-				default: return new Color(V, p, q);
-			}
-		}
-
-		public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-		{
-			float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b)), min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b)), d = max - min;
-			V = max;
-			S = max > 0f ? d / max : 0f;
-			if (d == 0f) { H = 0f; return; }
-			if (max == rgb.r) H = (rgb.g - rgb.b) / d;
-			else if (max == rgb.g) H = 2f + (rgb.b - rgb.r) / d;
-			else H = 4f + (rgb.r - rgb.g) / d;
-			H = Mathf.Repeat(H / 6f, 1f);
-		}
 
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
 		public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }

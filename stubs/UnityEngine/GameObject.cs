@@ -73,7 +73,6 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			List<Component> l = new List<Component>();
@@ -82,7 +81,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Collect(typeof(T), results, true, includeInactive); }
 
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
@@ -110,9 +108,7 @@ namespace UnityEngine
 					child.gameObject.Collect(type, into, true, includeInactive);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!EngineHost.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)

@@ -29,19 +29,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? (s_layerNames[layer] ?? "") : ""; }
-
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_layerNames, layerName); }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1) mask |= 1 << layer;
-			}
-			return mask;
-		}
 	}
 }

@@ -59,30 +59,5 @@ namespace UnityEngine
 
 		[Obsolete("Use Random.Range instead")]
 		public static float RandomRange(float min, float max) { return Range(min, max); }
-
-		[Obsolete("Use Random.Range instead")]
-		public static int RandomRange(int min, int max) { return Range(min, max); }
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = value * Mathf.PI * 2f, r = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = Range(-1f, 1f), angle = value * Mathf.PI * 2f, r = Mathf.Sqrt(1f - z * z);
-				return new Vector3(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r, z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
-
-		public static Quaternion rotation { get { return Quaternion.Euler(value * 360f, value * 360f, value * 360f); } }
 	}
 }

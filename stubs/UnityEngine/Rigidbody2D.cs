@@ -15,10 +15,9 @@ namespace UnityEngine
 		float m_Mass = 1f;
 		float m_GravityScale = 1f;
 		float m_Drag;
-		float m_AngularDrag = 0.05f;
 		bool m_IsKinematic;
-		bool m_FreezeRotation;
 		bool m_Simulated = true;
+		/// <summary>The body's velocities (radians for the turn) kept while there is no body.</summary>
 		[NonSerialized] Vector2 m_Velocity;
 		[NonSerialized] float m_AngularVelocity;
 
@@ -52,12 +51,6 @@ namespace UnityEngine
 			set { m_Drag = value; if (m_Body != null) m_Body.LinearDamping = value; }
 		}
 
-		public float angularDrag
-		{
-			get { return m_AngularDrag; }
-			set { m_AngularDrag = value; if (m_Body != null) m_Body.AngularDamping = value; }
-		}
-
 		public bool isKinematic
 		{
 			get { return m_IsKinematic; }
@@ -72,12 +65,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool freezeRotation
-		{
-			get { return m_FreezeRotation; }
-			set { m_FreezeRotation = value; if (m_Body != null) m_Body.FixedRotation = value; }
-		}
-
 		/// <summary>False takes the body out of the simulation (no contacts, no queries hit it) until set again.</summary>
 		public bool simulated
 		{
@@ -89,13 +76,6 @@ namespace UnityEngine
 		{
 			get { return m_Body != null ? Physics2D.ToUnity(m_Body.LinearVelocity) : m_Velocity; }
 			set { m_Velocity = value; if (m_Body != null) m_Body.LinearVelocity = Physics2D.ToAether(value); }
-		}
-
-		/// <summary>Degrees per second.</summary>
-		public float angularVelocity
-		{
-			get { return m_Body != null ? m_Body.AngularVelocity * Mathf.Rad2Deg : m_AngularVelocity; }
-			set { m_AngularVelocity = value; if (m_Body != null) m_Body.AngularVelocity = value * Mathf.Deg2Rad; }
 		}
 
 		public Vector2 position
@@ -181,10 +161,9 @@ namespace UnityEngine
 			m_Body.Tag = this;
 			m_Body.IgnoreGravity = m_GravityScale != 1f;
 			m_Body.LinearDamping = m_Drag;
-			m_Body.AngularDamping = m_AngularDrag;
-			m_Body.FixedRotation = m_FreezeRotation;
+			m_Body.AngularDamping = 0.05f;
 			m_Body.LinearVelocity = Physics2D.ToAether(m_Velocity);
-			m_Body.AngularVelocity = m_AngularVelocity * Mathf.Deg2Rad;
+			m_Body.AngularVelocity = m_AngularVelocity;
 			Physics2D.s_Bodies.Add(this);
 			// Colliders already live on this object or its children were static bodies until now.
 			foreach (Collider2D collider in GetComponentsInChildren<Collider2D>())
@@ -199,7 +178,7 @@ namespace UnityEngine
 			if (m_Body == null)
 				return;
 			m_Velocity = velocity;
-			m_AngularVelocity = angularVelocity;
+			m_AngularVelocity = m_Body.AngularVelocity;
 			Physics2D.s_Bodies.Remove(this);
 			Physics2D.World.Remove(m_Body);
 			m_Body = null;
@@ -228,7 +207,7 @@ namespace UnityEngine
 			float shapeMass = m_Body.Mass;
 			float shapeInertia = m_Body.Inertia;
 			m_Body.Mass = m_Mass;
-			if (shapeMass > 0f && shapeInertia > 0f && !m_FreezeRotation)
+			if (shapeMass > 0f && shapeInertia > 0f)
 				m_Body.Inertia = shapeInertia * m_Mass / shapeMass;
 		}
 	}

@@ -10,7 +10,6 @@ using UnityEngine;
 public class Yodo1U3dUser
 {
 	public string PlayedId;
-	public string Nickname;
 }
 
 public class Yodo1U3dAccount
@@ -24,7 +23,7 @@ public class Yodo1U3dAccount
 
 	public static void login(int loginType, string extra)
 	{
-		Yodo1U3dUser user = new Yodo1U3dUser() { PlayedId = Yodo1U3dUtils.getDeviceId(), Nickname = "Guest" };
+		Yodo1U3dUser user = new Yodo1U3dUser() { PlayedId = Yodo1U3dUtils.getDeviceId() };
 		if (Yodo1U3dSDK.LoginDelegate != null)
 		{
 			Yodo1U3dSDK.LoginDelegate(1, user);

@@ -6,8 +6,7 @@ public class Yodo1U3dConstants
 {
 	public enum GameType
 	{
-		OFFLINE,
-		ONLINE
+		OFFLINE
 	}
 
 	public enum AdEvent
@@ -34,8 +33,6 @@ public class Yodo1U3dConstants
 	{
 		Yodo1SNSTypeNone,
 		Yodo1SNSTypeWeixinMoments,
-		Yodo1SNSTypeWeixinContacts,
-		Yodo1SNSTypeSinaWeibo,
-		Yodo1SNSTypeQQ
+		Yodo1SNSTypeWeixinContacts
 	}
 }

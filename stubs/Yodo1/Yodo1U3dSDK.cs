@@ -15,10 +15,6 @@ public class Yodo1U3dInitConfig
 
 public class Yodo1U3dProductData
 {
-	public string ProductId;
-	public string ProductName;
-	public string PriceDisplay;
-	public string Currency;
 }
 
 public class Yodo1U3dSDK
