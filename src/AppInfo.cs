@@ -3,7 +3,6 @@
  * a version code that orders versions, the build number, and the store it sells through (named
  * after the store manager that runs, e.g. "android" or "amazon").
  */
-using System.Reflection;
 
 public static class AppInfo
 {

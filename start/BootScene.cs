@@ -75,6 +75,7 @@ public static partial class BootScene
 		ctx.GameManager.managerPrefabs = ctx.ManagerPrefabs.ToArray();
 		FillPlaceholders(ctx.PrefabRoot);
 		FillPlaceholders(ctx.SceneRoot);
+		AddGuiTemplates(ctx);
 		ctx.SceneRoot.SetActive(true);
 		return ctx;
 	}
@@ -116,6 +117,14 @@ public static partial class BootScene
 					continue;
 				}
 				Type fieldType = field.FieldType;
+				if (isGui && fieldType.IsArray && IsDisplayOnly(fieldType.GetElementType()) && typeof(Component).IsAssignableFrom(fieldType.GetElementType()) && field.GetValue(owner) is Array && ((Array)field.GetValue(owner)).Length == 0)
+				{
+					// An empty array of widgets gets one blank widget, as the callers index its first.
+					Array widgets = Array.CreateInstance(fieldType.GetElementType(), 1);
+					widgets.SetValue(Placeholder(fieldType.GetElementType(), field.Name + "0", parent), 0);
+					field.SetValue(owner, widgets);
+					continue;
+				}
 				if (IsSerializablePart(fieldType) && depth < 3)
 				{
 					object part = field.GetValue(owner) ?? Activator.CreateInstance(fieldType, true);
@@ -169,7 +178,7 @@ public static partial class BootScene
 		{
 			return false;
 		}
-		return type.Namespace == "UnityEngine" || IsGui(type);
+		return type.Namespace == "UnityEngine" || IsGui(type) || type == typeof(PrefabReference) || type == typeof(CommentMessageBag) || type == typeof(ModelRenderer);
 	}
 
 	static Object Placeholder(Type type, string name, Transform parent)

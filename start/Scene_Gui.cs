@@ -73,14 +73,62 @@ public static partial class BootScene
 		screenManager.initialScreen = screens.transform.Find("GUIScreen_TitleLoad").GetComponent<GUIScreen>();
 
 		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenTransitionManager", typeof(ScreenTransitionManager)));
-		AddListTemplates(ctx, root);
 	}
 
-	/// <summary>Gives each element list below root (the screens, and the element kinds' own lists) its element template.</summary>
-	static void AddListTemplates(Context ctx, GameObject root)
+	/// <summary>What each prefab reference (a placeholder named after its field) shows, as its owners' GetInstance calls name it.</summary>
+	static readonly Dictionary<string, Type> s_prefabReferences = new Dictionary<string, Type>
+	{
+		{ "leaderboardRef", typeof(GUILeaderboard) },
+		{ "starRef", typeof(GUIElement_CommonStar) },
+		{ "itemListStarRef", typeof(GUIElement_CommonStar) },
+		{ "newObject", typeof(GUINewSticker) },
+	};
+
+	/// <summary>The component each object template (a placeholder named after its field) carries, as its cloners read it.</summary>
+	static readonly Dictionary<string, Type> s_objectTemplates = new Dictionary<string, Type>
+	{
+		{ "buttonSrc", typeof(Title_Button) },
+		{ "TitleButton", typeof(Title_Button) },
+		{ "missionTryLabelPrefab", typeof(MissionTryCountLabel) },
+	};
+
+	/// <summary>
+	/// Once the placeholders are in: gives each element list of the scene (the screens', and the element kinds' own
+	/// lists) its element template, and each prefab reference its prefab.
+	/// </summary>
+	static void AddGuiTemplates(Context ctx)
 	{
 		Dictionary<Type, GameObject> templates = new Dictionary<Type, GameObject>();
-		List<Component> owners = root.GetComponentsInChildren<MonoBehaviour>(true).Cast<Component>().ToList();
+		List<Component> owners = ctx.SceneRoot.GetComponentsInChildren<MonoBehaviour>(true).Cast<Component>().ToList();
+		foreach (GUIScreen screen in ctx.SceneRoot.GetComponentsInChildren<GUIScreen>(true))
+		{
+			// A screen's main transitions are among those it shows on opening.
+			FieldInfo main = screen.GetType().GetField("mainTransitions");
+			if (main != null && main.FieldType == typeof(GUITransition[]))
+			{
+				screen.transitions = screen.transitions.Concat((GUITransition[])main.GetValue(screen)).ToArray();
+			}
+		}
+		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
+		{
+			Type carried;
+			if (s_objectTemplates.TryGetValue(placeholder.name, out carried) && placeholder.gameObject.GetComponent(carried) == null)
+			{
+				FillPlaceholders(placeholder.gameObject.AddComponent(carried), 0);
+			}
+		}
+		Func<Type, GameObject> template = kind =>
+		{
+			GameObject prefab;
+			if (!templates.TryGetValue(kind, out prefab))
+			{
+				prefab = ctx.Prefab(kind.Name, kind);
+				templates[kind] = prefab;
+				FillPlaceholders(prefab);
+				owners.AddRange(prefab.GetComponentsInChildren<MonoBehaviour>(true));
+			}
+			return prefab;
+		};
 		for (int i = 0; i < owners.Count; ++i)
 		{
 			Component owner = owners[i];
@@ -99,14 +147,13 @@ public static partial class BootScene
 					list = go.AddComponent<GUIElementList>();
 					field.SetValue(owner, list);
 				}
-				GameObject template;
-				if (!templates.TryGetValue(element, out template))
-				{
-					template = ctx.Prefab(element.Name, element);
-					templates[element] = template;
-					owners.Add(template.GetComponent(element));
-				}
-				list.elementTemplate = template;
+				list.elementTemplate = template(element);
+			}
+			PrefabReference reference = owner as PrefabReference;
+			Type shown;
+			if (reference != null && reference.prefab == null && s_prefabReferences.TryGetValue(reference.name, out shown))
+			{
+				reference.prefab = template(shown);
 			}
 		}
 	}

@@ -44,10 +44,11 @@ static partial class BootScene
 		Player snowball = WorldPlayer(ctx, "Player_Snowball", typeof(Player_Snowball), typeof(Actor), "snowball");
 		Player_Mounted penguin = (Player_Mounted)WorldPlayer(ctx, "Player_Penguin", typeof(Player_Mounted), typeof(Actor_Skier), "penguin");
 		Player_Mounted yeti = (Player_Mounted)WorldPlayer(ctx, "Player_Yeti", typeof(Player_Mounted), typeof(Actor_Skier), "yeti");
+		Player_Mounted reindeer = (Player_Mounted)WorldPlayer(ctx, "Player_Reindeer", typeof(Player_Mounted), typeof(Actor_Skier), "reindeer");
 		Player_SecondChance secondChance = (Player_SecondChance)WorldPlayer(ctx, "Player_SecondChance", typeof(Player_SecondChance), typeof(Actor), "secondchance");
 		Player_Sleeping sleeping = (Player_Sleeping)WorldPlayer(ctx, "Player_Sleeping", typeof(Player_Sleeping), typeof(Actor_Skier), "skier");
 
-		foreach (Player player in new Player[] { skier, penguin, yeti, sleeping })
+		foreach (Player player in new Player[] { skier, penguin, yeti, reindeer, sleeping })
 		{
 			player.tricks = WorldTricks();
 			player.statePrefabs.damaged = tumble;
@@ -73,6 +74,8 @@ static partial class BootScene
 		penguin.autoDismountSettings.dismountPrefab = skier;
 		yeti.autoDismountSettings.delay = 8f;
 		yeti.autoDismountSettings.dismountPrefab = skier;
+		reindeer.autoDismountSettings.delay = 20f;
+		reindeer.autoDismountSettings.dismountPrefab = skier;
 		secondChance.rotationPivot = WorldChild(secondChance.gameObject, "RotationPivot");
 		secondChance.particleSystemsRoot = secondChance.rotationPivot.transform;
 		secondChance.particleSystems = new ParticleSystem[0];
@@ -101,7 +104,7 @@ static partial class BootScene
 		SpawnManager spawnManager = ctx.SceneObject("SpawnManager", typeof(SpawnManager)).GetComponent<SpawnManager>();
 		spawnManager.layer = SpawnLayer.Game;
 		spawnManager.groundLayerMask = ground;
-		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti);
+		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti, reindeer);
 
 		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
 		camera.tag = "MainCamera";
@@ -215,6 +218,12 @@ static partial class BootScene
 		Stunt_LineSlide line = ctx.Prefab("Stunt_LineSlide", typeof(Stunt_LineSlide)).GetComponent<Stunt_LineSlide>();
 		line.lineCategories.Add("rope");
 		stunts.Add(line);
+
+		Stunt_Follow follow = ctx.Prefab("Stunt_Follow", typeof(Stunt_Follow)).GetComponent<Stunt_Follow>();
+		follow.leaderDescriptors = new Stunt_Follow.LeaderDescriptor[] { new Stunt_Follow.LeaderDescriptor() };
+		follow.leaderDescriptors[0].makeupDescriptors = new Stunt_Follow.MakeupDescriptor[0];
+		follow.leaderDescriptors[0].followDescriptors = new Stunt_Follow.FollowDescriptor[] { new Stunt_Follow.FollowDescriptor(), new Stunt_Follow.FollowDescriptor(), new Stunt_Follow.FollowDescriptor() };
+		stunts.Add(follow);
 
 		stunts.Add(ctx.Prefab("Stunt_Glide", typeof(Stunt_Glide)).GetComponent<Stunt>());
 		stunts.Add(ctx.Prefab("Stunt_NarrowEscape", typeof(Stunt_NarrowEscape)).GetComponent<Stunt>());
@@ -400,12 +409,27 @@ static partial class BootScene
 	}
 
 	/// <summary>
-	/// What the spawn manager places along the run: mounts to touch, an animal that knocks skiers
+	/// What the spawn manager places along the run: mounts to touch, reindeer that follow a reindeer
+	/// leader, an animal that knocks skiers
 	/// over unless jumped, freezing ice, snowballs, boost pads and burning coals.
 	/// </summary>
-	static List<SpawnParams> WorldSpawns(Context ctx, Player penguin, Player yeti)
+	static List<SpawnParams> WorldSpawns(Context ctx, Player penguin, Player yeti, Player reindeer)
 	{
 		List<SpawnParams> spawns = new List<SpawnParams>();
+
+		PlayerSkierMountTrigger sleigh = WorldTrigger(ctx, "Mount_Reindeer", new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
+		sleigh.prefab = reindeer;
+		sleigh.mountCategory = "reindeer";
+		sleigh.randomAttachments = new Attachment[0];
+		spawns.Add(WorldSpawnParams("reindeer", sleigh.gameObject, 500f, 800f));
+
+		Follower follower = WorldTrigger(ctx, "Follower_Reindeer", new Vector2(2f, 2f), typeof(Follower)).GetComponent<Follower>();
+		follower.followerCategory = "reindeer";
+		follower.leaderPrefab = reindeer;
+		follower.seats = new AttachmentSeat[0];
+		SpawnParams followerSpawn = WorldSpawnParams("follower", follower.gameObject, 150f, 250f);
+		followerSpawn.maxActiveSpawns = 3;
+		spawns.Add(followerSpawn);
 
 		PlayerSkierMountTrigger mount = WorldTrigger(ctx, "Mount_Penguin", new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
 		mount.prefab = penguin;

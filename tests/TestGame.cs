@@ -1,6 +1,7 @@
 /*
- * Starts the game for a test as the start does, on a fresh data folder.
+ * Starts the game for a test as the start does, on a fresh data folder, and waits for what the player waits for.
  */
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -8,11 +9,35 @@ using UnityEngine;
 
 public static class TestGame
 {
-	public static Session Start()
+	public static Session Start(string dataPath = null)
 	{
 		EngineHost.ResetScene();
 		Settings settings = Settings.FromEnvironment();
-		settings.DataPath = Path.Combine(Path.GetTempPath(), "ski-test-" + System.Guid.NewGuid().ToString("N"));
+		settings.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
 		return new Session(settings);
+	}
+
+	/// <summary>Runs frames until the named screen is on top and takes input (at most a minute of game time).</summary>
+	public static bool WaitForScreen(this Session session, string screen)
+	{
+		for (int i = 0; i < 600; ++i)
+		{
+			if (GUIScreenManager.CurrentScreen != null && GUIScreenManager.CurrentScreen.GetType().Name == screen && !GUIScreenManager.IsBlocked)
+			{
+				return true;
+			}
+			session.Wait(0.1f);
+		}
+		return false;
+	}
+
+	/// <summary>Boots and leaves the first-time tutorial for the title screen.</summary>
+	public static Session StartAtTitle()
+	{
+		Session session = Start();
+		session.WaitForScreen("GUIScreen_Tutorials");
+		session.Execute("click closeButton");
+		session.WaitForScreen("GUIScreen_Title");
+		return session;
 	}
 }

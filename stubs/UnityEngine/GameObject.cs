@@ -108,6 +108,7 @@ namespace UnityEngine
 					child.gameObject.Collect(type, into, true, includeInactive);
 		}
 
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{

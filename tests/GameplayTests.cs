@@ -1,0 +1,148 @@
+/*
+ * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title and the skier
+ * skis down the streamed terrain, taps jump, a backflip scores, a crash tumbles and breaks the combo, touching a
+ * mount rides it, collectables are picked up, ice freezes, and the threat kills.
+ */
+using System;
+using UnityEngine;
+using Xunit;
+
+public class GameplayTests
+{
+	/// <summary>
+	/// Boots, leaves the tutorial, presses GO on the title and waits until the skier is on the slope; the screens'
+	/// transitions run on the wall clock, so the title part does too.
+	/// </summary>
+	static Session StartRun()
+	{
+		Session session = TestGame.Start();
+		session.RealTime = true;
+		session.Execute("wait 3");
+		session.Execute("click closeButton");
+		session.Execute("wait 1");
+		session.Execute("click button");
+		for (int i = 0; i < 100 && !(Player.Instance && Player.Instance.Actor.OnGround); i++)
+		{
+			session.Wait(0.1f);
+		}
+		session.RealTime = false;
+		Assert.True(Player.Instance, session.Execute("screen"));
+		Assert.IsType<Player_Skier>(Player.Instance);
+		return session;
+	}
+
+	/// <summary>Spawns a copy of the scene's prefab named name on the player.</summary>
+	static GameObject SpawnOnPlayer(Session session, string name)
+	{
+		GameObject prefab = session.Scene.PrefabRoot.transform.Find(name).gameObject;
+		return Pool.Spawn(prefab, Player.Instance.transform.position, Quaternion.identity);
+	}
+
+	[Fact]
+	public void SkierSlidesDownhillOverStreamedTerrain()
+	{
+		Session session = StartRun();
+		Vector3 start = Player.Instance.transform.position;
+		session.Wait(5f);
+		Assert.True(Player.Instance.transform.position.x > start.x + 50f);
+		Assert.True(Player.Instance.transform.position.y < start.y);
+		Assert.True(Mission.Instance.CurrentDistance > 50f);
+		Assert.True(Terrain.Instance.GetMaxBoundsX() > Player.Instance.transform.position.x + 100f);
+	}
+
+	[Fact]
+	public void TapJumpsOffTheGround()
+	{
+		Session session = StartRun();
+		session.Wait(1f);
+		int takeOffs = 0;
+		Action<Player> onLeftGround = p => takeOffs++;
+		Player.LeftGround += onLeftGround;
+		session.Execute("tap");
+		session.Wait(0.3f);
+		Player.LeftGround -= onLeftGround;
+		Assert.True(takeOffs > 0);
+		Assert.True(Player.Instance.Actor.HeightAboveGround > 0.5f);
+	}
+
+	[Fact]
+	public void FullTurnInTheAirScoresABackflipOnLanding()
+	{
+		Session session = StartRun();
+		int landedBackflips = 0;
+		Action<int, string> onBackflipLanded = (count, category) => landedBackflips += count;
+		Stunt_Backflip.OnBackflipLanded += onBackflipLanded;
+		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(0f, 25f));
+		for (int i = 0; i < 12; i++)
+		{
+			session.Wait(EngineHost.FrameTime);
+			Player.Instance.Actor.Rotation += 30f;
+		}
+		session.Wait(4f);
+		Stunt_Backflip.OnBackflipLanded -= onBackflipLanded;
+		Assert.Equal(1, landedBackflips);
+		Assert.IsType<Player_Skier>(Player.Instance);
+	}
+
+	[Fact]
+	public void UpsideDownLandingTumblesAndBreaksTheCombo()
+	{
+		Session session = StartRun();
+		StuntManager.Instance.AddScore(100, "test");
+		Assert.True(StuntManager.Instance.Combo > 0);
+		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(0f, 15f));
+		session.Wait(EngineHost.FrameTime);
+		Player.Instance.Actor.Rotation += 180f;
+		session.Wait(3f);
+		Assert.True(Player.Instance is Player_Tumble || Player.Instance is Player_Piledrive);
+		Assert.Equal(0, StuntManager.Instance.Combo);
+	}
+
+	[Fact]
+	public void TouchingAMountRidesItAndItTiresAfterItsDelay()
+	{
+		Session session = StartRun();
+		Player skier = Player.Instance;
+		SpawnOnPlayer(session, "Mount_Penguin");
+		session.Wait(0.5f);
+		Assert.Equal("penguin", Player.Instance.category);
+		Assert.False(skier.gameObject.activeSelf);
+		session.Wait(((Player_Mounted)Player.Instance).autoDismountSettings.delay);
+		Assert.IsNotType<Player_Mounted>(Player.Instance);
+	}
+
+	[Fact]
+	public void CoinIsCollectedOnce()
+	{
+		Session session = StartRun();
+		int collected = 0;
+		Action<Player, Collectable> onCollect = (p, c) => collected++;
+		Collectable.OnPlayerCollect += onCollect;
+		GameObject coin = SpawnOnPlayer(session, "Coin");
+		session.Wait(0.5f);
+		Collectable.OnPlayerCollect -= onCollect;
+		Assert.Equal(1, collected);
+		Assert.False(coin.activeSelf);
+	}
+
+	[Fact]
+	public void IceFreezesTheSkierIntoAnIceCube()
+	{
+		Session session = StartRun();
+		session.Wait(1.5f);
+		SpawnOnPlayer(session, "Hazard_Ice");
+		session.Wait(0.2f);
+		Assert.IsType<Player_IceCube>(Player.Instance);
+	}
+
+	[Fact]
+	public void ThreatCatchingThePlayerKillsIt()
+	{
+		Session session = StartRun();
+		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
+		session.Wait(0.5f);
+		Assert.IsType<Player_Dead>(Player.Instance);
+		session.Wait(1f);
+		Assert.Contains("GUIScreen_GameDead", session.Execute("screen"));
+	}
+}
