@@ -145,7 +145,7 @@ public static partial class BootScene
 					continue;
 				}
 				bool displayOnly = IsDisplayOnly(fieldType) || isGui && fieldType == typeof(GameObject);
-				if (displayOnly && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject) && fieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+				if (displayOnly && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject) && fieldType != typeof(Material) && fieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				{
 					continue;
 				}
@@ -187,7 +187,12 @@ public static partial class BootScene
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = parent;
-			return type == typeof(Transform) ? go.transform : go.AddComponent(type);
+			Component component = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+			if (component is Renderer)
+			{
+				((Renderer)component).sharedMaterial = (Material)Placeholder(typeof(Material), name, null);
+			}
+			return component;
 		}
 		if (type == typeof(GameObject))
 		{
@@ -195,7 +200,7 @@ public static partial class BootScene
 			go.transform.parent = parent;
 			return go;
 		}
-		Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+		Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : type == typeof(Material) ? new Material((Shader)null) : (Object)Activator.CreateInstance(type, true);
 		asset.name = name;
 		return asset;
 	}

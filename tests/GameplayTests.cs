@@ -1,5 +1,5 @@
 /*
- * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title and the skier
+ * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and the skier
  * skis down the streamed terrain, taps jump, a backflip scores, a crash tumbles and breaks the combo, touching a
  * mount rides it, collectables are picked up, ice freezes, and the threat kills.
  */
@@ -9,24 +9,16 @@ using Xunit;
 
 public class GameplayTests
 {
-	/// <summary>
-	/// Boots, leaves the tutorial, presses GO on the title and waits until the skier is on the slope; the screens'
-	/// transitions run on the wall clock, so the title part does too.
-	/// </summary>
+	/// <summary>Boots, starts the title's mission as its GO button does and waits until the skier is on the slope.</summary>
 	static Session StartRun()
 	{
 		Session session = TestGame.Start();
-		session.RealTime = true;
-		session.Execute("wait 3");
-		session.Execute("click closeButton");
-		session.Execute("wait 1");
-		session.Execute("click button");
+		session.Wait(1f);
+		Mission.Instance.Begin();
 		for (int i = 0; i < 100 && !(Player.Instance && Player.Instance.Actor.OnGround); i++)
 		{
 			session.Wait(0.1f);
 		}
-		session.RealTime = false;
-		Assert.True(Player.Instance, session.Execute("screen"));
 		Assert.IsType<Player_Skier>(Player.Instance);
 		return session;
 	}
@@ -73,12 +65,19 @@ public class GameplayTests
 		Action<int, string> onBackflipLanded = (count, category) => landedBackflips += count;
 		Stunt_Backflip.OnBackflipLanded += onBackflipLanded;
 		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(0f, 25f));
-		for (int i = 0; i < 12; i++)
+		session.Wait(EngineHost.FrameTime);
+		for (int i = 0; i < 14; i++)
 		{
-			session.Wait(EngineHost.FrameTime);
 			Player.Instance.Actor.Rotation += 30f;
+			session.Wait(EngineHost.FrameTime);
 		}
-		session.Wait(4f);
+		// Then held level until it lands.
+		for (int i = 0; i < 150 && !Player.Instance.Actor.OnGround; i++)
+		{
+			Player.Instance.Actor.Rotation = Mathf.RoundToInt(Player.Instance.Actor.Rotation / 360f) * 360f - 15f;
+			session.Wait(EngineHost.FrameTime);
+		}
+		session.Wait(0.5f);
 		Stunt_Backflip.OnBackflipLanded -= onBackflipLanded;
 		Assert.Equal(1, landedBackflips);
 		Assert.IsType<Player_Skier>(Player.Instance);
@@ -88,12 +87,15 @@ public class GameplayTests
 	public void UpsideDownLandingTumblesAndBreaksTheCombo()
 	{
 		Session session = StartRun();
-		StuntManager.Instance.AddScore(100, "test");
-		Assert.True(StuntManager.Instance.Combo > 0);
+		StuntManager.Instance.Combo = 3;
 		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(0f, 15f));
 		session.Wait(EngineHost.FrameTime);
-		Player.Instance.Actor.Rotation += 180f;
-		session.Wait(3f);
+		// Held upside down until it lands.
+		for (int i = 0; i < 150 && Player.Instance is Player_Skier; i++)
+		{
+			Player.Instance.Actor.Rotation = 180f;
+			session.Wait(EngineHost.FrameTime);
+		}
 		Assert.True(Player.Instance is Player_Tumble || Player.Instance is Player_Piledrive);
 		Assert.Equal(0, StuntManager.Instance.Combo);
 	}
@@ -103,8 +105,15 @@ public class GameplayTests
 	{
 		Session session = StartRun();
 		Player skier = Player.Instance;
-		SpawnOnPlayer(session, "Mount_Penguin");
-		session.Wait(0.5f);
+		float posX = skier.transform.position.x + 60f;
+		float height = 0f;
+		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
+		GameObject prefab = session.Scene.PrefabRoot.transform.Find("Mount_Penguin").gameObject;
+		Pool.Spawn(prefab, new Vector3(posX, height, 0f), Quaternion.identity);
+		for (int i = 0; i < 50 && Player.Instance == skier; i++)
+		{
+			session.Wait(0.1f);
+		}
 		Assert.Equal("penguin", Player.Instance.category);
 		Assert.False(skier.gameObject.activeSelf);
 		session.Wait(((Player_Mounted)Player.Instance).autoDismountSettings.delay);

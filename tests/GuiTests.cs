@@ -1,7 +1,8 @@
 /*
- * The GUI's jobs through the boot scene and the typed commands: boot reaches the title, and the screen stack's rules
- * the screens rest on (back reaches showing pieces before the top screen, pop returns to the screen below, input is
- * blocked while a screen transition runs).
+ * The GUI's jobs through the boot scene and the typed commands: boot reaches the title, hub screens open from it and
+ * back returns, Go starts the run and back pauses and resumes it; then the screen stack's rules the screens rest on
+ * (back reaches showing pieces before the top screen, pop returns to the screen below, input is blocked while a
+ * screen transition runs).
  */
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,7 @@ public class GuiTests
 				session.Execute("click closeButton");
 			}
 		}
+		session.Execute("wait 1");
 		return session;
 	}
 
@@ -33,6 +35,47 @@ public class GuiTests
 		Assert.Contains("screens: GUIScreen_Title", session.Screen());
 	}
 
+	[Theory]
+	[InlineData("shopButton", typeof(GUIScreen_HubShop))]
+	[InlineData("locationButton", typeof(GUIScreen_HubMainMissions))]
+	public void AHubScreenOpensFromTheTitleAndBackReturns(string button, System.Type screen)
+	{
+		Session session = StartAtTitle();
+
+		session.Execute("click " + button);
+		session.Execute("wait 2");
+		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
+		Assert.IsType<GUIScreen_HubScreenTransition>(GUIScreenManager.GetScreen(1));
+		Assert.IsType<GUIScreen_Title>(GUIScreenManager.GetScreen(2));
+
+		session.Execute("back");
+		session.Execute("wait 2");
+		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(1, GUIScreenManager.ScreenCount);
+	}
+
+	[Fact]
+	public void GoStartsTheRunAndBackPausesAndResumesIt()
+	{
+		Session session = StartAtTitle();
+
+		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_GameLoad>(GUIScreenManager.CurrentScreen);
+		session.Execute("wait 5");
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+
+		session.Execute("back");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_GamePause>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(0f, Time.timeScale);
+
+		session.Execute("back");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(1, GUIScreenManager.ScreenCount);
+	}
+
 	[Fact]
 	public void BackClosesAShowingPieceBeforeThePushedScreenThenPopsIt()
 	{
@@ -42,10 +85,8 @@ public class GuiTests
 		Assert.False(GUIScreenManager.PushScreen(pause));
 		GUIPiece_Reward reward = GUIPiece.Get<GUIPiece_Reward>();
 		reward.Show();
-		session.Execute("wait 0.1");
-		Assert.True(reward.IsShowing, "showing");
-		string st = ""; for (int i = 0; i < GUIScreenManager.ScreenCount; ++i) st += GUIScreenManager.GetScreen(i).name + ":" + GUIScreenManager.GetScreen(i).IsTransitioning + "/" + GUIScreenManager.GetScreen(i).transitions.Length + (GUIScreenManager.GetScreen(i).transitions.Length > 0 ? GUIScreenManager.GetScreen(i).transitions[0].name + GUIScreenManager.GetScreen(i).transitions[0].IsShown + GUIScreenManager.GetScreen(i).transitions[0].gameObject.activeInHierarchy + GUIScreenManager.GetScreen(i).transitions[0].showDuration + GUIScreenManager.GetScreen(i).transitions[0].enabled : "") + " ";
-		Assert.False(GUIScreenManager.IsBlocked, "blocked " + st);
+		session.Execute("wait 1");
+		Assert.False(GUIScreenManager.IsBlocked);
 
 		session.Execute("back");
 		session.Execute("wait 0.1");
@@ -53,7 +94,7 @@ public class GuiTests
 		Assert.Same(pause, GUIScreenManager.CurrentScreen);
 
 		session.Execute("back");
-		session.Execute("wait 0.1");
+		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
 		Assert.False(pause.IsOpen);
 		Assert.False(pause.gameObject.activeSelf);

@@ -1,46 +1,308 @@
 /*
- * scratch
+ * Missions, challenges, the shop, rewards, the save game, tutorials, difficulty and language, played
+ * through the boot scene; then the rules they rest on: scoring, counting, medals, costs, saving and merging.
  */
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class MetaTests
 {
-	ITestOutputHelper m_out;
-	public MetaTests(ITestOutputHelper output) { m_out = output; }
+	/// <summary>Quits and boots again on the same data folder, as a second run of the start.</summary>
+	static Session Restart()
+	{
+		Settings settings = Settings.FromEnvironment();
+		settings.DataPath = Application.persistentDataPath;
+		EngineHost.ResetScene();
+		return new Session(settings);
+	}
+
+	static Mission MainMission(int index)
+	{
+		return MissionManager.Instance.mainMissions[index];
+	}
+
+	/// <summary>Loads the main map and starts its run, as the title's go button does.</summary>
+	static void BeginRun(Session session, Mission mission)
+	{
+		MissionManager.Instance.SelectMainMission(mission);
+		session.Wait(1f);
+		Mission.Instance.Begin();
+		session.Wait(6f);
+	}
 
 	[Fact]
-	public void Explore()
+	public void PickingALockedMapPlaysOnlyItsTrials()
+	{
+		Session session = TestGame.Start();
+		Mission timeTrial = MainMission(1);
+		Assert.False(timeTrial.Unlocked);
+
+		SaveGameManager.SetTryMapCount(timeTrial.name, 1);
+		BeginRun(session, timeTrial);
+		Assert.Equal(timeTrial.name, Mission.Instance.name);
+		Assert.Equal(0, SaveGameManager.GetTryMapCount(timeTrial.name));
+
+		MissionManager.Instance.Load();
+		Assert.Same(MainMission(0), MissionManager.Instance.CurrentMainMission);
+	}
+
+	[Fact]
+	public void AFinishedRunScoresAndSavesItsEntryAndMedal()
+	{
+		Session session = TestGame.Start();
+		Mission timeTrial = MainMission(1);
+		SaveGameManager.AddCoins(timeTrial.CoinCost);
+		SaveGameManager.CoinBuyItem(timeTrial.CoinCost, timeTrial.name);
+		BeginRun(session, timeTrial);
+		session.Wait(62f);
+
+		Assert.True(Mission.Instance.IsStopped);
+		int score = Mission.Instance.Score;
+		Assert.InRange(score, 1001, 9999);
+		Assert.Contains("GUIScreen_GameOver", session.Execute("screen"));
+		Assert.Equal(score, SaveGameManager.GetBestDistance(timeTrial.MissionId));
+
+		session.Execute("click submitButton");
+		Assert.Equal(score, SaveGameManager.GetLeaderboard(timeTrial.MissionId).GetEntry(0).Score);
+		Assert.Same(timeTrial.medals[0], timeTrial.GetBestAchievedMedal());
+		Assert.Equal(1, timeTrial.PendingStars);
+	}
+
+	[Fact]
+	public void EachMissionKindScoresItsOwnWay()
+	{
+		int[] scores = new int[5];
+		int[] overDistance = new int[5];
+		for (int i = 0; i < 5; ++i)
+		{
+			Session session = TestGame.Start();
+			SaveGameManager.AddCoins(10000);
+			SaveGameManager.CoinBuyItem(MainMission(i).CoinCost, MainMission(i).name);
+			BeginRun(session, MainMission(i));
+			session.Wait(5f);
+			Assert.True(Mission.Instance.IsRunning);
+			scores[i] = Mission.Instance.Score;
+			overDistance[i] = scores[i] - Mathf.FloorToInt(Mission.Instance.CurrentDistance);
+		}
+		Assert.True(scores[0] > 100 && overDistance[0] >= -1);
+		Assert.InRange(overDistance[1], -1, 0);
+		Assert.Equal(0, scores[2]);
+		Assert.InRange(overDistance[3], -1, 0);
+		Assert.InRange(scores[4], 10000, 11000);
+	}
+
+	[Fact]
+	public void CompletedChallengesGiveStarsThatRankUpAndUnlockMounts()
+	{
+		Session session = TestGame.Start();
+		Mission escape = MainMission(0);
+		MissionStartingMount penguinRide = escape.startingMounts[1];
+		Assert.False(penguinRide.IsComplete);
+
+		BeginRun(session, escape);
+		Player tumble = Player.Instance.statePrefabs.damaged;
+		for (int i = 0; i < 2; ++i)
+		{
+			PlayerManager.ReplacePlayer(Player.Instance, tumble, Player.Instance.transform.position, Quaternion.identity, Vector2.zero, FlamePowerup.Level.None);
+			session.Wait(0.5f);
+		}
+		Challenge tumbleChallenge = escape.challenges.Find(c => c is Challenge_Tumble);
+		Assert.True(tumbleChallenge.IsComplete);
+		Assert.Equal(1, escape.PendingStars);
+
+		escape.challenges.ForEach(c => c.ForceComplete());
+		escape.challenges.ForEach(c => c.IsFinalised = true);
+		RankManager.Instance.Load();
+		Assert.Equal(3, ChallengeManager.Instance.TotalCurrentStars);
+		Assert.Equal(2, RankManager.Instance.CurrentRank);
+		Assert.True(penguinRide.IsComplete);
+	}
+
+	[Fact]
+	public void ABoughtItemStaysEquippedAfterARestart()
+	{
+		Session session = TestGame.Start();
+		GUIScreen_HubShop shop = GUIScreen.Get<GUIScreen_HubShop>();
+		Item penguin = ItemManager.Instance.GetItem("Item_Costume_Penguin");
+		Item snowboard = ItemManager.Instance.GetItem("Item_Equipment_Snowboard");
+
+		foreach (Item item in new Item[] { penguin, snowboard })
+		{
+			shop.SelectItem(item);
+			shop.BuySelectedItem();
+			Assert.False(item.Unlocked);
+			Assert.True(GUIPiece.Get<GUIPiece_HubGetCoins>().IsShowing);
+			GUIPiece.Get<GUIPiece_HubGetCoins>().Hide();
+		}
+
+		SaveGameManager.AddCoins(600);
+		SaveGameManager.AddTokens(20);
+		foreach (Item item in new Item[] { penguin, snowboard })
+		{
+			shop.SelectItem(item);
+			shop.BuySelectedItem();
+		}
+		Assert.Equal(100, SaveGameManager.Coins);
+		Assert.Equal(0, SaveGameManager.Tokens);
+
+		Restart();
+		Assert.True(ItemManager.Instance.IsItemEquipped(ItemManager.Instance.GetItem("Item_Costume_Penguin")));
+		Assert.True(ItemManager.Instance.IsItemEquipped(ItemManager.Instance.GetItem("Item_Equipment_Snowboard")));
+	}
+
+	[Fact]
+	public void RewardsAreGranted()
+	{
+		Session session = TestGame.Start();
+		foreach (RankManager.RankDescriptor rank in RankManager.Instance.rankDescriptors)
+		{
+			rank.rewards[0].GiveToPlayer(string.Empty);
+		}
+		Item_Booster superBlue = (Item_Booster)ItemManager.Instance.GetItem("Item_Booster_SuperBlueBoost");
+		Assert.Equal(200, SaveGameManager.Coins);
+		Assert.Equal(10, SaveGameManager.Tokens);
+		Assert.Equal(2, superBlue.CurrentCount);
+
+		SaveGameManager.AddPendingReward("tx1", superBlue.name, 3, "gift");
+		GUIScreen.Get<GUIScreen_HubGift>().ShowPendingRewards();
+		SaveGameManager.AddRewardItem(superBlue.name, 3, "tx1");
+		Assert.Equal(5, superBlue.CurrentCount);
+		Assert.False(SaveGameManager.HasPendingRewards());
+
+		SaveGameManager.GetReward = true;
+		int coins = SaveGameManager.Coins + SaveGameManager.Tokens;
+		Assert.True(NoviceAwardManager.instance.Receive());
+		Assert.False(NoviceAwardManager.instance.Receive());
+		Assert.Equal(1, SaveGameManager.LoginSuccess);
+		Assert.True(SaveGameManager.Coins + SaveGameManager.Tokens > coins || superBlue.CurrentCount > 5);
+	}
+
+	[Fact]
+	public void TheSaveGameOutlivesARestartUntilNuked()
+	{
+		TestGame.Start();
+		SaveGameManager.AddCoins(1234);
+		SaveGameManager.CoinBuyItem(1000, MainMission(1).name);
+		SaveGameManager.Save();
+
+		Restart();
+		Assert.Equal(234, SaveGameManager.Coins);
+		Assert.True(MainMission(1).Unlocked);
+
+		GameManager.Instance.NukeSaveGame();
+		Assert.Equal(0, SaveGameManager.Coins);
+		Assert.False(MainMission(1).Unlocked);
+		Assert.True(TutorialManager.Instance.HasUnviewedPageSets());
+	}
+
+	[Fact]
+	public void TutorialsShowOnce()
 	{
 		Session session = TestGame.Start();
 		session.Execute("wait 4");
-		m_out.WriteLine(session.Execute("screen"));
-		foreach (GUIButton b in Object.FindObjectsOfType<GUIButton>()) if (b.name == "closeButton" && b.gameObject.activeInHierarchy) m_out.WriteLine("cb " + b.transform.parent.name + " " + (b == GUIScreen.Get<GUIScreen_Tutorials>().closeButton));
-		m_out.WriteLine("blocked " + GUIScreenManager.IsBlocked + " " + GUIScreen.Get<GUIScreen_Tutorials>().IsTransitioning + " " + GUIScreen.Get<GUIScreen_TitleLoad>().IsTransitioning);
-		m_out.WriteLine("click:" + session.Execute("click closeButton"));
-		m_out.WriteLine("viewedA " + SaveGameManager.GetProperty("Tutorial-Tutorial_Controls") + " " + TutorialManager.Instance.HasUnviewedPageSets());
-		m_out.WriteLine(session.Execute("screen"));
-		session.Execute("wait 1");
-		m_out.WriteLine("viewed " + SaveGameManager.GetProperty("Tutorial-Tutorial_Controls") + " " + TutorialManager.Instance.HasUnviewedPageSets());
-		Mission tt = MissionManager.Instance.mainMissions[1];
-		m_out.WriteLine("unlocked " + tt.Unlocked + " coins " + SaveGameManager.Coins + " try " + SaveGameManager.GetTryMapCount(tt.name));
-		SaveGameManager.AddCoins(1000);
-		SaveGameManager.CoinBuyItem(tt.CoinCost, tt.name, 1);
-		m_out.WriteLine("unlocked " + tt.Unlocked + " coins " + SaveGameManager.Coins);
-		m_out.WriteLine("viewed " + SaveGameManager.GetProperty("Tutorial-Tutorial_Controls") + " " + TutorialManager.Instance.HasUnviewedPageSets());
-		MissionManager.Instance.SelectMainMission(tt);
-		session.Execute("wait 2");
-		m_out.WriteLine("mission " + Mission.Instance.name);
-		m_out.WriteLine(session.Execute("screen"));
-		m_out.WriteLine(session.Execute("click button"));
-		session.Execute("wait 5");
-		m_out.WriteLine(session.Execute("screen"));
-		m_out.WriteLine("running " + Mission.Instance.IsRunning + " player " + (Player.Instance ? Player.Instance.transform.position.ToString() : "none"));
-		session.Execute("wait 60");
-		m_out.WriteLine(session.Execute("screen"));
-		m_out.WriteLine("running " + Mission.Instance.IsRunning + " score " + Mission.Instance.Score + " dist " + Mission.Instance.CurrentDistance);
-		var lb = SaveGameManager.GetLeaderboard(tt.MissionId);
-		m_out.WriteLine("lb " + (lb == null ? "null" : lb.ToString()));
+		Assert.Contains("GUIScreen_Tutorials", session.Execute("screen"));
+		session.Execute("click closeButton");
+
+		session = Restart();
+		session.Execute("wait 4");
+		Assert.DoesNotContain("GUIScreen_Tutorials", session.Execute("screen"));
+	}
+
+	[Fact]
+	public void HardDifficultyScoresMoreAndIsKept()
+	{
+		Session session = TestGame.Start();
+		RankManager.Instance.CurrentDifficulty = Difficulty.Hard;
+		session = Restart();
+		Assert.Equal(Difficulty.Hard, RankManager.Instance.CurrentDifficulty);
+
+		BeginRun(session, MainMission(0));
+		session.Wait(3f);
+		Assert.True(Mission.Instance.Score - SaveGameManager.CurrentMissionTotalCoins * 10 >= 4 * Mathf.FloorToInt(Mission.Instance.CurrentDistance) - 4);
+	}
+
+	[Fact]
+	public void TheLanguageSwitchesTermsAndFonts()
+	{
+		TestGame.Start();
+		bool changed = false;
+		LocManager.LanguageChanged += () => changed = true;
+		LocManager.Instance.SetLanguage("English");
+		LocManager.LanguageChanged = null;
+
+		Assert.True(changed);
+		Assert.True(LocManager.Instance.IsCurrentLanguage("English"));
+		Assert.Null(LocManager.Instance.fontReferences.title.replacement);
+	}
+
+	//--------------------------------------------------------------------------------------------------
+	// Rules
+
+	[Fact]
+	public void AMedalNeedsAScoreStrictlyBetterInTheMissionsSorting()
+	{
+		Assert.True(LeaderboardUtils.IsScoreBetter(LeaderboardSorting.Descending, 1001, 1000));
+		Assert.False(LeaderboardUtils.IsScoreBetter(LeaderboardSorting.Descending, 1000, 1000));
+		Assert.True(LeaderboardUtils.IsScoreBetter(LeaderboardSorting.Ascending, 999, 1000));
+		Assert.False(LeaderboardUtils.IsScoreBetter(LeaderboardSorting.Ascending, 1001, 1000));
+	}
+
+	[Fact]
+	public void TheLocalLeaderboardKeepsTheTenBest()
+	{
+		SaveGameLeaderboard leaderboard = new SaveGameLeaderboard(LeaderboardUnits.Point, LeaderboardSorting.Descending);
+		for (int score = 1; score <= 12; ++score)
+		{
+			leaderboard.AddEntry(SaveGameManager.GenerateLeaderboardEntry("", "p", score * 100, Difficulty.Easy, ""));
+		}
+		leaderboard.SortAndTrim();
+		Assert.Equal(SaveGameLeaderboard.MaxEntries, leaderboard.EntryCount);
+		Assert.Equal(1200, leaderboard.GetEntry(0).Score);
+		Assert.Equal(300, leaderboard.GetEntry(9).Score);
+	}
+
+	[Fact]
+	public void ATransactionIsAppliedOnceAndCountsNeverGoNegative()
+	{
+		TestGame.Start();
+		SaveGameManager.AddCoins(500, "order1");
+		SaveGameManager.AddCoins(500, "order1");
+		SaveGameManager.CoinBuyItem(200, "Item_Booster_CoinMagnet", 2, "buy1");
+		SaveGameManager.CoinBuyItem(200, "Item_Booster_CoinMagnet", 2, "buy1");
+		SaveGameManager.ConsumeItem("Item_Booster_CoinMagnet", 5);
+
+		Assert.Equal(300, SaveGameManager.Coins);
+		Assert.Equal(0, SaveGameManager.CurrentSaveGame.GetItemCount("Item_Booster_CoinMagnet"));
+		Assert.True(SaveGameManager.HasTransaction("buy1"));
+	}
+
+	[Fact]
+	public void ASavedFileLoadsBackAndMergesKeepingTheLargerValues()
+	{
+		TestGame.Start();
+		string path = System.IO.Path.Combine(Application.persistentDataPath, "round.savegame");
+		SaveGame local = new SaveGame();
+		local.AddCoins(50, string.Empty);
+		local.SetProperty("Tutorial-Tutorial_Controls", 1);
+		local.SetChallengeValue("Challenge_PenguinPeaks_Tumble", 2);
+		local.SetString("name", "local");
+		Assert.True(local.Save(path));
+
+		SaveGame loaded = new SaveGame();
+		Assert.True(loaded.Load(path));
+		Assert.Equal(50, loaded.Coins);
+		Assert.Equal(2, loaded.GetChallengeValue("Challenge_PenguinPeaks_Tumble"));
+
+		SaveGame downloaded = new SaveGame();
+		downloaded.SetChallengeValue("Challenge_PenguinPeaks_Tumble", 1);
+		downloaded.SetString("name", "downloaded");
+		downloaded.ClearIsModified();
+		downloaded.ApplyLocalChanges(loaded);
+		Assert.True(downloaded.IsModified);
+		Assert.Equal(2, downloaded.GetChallengeValue("Challenge_PenguinPeaks_Tumble"));
+		Assert.Equal(1, downloaded.GetProperty("Tutorial-Tutorial_Controls"));
+		Assert.Equal("downloaded", downloaded.GetString("name"));
+		Assert.Equal(50, downloaded.Coins);
 	}
 }
