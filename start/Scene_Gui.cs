@@ -63,16 +63,53 @@ public static partial class BootScene
 		Type[] kinds = typeof(GUIScreen).Assembly.GetTypes()
 			.Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(GUIScreen)) || t.IsSubclassOf(typeof(GUIPiece))))
 			.OrderBy(t => t.Name).ToArray();
+		// Screens and pieces awake with the scene, as in Unity; the manager and the pieces deactivate the unused ones.
 		foreach (Type kind in kinds)
 		{
 			GameObject go = new GameObject(kind.Name);
 			go.transform.parent = screens.transform;
-			go.SetActive(false);
 			go.AddComponent(kind);
 		}
+		AddShopTabs(screens.transform.Find("GUIScreen_HubShop").GetComponent<GUIScreen_HubShop>(), ctx);
+		AddNoviceAward(screens.transform.Find("GUIPiece_NoviceAward").GetComponent<GUIPiece_NoviceAward>(), ctx);
 		screenManager.initialScreen = screens.transform.Find("GUIScreen_TitleLoad").GetComponent<GUIScreen>();
 
 		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenTransitionManager", typeof(ScreenTransitionManager)));
+	}
+
+	/// <summary>The shop's tabs: one an item set of ItemManager (the world's prefabs), the packs bought with money as products.</summary>
+	static void AddShopTabs(GUIScreen_HubShop shop, Context ctx)
+	{
+		List<GUIScreen_HubShop.Tab> tabs = new List<GUIScreen_HubShop.Tab>();
+		foreach (ItemSet itemSet in ctx.PrefabRoot.GetComponentsInChildren<ItemSet>(true))
+		{
+			GUIScreen_HubShop.Tab tab = new GUIScreen_HubShop.Tab();
+			tab.title = "SHOP_TAB_" + itemSet.name.ToUpperInvariant();
+			tab.itemSetNames = new[] { itemSet.name };
+			tab.isProductTab = itemSet.name == "pack";
+			tab.button = (GUIButton)Placeholder(typeof(GUIButton), itemSet.name + "Tab", shop.transform);
+			FillPlaceholders(tab.button, 1);
+			tabs.Add(tab);
+		}
+		shop.tabs = tabs.ToArray();
+	}
+
+	/// <summary>The seven days of the novice award: coins, tokens and boosters of ItemManager.</summary>
+	static void AddNoviceAward(GUIPiece_NoviceAward piece, Context ctx)
+	{
+		string[] ids = { "coins", "token", "Item_Booster_SuperBlueBoost", "coins", "token", "Item_Booster_CoinMagnet", "coins" };
+		int[] counts = { 100, 5, 1, 300, 10, 2, 1000 };
+		Item[] items = ctx.PrefabRoot.GetComponentsInChildren<Item>(true);
+		piece.rewards = new SevenReward[ids.Length];
+		for (int i = 0; i < ids.Length; ++i)
+		{
+			SevenReward reward = (SevenReward)Placeholder(typeof(SevenReward), "day" + (i + 1), piece.transform);
+			reward.rewardId = ids[i];
+			reward.rewardCount = counts[i];
+			reward.item = items.FirstOrDefault(item => item.name == ids[i]);
+			reward.IconName = ids[i];
+			piece.rewards[i] = reward;
+		}
 	}
 
 	/// <summary>What each prefab reference (a placeholder named after its field) shows, as its owners' GetInstance calls name it.</summary>

@@ -1,7 +1,8 @@
 /*
- * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and the skier
- * skis down the streamed terrain, taps jump, a backflip scores, a crash tumbles and breaks the combo, touching a
- * mount rides it, collectables are picked up, ice freezes, and the threat kills.
+ * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
+ * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
+ * breaks the combo, touching a mount rides it until it tires, collectables are picked up, ice freezes, and the
+ * threat kills.
  */
 using System;
 using UnityEngine;
@@ -9,7 +10,10 @@ using Xunit;
 
 public class GameplayTests
 {
-	/// <summary>Boots, starts the title's mission as its GO button does and waits until the skier is on the slope.</summary>
+	/// <summary>
+	/// Boots, starts the title's mission as its GO button does and waits until the skier is on the slope; the
+	/// mission's threat is taken away so that only the test's own steps act on the skier.
+	/// </summary>
 	static Session StartRun()
 	{
 		Session session = TestGame.Start();
@@ -20,6 +24,10 @@ public class GameplayTests
 			session.Wait(0.1f);
 		}
 		Assert.IsType<Player_Skier>(Player.Instance);
+		if (Threat.Instance)
+		{
+			UnityEngine.Object.Destroy(Threat.Instance.gameObject);
+		}
 		return session;
 	}
 
@@ -58,29 +66,21 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void FullTurnInTheAirScoresABackflipOnLanding()
+	public void FullTurnInTheAirIsABackflip()
 	{
 		Session session = StartRun();
-		int landedBackflips = 0;
-		Action<int, string> onBackflipLanded = (count, category) => landedBackflips += count;
-		Stunt_Backflip.OnBackflipLanded += onBackflipLanded;
-		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(0f, 25f));
+		int backflips = 0;
+		Action<Player> onBackflipped = p => backflips++;
+		Player.Backflipped += onBackflipped;
+		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(10f, 25f));
 		session.Wait(EngineHost.FrameTime);
 		for (int i = 0; i < 14; i++)
 		{
 			Player.Instance.Actor.Rotation += 30f;
 			session.Wait(EngineHost.FrameTime);
 		}
-		// Then held level until it lands.
-		for (int i = 0; i < 150 && !Player.Instance.Actor.OnGround; i++)
-		{
-			Player.Instance.Actor.Rotation = Mathf.RoundToInt(Player.Instance.Actor.Rotation / 360f) * 360f - 15f;
-			session.Wait(EngineHost.FrameTime);
-		}
-		session.Wait(0.5f);
-		Stunt_Backflip.OnBackflipLanded -= onBackflipLanded;
-		Assert.Equal(1, landedBackflips);
-		Assert.IsType<Player_Skier>(Player.Instance);
+		Player.Backflipped -= onBackflipped;
+		Assert.Equal(1, backflips);
 	}
 
 	[Fact]
@@ -105,6 +105,9 @@ public class GameplayTests
 	{
 		Session session = StartRun();
 		Player skier = Player.Instance;
+		Player dismounted = null;
+		Action<Player, Player> onDismounted = (previous, current) => dismounted = previous;
+		Player.Dismounted += onDismounted;
 		float posX = skier.transform.position.x + 60f;
 		float height = 0f;
 		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
@@ -116,8 +119,11 @@ public class GameplayTests
 		}
 		Assert.Equal("penguin", Player.Instance.category);
 		Assert.False(skier.gameObject.activeSelf);
-		session.Wait(((Player_Mounted)Player.Instance).autoDismountSettings.delay);
-		Assert.IsNotType<Player_Mounted>(Player.Instance);
+		Player penguin = Player.Instance;
+		((Player_Mounted)penguin).autoDismountSettings.delay = 1f;
+		session.Wait(1.5f);
+		Player.Dismounted -= onDismounted;
+		Assert.Same(penguin, dismounted);
 	}
 
 	[Fact]

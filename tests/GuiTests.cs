@@ -9,26 +9,10 @@ using Xunit;
 
 public class GuiTests
 {
-	/// <summary>Boots and answers the tutorials the title load screen pushes, as a player would.</summary>
-	static Session StartAtTitle()
-	{
-		Session session = TestGame.Start();
-		for (int i = 0; i < 20 && !(GUIScreenManager.CurrentScreen is GUIScreen_Title); ++i)
-		{
-			session.Execute("wait 0.5");
-			if (GUIScreenManager.CurrentScreen is GUIScreen_Tutorials)
-			{
-				session.Execute("click closeButton");
-			}
-		}
-		session.Execute("wait 1");
-		return session;
-	}
-
 	[Fact]
 	public void BootReachesTheTitle()
 	{
-		Session session = StartAtTitle();
+		Session session = TestGame.StartAtTitle();
 
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(1, GUIScreenManager.ScreenCount);
@@ -40,7 +24,7 @@ public class GuiTests
 	[InlineData("locationButton", typeof(GUIScreen_HubMainMissions))]
 	public void AHubScreenOpensFromTheTitleAndBackReturns(string button, System.Type screen)
 	{
-		Session session = StartAtTitle();
+		Session session = TestGame.StartAtTitle();
 
 		session.Execute("click " + button);
 		session.Execute("wait 2");
@@ -57,7 +41,7 @@ public class GuiTests
 	[Fact]
 	public void GoStartsTheRunAndBackPausesAndResumesIt()
 	{
-		Session session = StartAtTitle();
+		Session session = TestGame.StartAtTitle();
 
 		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
 		session.Execute("wait 1");
@@ -79,7 +63,7 @@ public class GuiTests
 	[Fact]
 	public void BackClosesAShowingPieceBeforeThePushedScreenThenPopsIt()
 	{
-		Session session = StartAtTitle();
+		Session session = TestGame.StartAtTitle();
 		GUIScreen_GamePause pause = GUIScreen.Get<GUIScreen_GamePause>();
 		Assert.True(GUIScreenManager.PushScreen(pause));
 		Assert.False(GUIScreenManager.PushScreen(pause));
@@ -103,7 +87,7 @@ public class GuiTests
 	[Fact]
 	public void InputIsBlockedWhileAScreenTransitionRuns()
 	{
-		Session session = StartAtTitle();
+		Session session = TestGame.StartAtTitle();
 		GUIScreen_GamePause pause = GUIScreen.Get<GUIScreen_GamePause>();
 		GameObject content = new GameObject("content");
 		content.transform.parent = pause.transform;

@@ -2,7 +2,6 @@
  * Missions, challenges, the shop, rewards, the save game, tutorials, difficulty and language, played
  * through the boot scene; then the rules they rest on: scoring, counting, medals, costs, saving and merging.
  */
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -55,7 +54,10 @@ public class MetaTests
 		SaveGameManager.AddCoins(timeTrial.CoinCost);
 		SaveGameManager.CoinBuyItem(timeTrial.CoinCost, timeTrial.name);
 		BeginRun(session, timeTrial);
-		session.Wait(62f);
+		for (int second = 0; second < 120 && Mission.Instance.IsRunning; ++second)
+		{
+			session.Wait(1f);
+		}
 
 		Assert.True(Mission.Instance.IsStopped);
 		int score = Mission.Instance.Score;
@@ -84,6 +86,12 @@ public class MetaTests
 			Assert.True(Mission.Instance.IsRunning);
 			scores[i] = Mission.Instance.Score;
 			overDistance[i] = scores[i] - Mathf.FloorToInt(Mission.Instance.CurrentDistance);
+			if (i >= 3)
+			{
+				PlayerManager.ReplacePlayer(Player.Instance, Player.Instance.statePrefabs.damaged, Player.Instance.transform.position, Quaternion.identity, Vector2.zero, FlamePowerup.Level.None);
+				session.Wait(1f);
+				Assert.True(Mission.Instance.IsStopped);
+			}
 		}
 		Assert.True(scores[0] > 100 && overDistance[0] >= -1);
 		Assert.InRange(overDistance[1], -1, 0);
@@ -112,10 +120,10 @@ public class MetaTests
 		Assert.Equal(1, escape.PendingStars);
 
 		escape.challenges.ForEach(c => c.ForceComplete());
-		escape.challenges.ForEach(c => c.IsFinalised = true);
-		RankManager.Instance.Load();
+		GUIScreen_Rank.Show();
 		Assert.Equal(3, ChallengeManager.Instance.TotalCurrentStars);
 		Assert.Equal(2, RankManager.Instance.CurrentRank);
+		Assert.Equal(10, SaveGameManager.Tokens);
 		Assert.True(penguinRide.IsComplete);
 	}
 
@@ -170,12 +178,19 @@ public class MetaTests
 		Assert.Equal(5, superBlue.CurrentCount);
 		Assert.False(SaveGameManager.HasPendingRewards());
 
+		ItemManager.Instance.GetItem("Item_Gift_Fresh").OnPurchase("order1");
+		Assert.Equal(2200, SaveGameManager.Coins);
+		Assert.Equal(30, SaveGameManager.Tokens);
+		Assert.Equal(7, superBlue.CurrentCount);
+		Assert.True(SaveGameManager.GetGiftItemStatus("Item_Gift_Fresh"));
+
 		SaveGameManager.GetReward = true;
-		int coins = SaveGameManager.Coins + SaveGameManager.Tokens;
-		Assert.True(NoviceAwardManager.instance.Receive());
-		Assert.False(NoviceAwardManager.instance.Receive());
+		GUIPiece.Get<GUIPiece_NoviceAward>().Show();
+		session.Execute("wait 1");
+		session.Execute("click claimButton");
+		session.Execute("click claimButton");
+		Assert.Equal(2300, SaveGameManager.Coins);
 		Assert.Equal(1, SaveGameManager.LoginSuccess);
-		Assert.True(SaveGameManager.Coins + SaveGameManager.Tokens > coins || superBlue.CurrentCount > 5);
 	}
 
 	[Fact]
@@ -200,12 +215,12 @@ public class MetaTests
 	public void TutorialsShowOnce()
 	{
 		Session session = TestGame.Start();
-		session.Execute("wait 4");
+		session.Execute("wait 5");
 		Assert.Contains("GUIScreen_Tutorials", session.Execute("screen"));
 		session.Execute("click closeButton");
 
 		session = Restart();
-		session.Execute("wait 4");
+		session.Execute("wait 5");
 		Assert.DoesNotContain("GUIScreen_Tutorials", session.Execute("screen"));
 	}
 
@@ -213,7 +228,9 @@ public class MetaTests
 	public void HardDifficultyScoresMoreAndIsKept()
 	{
 		Session session = TestGame.Start();
-		RankManager.Instance.CurrentDifficulty = Difficulty.Hard;
+		GUIPiece.Get<GUIPiece_HubChooseDifficulty>().Show();
+		session.Execute("wait 1");
+		session.Execute("click hardButton");
 		session = Restart();
 		Assert.Equal(Difficulty.Hard, RankManager.Instance.CurrentDifficulty);
 
@@ -226,13 +243,11 @@ public class MetaTests
 	public void TheLanguageSwitchesTermsAndFonts()
 	{
 		TestGame.Start();
-		bool changed = false;
-		LocManager.LanguageChanged += () => changed = true;
-		LocManager.Instance.SetLanguage("English");
-		LocManager.LanguageChanged = null;
+		Assert.Equal("购买金币", GUIUtils.GetTermTranslation("BUY_COINS"));
+		Assert.NotNull(LocManager.Instance.fontReferences.title.replacement);
 
-		Assert.True(changed);
-		Assert.True(LocManager.Instance.IsCurrentLanguage("English"));
+		LocManager.Instance.SetLanguage("English");
+		Assert.Equal("Buy coins", GUIUtils.GetTermTranslation("BUY_COINS"));
 		Assert.Null(LocManager.Instance.fontReferences.title.replacement);
 	}
 

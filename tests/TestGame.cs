@@ -31,13 +31,19 @@ public static class TestGame
 		return false;
 	}
 
-	/// <summary>Boots and leaves the first-time tutorial for the title screen.</summary>
+	/// <summary>Boots, leaves the first-time tutorial for the title screen and closes the novice award it shows.</summary>
 	public static Session StartAtTitle()
 	{
 		Session session = Start();
 		session.WaitForScreen("GUIScreen_Tutorials");
 		session.Execute("click closeButton");
 		session.WaitForScreen("GUIScreen_Title");
+		session.Wait(1f);
+		if (GUIPiece.Get<GUIPiece_NoviceAward>().IsShowing)
+		{
+			session.Execute("back");
+			session.Wait(1f);
+		}
 		return session;
 	}
 }

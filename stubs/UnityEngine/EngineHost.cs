@@ -22,7 +22,7 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<Object> s_PendingDestroys = new List<Object>();
 		static readonly List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> s_Methods = new Dictionary<(Type, string, Type), MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> s_SerializedFields = new Dictionary<Type, FieldInfo[]>();
 		const BindingFlags k_Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -236,7 +236,7 @@ namespace UnityEngine
 		/// <summary>The method of that name on the type or its bases (private ones too) taking no argument or one that accepts argType.</summary>
 		static MethodInfo FindMethod(Type type, string name, Type argType)
 		{
-			string key = type.FullName + ":" + name + ":" + (argType != null ? argType.FullName : "");
+			(Type, string, Type) key = (type, name, argType);
 			MethodInfo found;
 			if (s_Methods.TryGetValue(key, out found))
 				return found;

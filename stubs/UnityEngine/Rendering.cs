@@ -20,7 +20,27 @@ namespace UnityEngine
 			get { return materials.Length > 0 ? materials[0] : null; }
 			set { if (materials.Length == 0) materials = new Material[1]; materials[0] = value; }
 		}
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+		[NonSerialized] bool m_OwnMaterial;
+
+		/// <summary>As in Unity: the first read gives the renderer its own copy of its material (a new one when it has none).</summary>
+		public Material material
+		{
+			get
+			{
+				if (!m_OwnMaterial)
+				{
+					Material shared = sharedMaterial;
+					sharedMaterial = shared != null ? new Material(shared) { name = shared.name + " (Instance)" } : new Material((Shader)null);
+					m_OwnMaterial = true;
+				}
+				return sharedMaterial;
+			}
+			set
+			{
+				sharedMaterial = value;
+				m_OwnMaterial = true;
+			}
+		}
 
 		/// <summary>The world-space box around the mesh drawn (an empty box at the object when there is none).</summary>
 		public Bounds bounds

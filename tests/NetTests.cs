@@ -1,0 +1,209 @@
+/*
+ * The Wi-Fi multiplayer jobs over this machine's network: the player hosts from the title (the server starts, shows
+ * its game code and announces itself), the game is discovered, a second player joins by the game code and both reach
+ * the lobby, rejections, a client quitting and the host quitting; then the rules they rest on (message routing, the
+ * game code). A process holds one game, so the joining side is driven with the net classes directly (a TNet client
+ * speaking the game's message frames), as NetClientImpl_TNet does.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading;
+using Xunit;
+
+public class NetTests
+{
+	/// <summary>A joining player on the wire: connects, joins the game channel, negotiates, records what the host sends.</summary>
+	class Joiner
+	{
+		public TNet.GameClient Client = new TNet.GameClient();
+		public List<KeyValuePair<NetMessageType, object[]>> Received = new List<KeyValuePair<NetMessageType, object[]>>();
+		public bool Closed;
+		public int Uid;
+
+		public Joiner(IPAddress host, int uid, byte version)
+		{
+			Uid = uid;
+			Client.playerName = uid.ToString();
+			Client.onConnect = (ok, message) => { if (ok) Client.JoinChannel(1); };
+			Client.onJoinChannel = (ok, message) => Send(NetMessageType.NegotiateConnection, version, "", uid, "{\"player_name\":\"P" + uid + "\",\"avatar_name\":\"\"}");
+			Client.onDisconnect = () => Closed = true;
+			Client.packetHandlers[(byte)TNet.Packet.ResponseRaw] = (packet, reader, source) =>
+			{
+				NetMessageType type = (NetMessageType)reader.ReadByte();
+				object[] args = reader.ReadArray();
+				Received.Add(new KeyValuePair<NetMessageType, object[]>(type, args == null ? null : (object[])args.Clone()));
+			};
+			Client.Connect(new IPEndPoint(host, NetManager.TCP_PORT), null);
+		}
+
+		public void Send(NetMessageType type, params object[] args)
+		{
+			BinaryWriter writer = Client.BeginSend((byte)TNet.Packet.RequestRaw);
+			writer.Write((byte)type);
+			writer.WriteArray(args);
+			Client.EndSend();
+		}
+
+		/// <summary>The arguments of the last message of the type (accept and reject only when for this player), or null.</summary>
+		public object[] Last(NetMessageType type)
+		{
+			object[] found = null;
+			foreach (var m in Received)
+			{
+				object[] args = m.Value ?? new object[0];
+				if (m.Key != type) continue;
+				bool forOther = (type == NetMessageType.AcceptConnection || type == NetMessageType.RejectConnection) && (int)args[0] != Uid;
+				if (!forOther) found = args;
+			}
+			return found;
+		}
+	}
+
+	/// <summary>Runs host frames and the joiners' connections until the condition holds (at most ten seconds).</summary>
+	static bool Pump(Session session, Func<bool> until, params Joiner[] joiners)
+	{
+		for (int i = 0; i < 300; ++i)
+		{
+			if (until()) return true;
+			session.Wait(0.033f);
+			foreach (Joiner j in joiners) j.Client.ProcessPackets();
+			Thread.Sleep(2);
+		}
+		return until();
+	}
+
+	static Session HostFromTheTitle()
+	{
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click hostGameButton");
+		Pump(session, () => NetServer.Instance.State == NetState.Ready && NetClient.Instance.IsConnected);
+		return session;
+	}
+
+	[Fact]
+	public void HostingShowsTheGameCodeAndTheGameIsDiscovered()
+	{
+		Session session = HostFromTheTitle();
+		IPAddress local = NetUtilsTNet.DefaultLocalAddress;
+		string code = NetUtilsTNet.GenerateGameCode(local);
+
+		Assert.Equal(NetState.Ready, NetServer.Instance.State);
+		Assert.True(Pump(session, () => session.Screen().Contains("gameCodeLabel: " + code + "\n")));
+
+		NetDiscovery.Instance.Init();
+		Assert.True(Pump(session, () => NetDiscovery.Instance.ServerList.Count > 0));
+		NetDiscoveryServer found = NetDiscovery.Instance.ServerList[0];
+		Assert.Equal(code, found.GameCode);
+		Assert.Equal(SaveGameManager.LocalPlayerName, found.ServerName);
+
+		// the host leaves: its shutdown announcement takes the game off the list
+		NetServer.Instance.Shutdown();
+		Assert.True(Pump(session, () => NetServer.Instance.State == NetState.None && NetDiscovery.Instance.ServerList.Count == 0), NetServer.Instance.State + " " + NetDiscovery.Instance.ServerList.Count + " " + (NetDiscovery.Instance.ServerList.Count > 0 ? NetDiscovery.Instance.ServerList[0].Address : ""));
+		NetDiscovery.Instance.Shutdown();
+	}
+
+	[Fact]
+	public void APlayerJoinsByGameCodeAndBothAreInTheLobbyUntilTheHostQuits()
+	{
+		Session session = HostFromTheTitle();
+		IPAddress host = NetUtilsTNet.LookupGameCode(NetServer.Instance.GameCode);
+		Joiner joiner = new Joiner(host, 1000002, NetManager.PROTOCOL_VERSION);
+
+		Assert.True(Pump(session, () => joiner.Last(NetMessageType.AcceptConnection) != null && NetServer.Instance.ServerBlackboard.Players.Count == 2, joiner));
+		Assert.True(Pump(session, () => NetClient.Instance.ClientBlackboard.Players.Exists(p => p.displayName == "P1000002"), joiner));
+
+		// the snapshot on the wire holds both players
+		Assert.True(Pump(session, () => joiner.Last(NetMessageType.BlackboardUpdate) != null, joiner));
+		UnityEngine.GameObject go = new UnityEngine.GameObject("snapshot");
+		ClientBlackboard copy = go.AddComponent<ClientBlackboard>();
+		using (BinaryReader reader = new BinaryReader(new MemoryStream((byte[])joiner.Last(NetMessageType.BlackboardUpdate)[0])))
+		{
+			copy.Deserialise(reader);
+		}
+		Assert.Equal(2, copy.Players.Count);
+		Assert.Contains(copy.Players, p => p.displayName == SaveGameManager.LocalPlayerName);
+
+		// ping: the host asks every client in turn
+		Assert.True(Pump(session, () => joiner.Last(NetMessageType.PingRequest) != null, joiner));
+
+		// the host quits (as the lobby's back does): the joiner is told, then the connection ends
+		NetServer.Instance.Shutdown();
+		Assert.True(Pump(session, () => joiner.Closed, joiner));
+		Assert.NotNull(joiner.Last(NetMessageType.ServerQuitting));
+	}
+
+	[Fact]
+	public void WrongVersionAndAFullGameAreRejectedAndAQuittingPlayerLeaves()
+	{
+		Session session = HostFromTheTitle();
+		IPAddress host = NetUtilsTNet.LookupGameCode(NetServer.Instance.GameCode);
+
+		Joiner old = new Joiner(host, 1000001, (byte)(NetManager.PROTOCOL_VERSION - 1));
+		Assert.True(Pump(session, () => old.Last(NetMessageType.RejectConnection) != null, old));
+		Assert.Equal((byte)NetRejectConnectionReason.VersionMismatch, old.Last(NetMessageType.RejectConnection)[1]);
+
+		// the host and three players fill the game; a fourth is turned away
+		Joiner[] joiners = { new Joiner(host, 1000002, 7), new Joiner(host, 1000003, 7), new Joiner(host, 1000004, 7), null };
+		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.Players.Count == 4, joiners[0], joiners[1], joiners[2]));
+		joiners[3] = new Joiner(host, 1000005, 7);
+		Assert.True(Pump(session, () => joiners[3].Last(NetMessageType.RejectConnection) != null, joiners));
+		Assert.Equal((byte)NetRejectConnectionReason.ServerFull, joiners[3].Last(NetMessageType.RejectConnection)[1]);
+		Assert.Equal(4, NetServer.Instance.ServerBlackboard.Players.Count);
+
+		// a player quits, then its connection ends: the host drops it
+		joiners[0].Send(NetMessageType.UserQuitting, joiners[0].Uid);
+		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.GetPlayerConnectionState(joiners[0].Uid) == BlackboardPlayer.ConnectionState.ManualQuit, joiners));
+		joiners[0].Client.Disconnect();
+		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.Players.Count == 3, joiners));
+	}
+
+	class Target
+	{
+		public List<string> Calls = new List<string>();
+		[NetMsgHandler(NetMessageType.ServerQuitting)] void Quit() { Calls.Add("quit"); }
+		[NetMsgHandler(NetMessageType.IsPaused)] void Paused(bool paused, int uid, NetPauseReason reason) { Calls.Add(paused + " " + uid + " " + reason); }
+	}
+
+	[Fact]
+	public void TheRouterCallsPrivateHandlersConvertsEnumsAndIgnoresUnknownMessages()
+	{
+		Target target = new Target();
+		NetMsgRouter router = new NetMsgRouter();
+		router.InitNetMsgHandlers(target);
+
+		// a frame as the transports carry it: id, then the argument array (an empty one reads back as null)
+		NetUtils.RouteRawPacket(target, router, Frame(NetMessageType.IsPaused, true, 42, (byte)NetPauseReason.UserInput));
+		NetUtils.RouteRawPacket(target, router, Frame(NetMessageType.ServerQuitting));
+		NetUtils.RouteRawPacket(target, router, Frame(NetMessageType.AddPoints, 42, 5));
+		router.Route(target, NetMessageType.IsPaused, new object[] { true });
+
+		Assert.Equal(new[] { "True 42 UserInput", "quit" }, target.Calls);
+	}
+
+	static byte[] Frame(NetMessageType type, params object[] args)
+	{
+		using (MemoryStream s = new MemoryStream())
+		using (BinaryWriter writer = new BinaryWriter(s))
+		{
+			writer.Write(NetUtilsTNet.GetRFCIdForMessageType(type));
+			writer.WriteArray(args);
+			writer.Flush();
+			return s.ToArray();
+		}
+	}
+
+	[Fact]
+	public void AGameCodeLeadsBackToTheHostAndOnlyValidCodesDo()
+	{
+		IPAddress local = NetUtilsTNet.DefaultLocalAddress;
+		Assert.Equal(local, NetUtilsTNet.LookupGameCode(NetUtilsTNet.GenerateGameCode(local)));
+		int parsed;
+		Assert.True(int.TryParse(NetUtilsTNet.GenerateGameCode(local), out parsed));
+
+		Assert.Null(NetUtilsTNet.LookupGameCode("0"));
+		Assert.Null(NetUtilsTNet.LookupGameCode("abc"));
+		Assert.Null(NetUtilsTNet.LookupGameCode(uint.MaxValue.ToString()));
+	}
+}
