@@ -83,7 +83,7 @@ public static partial class BootScene
 	/// <summary>
 	/// Gives every null reference that only shows something (engine and UI library components, GUI widgets, art
 	/// assets; on GUI components also plain objects) a blank placeholder named after the field, and so on down
-	/// the placeholders' own fields (three levels: widgets may hold each other). Data references are set by each area's part and left alone here.
+	/// the placeholders' own fields (five levels: widgets may hold their own kind). Data references are set by each area's part and left alone here.
 	/// </summary>
 	static void FillPlaceholders(GameObject root)
 	{
@@ -125,14 +125,14 @@ public static partial class BootScene
 					field.SetValue(owner, widgets);
 					continue;
 				}
-				if (IsSerializablePart(fieldType) && depth < 3)
+				if (IsSerializablePart(fieldType) && depth < 5)
 				{
 					object part = field.GetValue(owner) ?? Activator.CreateInstance(fieldType, true);
 					field.SetValue(owner, part);
 					FillPlaceholders(part, parent, isGui, depth + 1);
 					continue;
 				}
-				if (depth > 0 && fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) && IsSerializablePart(fieldType.GetGenericArguments()[0]) && depth < 3)
+				if (depth > 0 && fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) && IsSerializablePart(fieldType.GetGenericArguments()[0]) && depth < 5)
 				{
 					// A blank widget's list of settings gets one entry of defaults, as a new component in the editor would.
 					System.Collections.IList list = (System.Collections.IList)field.GetValue(owner);
@@ -145,7 +145,7 @@ public static partial class BootScene
 					continue;
 				}
 				bool displayOnly = IsDisplayOnly(fieldType) || isGui && fieldType == typeof(GameObject);
-				if (displayOnly && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject) && fieldType != typeof(Material) && fieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+				if (displayOnly && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject) && fieldType != typeof(Material) && fieldType != typeof(Texture2D) && fieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				{
 					continue;
 				}
@@ -155,7 +155,7 @@ public static partial class BootScene
 				}
 				Object placeholder = Placeholder(fieldType, field.Name, parent);
 				field.SetValue(owner, placeholder);
-				if ((placeholder is MonoBehaviour || placeholder is ScriptableObject) && depth < 3)
+				if ((placeholder is MonoBehaviour || placeholder is ScriptableObject) && depth < 5)
 				{
 					FillPlaceholders(placeholder, depth + 1);
 				}
@@ -165,7 +165,7 @@ public static partial class BootScene
 
 	static bool IsGui(Type type)
 	{
-		return type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("GUI");
+		return type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("GUI") || typeof(GUIButton).IsAssignableFrom(type);
 	}
 
 	static bool IsDisplayOnly(Type type)
@@ -178,7 +178,7 @@ public static partial class BootScene
 		{
 			return false;
 		}
-		return type.Namespace == "UnityEngine" || IsGui(type) || type == typeof(PrefabReference) || type == typeof(CommentMessageBag) || type == typeof(ModelRenderer);
+		return type.Namespace == "UnityEngine" || IsGui(type) || type == typeof(PrefabReference) || type == typeof(CommentMessageBag) || type == typeof(ModelRenderer) || type == typeof(HoverRotate);
 	}
 
 	static Object Placeholder(Type type, string name, Transform parent)
@@ -200,7 +200,7 @@ public static partial class BootScene
 			go.transform.parent = parent;
 			return go;
 		}
-		Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : type == typeof(Material) ? new Material((Shader)null) : (Object)Activator.CreateInstance(type, true);
+		Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : type == typeof(Material) ? new Material((Shader)null) : type == typeof(Texture2D) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type, true);
 		asset.name = name;
 		return asset;
 	}

@@ -75,6 +75,14 @@ public static partial class BootScene
 		screenManager.initialScreen = screens.transform.Find("GUIScreen_TitleLoad").GetComponent<GUIScreen>();
 
 		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenTransitionManager", typeof(ScreenTransitionManager)));
+
+		// What the GUI loads by path: the pay popup, an effect and the pictures of the third-party pay page.
+		Resources.HostRegister("Yodo1Extend/Yodo1AndroidPay1", ctx.Prefab("Yodo1AndroidPay1", typeof(Yodo1AndroidPay)));
+		Resources.HostRegister("FX/FX_Burst_Ring", ctx.Prefab("FX_Burst_Ring"));
+		foreach (string texture in new[] { "valdedor_gui_bulabula_background", "valdedor_gui_bulabula_des", "valdedor_gui_bulabula_des1", "valdedor_gui_bulabula_des2" })
+		{
+			Resources.HostRegister("Texture/" + texture, ctx.Placeholder<Texture2D>(texture));
+		}
 	}
 
 	/// <summary>The shop's tabs: one an item set of ItemManager (the world's prefabs), the packs bought with money as products.</summary>
@@ -126,6 +134,7 @@ public static partial class BootScene
 	{
 		{ "buttonSrc", typeof(Title_Button) },
 		{ "TitleButton", typeof(Title_Button) },
+		{ "m_giftButtonObject", typeof(Title_Button) },
 		{ "missionTryLabelPrefab", typeof(MissionTryCountLabel) },
 	};
 
@@ -146,6 +155,14 @@ public static partial class BootScene
 				screen.transitions = screen.transitions.Concat((GUITransition[])main.GetValue(screen)).ToArray();
 			}
 		}
+		// The photo screen's touch interaction has the two drag profiles the screen names.
+		GUIScreen_GamePhoto photo = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_GamePhoto>(true)[0];
+		GUITouchInteraction.DragSettings rotate = photo.touchInteraction.dragSettings[0];
+		rotate.name = photo.touchSettingsRotate;
+		GUITouchInteraction.DragSettings pan = new GUITouchInteraction.DragSettings();
+		FillPlaceholders(pan, photo.transform, true, 1);
+		pan.name = photo.touchSettingsPan;
+		photo.touchInteraction.dragSettings.Add(pan);
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
 		{
 			Type carried;
