@@ -865,6 +865,16 @@ public class OnlineClient : MonoBehaviour
 			}
 
 			WebExceptionStatus status = webEx.Status;
+			// .NET's WebClient reports a failed connection or name lookup as UnknownError, with the
+			// reason on the inner HttpRequestException.
+			System.Net.Http.HttpRequestException httpEx = webEx.InnerException as System.Net.Http.HttpRequestException;
+			if (status == WebExceptionStatus.UnknownError && httpEx != null)
+			{
+				if (httpEx.HttpRequestError == System.Net.Http.HttpRequestError.NameResolutionError)
+					status = WebExceptionStatus.NameResolutionFailure;
+				else if (httpEx.HttpRequestError == System.Net.Http.HttpRequestError.ConnectionError)
+					status = WebExceptionStatus.ConnectFailure;
+			}
 			switch (status)
 			{								
 				// These statuses fall through to the HTTP response inspection below, as does any

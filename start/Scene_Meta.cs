@@ -329,6 +329,11 @@ public static partial class BootScene
 		T challenge = AddChallenge<T>(ctx, name, description);
 		challenge.timeRequirements = new Challenge_Time.TimeRequirements();
 		challenge.timeRequirements.time = seconds;
+		Challenge_TravelTime travel = challenge as Challenge_TravelTime;
+		if(travel != null)
+		{
+			travel.playerCategory = "skier";
+		}
 		return challenge;
 	}
 

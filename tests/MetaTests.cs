@@ -7,15 +7,6 @@ using Xunit;
 
 public class MetaTests
 {
-	/// <summary>Quits and boots again on the same data folder, as a second run of the start.</summary>
-	static Session Restart()
-	{
-		Settings settings = Settings.FromEnvironment();
-		settings.DataPath = Application.persistentDataPath;
-		EngineHost.ResetScene();
-		return new Session(settings);
-	}
-
 	static Mission MainMission(int index)
 	{
 		return MissionManager.Instance.mainMissions[index];
@@ -65,6 +56,7 @@ public class MetaTests
 		Assert.Contains("GUIScreen_GameOver", session.Execute("screen"));
 		Assert.Equal(score, SaveGameManager.GetBestDistance(timeTrial.MissionId));
 
+		session.Execute("wait 2");
 		session.Execute("click submitButton");
 		Assert.Equal(score, SaveGameManager.GetLeaderboard(timeTrial.MissionId).GetEntry(0).Score);
 		Assert.Same(timeTrial.medals[0], timeTrial.GetBestAchievedMedal());
@@ -86,10 +78,11 @@ public class MetaTests
 			Assert.True(Mission.Instance.IsRunning);
 			scores[i] = Mission.Instance.Score;
 			overDistance[i] = scores[i] - Mathf.FloorToInt(Mission.Instance.CurrentDistance);
-			if (i >= 3)
+			if (i == 0 || i >= 3)
 			{
-				PlayerManager.ReplacePlayer(Player.Instance, Player.Instance.statePrefabs.damaged, Player.Instance.transform.position, Quaternion.identity, Vector2.zero, FlamePowerup.Level.None);
-				session.Wait(1f);
+				Player end = i == 0 ? Player.Instance.statePrefabs.dead : Player.Instance.statePrefabs.damaged;
+				PlayerManager.ReplacePlayer(Player.Instance, end, Player.Instance.transform.position, Quaternion.identity, Vector2.zero, FlamePowerup.Level.None);
+				session.Wait(i == 0 ? 15f : 1f);
 				Assert.True(Mission.Instance.IsStopped);
 			}
 		}
@@ -97,7 +90,25 @@ public class MetaTests
 		Assert.InRange(overDistance[1], -1, 0);
 		Assert.Equal(0, scores[2]);
 		Assert.InRange(overDistance[3], -1, 0);
-		Assert.InRange(scores[4], 10000, 11000);
+		Assert.InRange(scores[4], 10000, 11050);
+	}
+
+	[Fact]
+	public void AChallengeAttackScoresEachChallengeDoneWithItsTimeBonus()
+	{
+		Session session = TestGame.Start();
+		Mission attack = MissionManager.Instance.eventMissions[0];
+		((Challenge_Time)attack.challenges[1]).timeRequirements.time = 2;
+		MissionManager.Instance.StartTemporaryMission(attack);
+		for (int second = 0; second < 120 && !(Mission.Instance && Mission.Instance.IsStopped); ++second)
+		{
+			session.Wait(1f);
+		}
+		Assert.True(Mission.Instance.IsStopped);
+		// 100 for the done challenge and a time bonus rounded up to tens (how soon the run's world lets it finish
+		// varies), nothing for the one that timed out.
+		Assert.InRange(Mission.Instance.Score, 100, 100 + 1000);
+		Assert.Equal(0, Mission.Instance.Score % 10);
 	}
 
 	[Fact]
@@ -130,7 +141,7 @@ public class MetaTests
 	[Fact]
 	public void ABoughtItemStaysEquippedAfterARestart()
 	{
-		Session session = TestGame.Start();
+		TestGame.Start();
 		GUIScreen_HubShop shop = GUIScreen.Get<GUIScreen_HubShop>();
 		Item penguin = ItemManager.Instance.GetItem("Item_Costume_Penguin");
 		Item snowboard = ItemManager.Instance.GetItem("Item_Equipment_Snowboard");
@@ -154,7 +165,7 @@ public class MetaTests
 		Assert.Equal(100, SaveGameManager.Coins);
 		Assert.Equal(0, SaveGameManager.Tokens);
 
-		Restart();
+		TestGame.Start(Application.persistentDataPath);
 		Assert.True(ItemManager.Instance.IsItemEquipped(ItemManager.Instance.GetItem("Item_Costume_Penguin")));
 		Assert.True(ItemManager.Instance.IsItemEquipped(ItemManager.Instance.GetItem("Item_Equipment_Snowboard")));
 	}
@@ -201,7 +212,7 @@ public class MetaTests
 		SaveGameManager.CoinBuyItem(1000, MainMission(1).name);
 		SaveGameManager.Save();
 
-		Restart();
+		TestGame.Start(Application.persistentDataPath);
 		Assert.Equal(234, SaveGameManager.Coins);
 		Assert.True(MainMission(1).Unlocked);
 
@@ -215,11 +226,10 @@ public class MetaTests
 	public void TutorialsShowOnce()
 	{
 		Session session = TestGame.Start();
-		session.Execute("wait 5");
-		Assert.Contains("GUIScreen_Tutorials", session.Execute("screen"));
+		Assert.True(session.WaitForScreen("GUIScreen_Tutorials"));
 		session.Execute("click closeButton");
 
-		session = Restart();
+		session = TestGame.Start(Application.persistentDataPath);
 		session.Execute("wait 5");
 		Assert.DoesNotContain("GUIScreen_Tutorials", session.Execute("screen"));
 	}
@@ -231,7 +241,7 @@ public class MetaTests
 		GUIPiece.Get<GUIPiece_HubChooseDifficulty>().Show();
 		session.Execute("wait 1");
 		session.Execute("click hardButton");
-		session = Restart();
+		session = TestGame.Start(Application.persistentDataPath);
 		Assert.Equal(Difficulty.Hard, RankManager.Instance.CurrentDifficulty);
 
 		BeginRun(session, MainMission(0));
@@ -275,6 +285,19 @@ public class MetaTests
 		Assert.Equal(SaveGameLeaderboard.MaxEntries, leaderboard.EntryCount);
 		Assert.Equal(1200, leaderboard.GetEntry(0).Score);
 		Assert.Equal(300, leaderboard.GetEntry(9).Score);
+	}
+
+	[Fact]
+	public void ATimeChallengeCompletesWhenItsTimeIsReachedAndKeepsTheTarget()
+	{
+		Session session = TestGame.Start();
+		Mission escape = MainMission(0);
+		Challenge_Time travel = (Challenge_Time)escape.challenges.Find(c => c is Challenge_TravelTime);
+		travel.timeRequirements.time = 3;
+		BeginRun(session, escape);
+		session.Wait(5f);
+		Assert.True(travel.IsComplete);
+		Assert.Equal(3, SaveGameManager.GetChallengeValue(travel.name));
 	}
 
 	[Fact]

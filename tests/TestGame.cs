@@ -14,7 +14,15 @@ public static class TestGame
 		EngineHost.ResetScene();
 		Settings settings = Settings.FromEnvironment();
 		settings.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
-		return new Session(settings);
+		Session session = new Session(settings);
+		// The login's reply configures items and missions; a test starts once it is in, not at whatever frame
+		// the server's answer happens to arrive.
+		for (int i = 0; i < 300 && !OnlineManager.Instance.IsLoggedIn; ++i)
+		{
+			System.Threading.Thread.Sleep(10);
+			session.Wait(0.05f);
+		}
+		return session;
 	}
 
 	/// <summary>Runs frames until the named screen is on top and takes input (at most a minute of game time).</summary>

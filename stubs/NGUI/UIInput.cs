@@ -1,12 +1,15 @@
 /*
  * Stand-in for NGUI's UIInput (the UI library is not in the repository): a text field holding the
- * typed value, shown on its label; it is selected while it is UICamera's selected object.
+ * typed value, shown on its label, running its onChange list when the value changes; it is
+ * selected while it is UICamera's selected object.
  */
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField]
 	private string m_value = "";
@@ -16,11 +19,17 @@ public class UIInput : MonoBehaviour
 		get { return m_value; }
 		set
 		{
-			m_value = value ?? "";
+			string newValue = value ?? "";
+			if (m_value == newValue)
+			{
+				return;
+			}
+			m_value = newValue;
 			if (label != null)
 			{
 				label.text = m_value;
 			}
+			EventDelegate.Execute(onChange);
 		}
 	}
 

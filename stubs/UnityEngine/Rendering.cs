@@ -1,6 +1,7 @@
 /*
  * Stand-ins for Unity's rendering types (the engine is not here, and nothing is drawn): renderers, materials,
- * shaders, textures, meshes, text meshes and the render settings are plain holders of the values set on them.
+ * shaders, textures, meshes, text meshes and the render settings are plain holders of the values set on them
+ * (a renderer's material, as in Unity, is its own copy once read).
  */
 using System;
 using System.Collections.Generic;
