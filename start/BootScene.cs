@@ -95,7 +95,7 @@ public static partial class BootScene
 
 	static void FillPlaceholders(Object owner, int depth)
 	{
-		FillPlaceholders(owner, owner is Component ? ((Component)owner).transform : null, IsGui(owner.GetType()), depth);
+		FillPlaceholders(owner, owner is Component ? ((Component)owner).transform : null, IsGui(owner.GetType()), depth, "");
 	}
 
 	/// <summary>Whether the type is one of the game's [Serializable] parts (a plain class the inspector shows inline).</summary>
@@ -104,8 +104,11 @@ public static partial class BootScene
 		return type.IsClass && type.Assembly == typeof(GameManager).Assembly && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false);
 	}
 
-	/// <summary>Fills the fields of owner, a component, an asset or a [Serializable] part of one.</summary>
-	static void FillPlaceholders(object owner, Transform parent, bool isGui, int depth)
+	/// <summary>
+	/// Fills the fields of owner, a component, an asset or a [Serializable] part of one; a part's placeholders are
+	/// named after the part's field too (versus.button), so that buttons of different parts can be told apart.
+	/// </summary>
+	static void FillPlaceholders(object owner, Transform parent, bool isGui, int depth, string prefix)
 	{
 		for (Type type = owner.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject) && type != typeof(object); type = type.BaseType)
 		{
@@ -121,7 +124,7 @@ public static partial class BootScene
 				{
 					// An empty array of widgets gets one blank widget, as the callers index its first.
 					Array widgets = Array.CreateInstance(fieldType.GetElementType(), 1);
-					widgets.SetValue(Placeholder(fieldType.GetElementType(), field.Name + "0", parent), 0);
+					widgets.SetValue(Placeholder(fieldType.GetElementType(), prefix + field.Name + "0", parent), 0);
 					field.SetValue(owner, widgets);
 					continue;
 				}
@@ -129,7 +132,7 @@ public static partial class BootScene
 				{
 					object part = field.GetValue(owner) ?? Activator.CreateInstance(fieldType, true);
 					field.SetValue(owner, part);
-					FillPlaceholders(part, parent, isGui, depth + 1);
+					FillPlaceholders(part, parent, isGui, depth + 1, prefix + field.Name + ".");
 					continue;
 				}
 				if (depth > 0 && fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) && IsSerializablePart(fieldType.GetGenericArguments()[0]) && depth < 5)
@@ -139,7 +142,7 @@ public static partial class BootScene
 					if (list != null && list.Count == 0)
 					{
 						object entry = Activator.CreateInstance(fieldType.GetGenericArguments()[0], true);
-						FillPlaceholders(entry, parent, isGui, depth + 1);
+						FillPlaceholders(entry, parent, isGui, depth + 1, prefix + field.Name + ".");
 						list.Add(entry);
 					}
 					continue;
@@ -153,7 +156,7 @@ public static partial class BootScene
 				{
 					continue;
 				}
-				Object placeholder = Placeholder(fieldType, field.Name, parent);
+				Object placeholder = Placeholder(fieldType, prefix + field.Name, parent);
 				field.SetValue(owner, placeholder);
 				if ((placeholder is MonoBehaviour || placeholder is ScriptableObject) && depth < 5)
 				{
@@ -178,7 +181,7 @@ public static partial class BootScene
 		{
 			return false;
 		}
-		return type.Namespace == "UnityEngine" || IsGui(type) || type == typeof(PrefabReference) || type == typeof(CommentMessageBag) || type == typeof(ModelRenderer) || type == typeof(HoverRotate);
+		return type.Namespace == "UnityEngine" || IsGui(type) || type == typeof(PrefabReference) || type == typeof(CommentMessageBag) || type == typeof(ModelRenderer) || type == typeof(HoverRotate) || type == typeof(SpeechBag);
 	}
 
 	static Object Placeholder(Type type, string name, Transform parent)

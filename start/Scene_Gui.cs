@@ -160,13 +160,13 @@ public static partial class BootScene
 		GUITouchInteraction.DragSettings rotate = photo.touchInteraction.dragSettings[0];
 		rotate.name = photo.touchSettingsRotate;
 		GUITouchInteraction.DragSettings pan = new GUITouchInteraction.DragSettings();
-		FillPlaceholders(pan, photo.transform, true, 1);
+		FillPlaceholders(pan, photo.transform, true, 1, "");
 		pan.name = photo.touchSettingsPan;
 		photo.touchInteraction.dragSettings.Add(pan);
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
 		{
 			Type carried;
-			if (s_objectTemplates.TryGetValue(placeholder.name, out carried) && placeholder.gameObject.GetComponent(carried) == null)
+			if (s_objectTemplates.TryGetValue(placeholder.name.Substring(placeholder.name.LastIndexOf('.') + 1), out carried) && placeholder.gameObject.GetComponent(carried) == null)
 			{
 				FillPlaceholders(placeholder.gameObject.AddComponent(carried), 0);
 			}
@@ -205,7 +205,7 @@ public static partial class BootScene
 			}
 			PrefabReference reference = owner as PrefabReference;
 			Type shown;
-			if (reference != null && reference.prefab == null && s_prefabReferences.TryGetValue(reference.name, out shown))
+			if (reference != null && reference.prefab == null && s_prefabReferences.TryGetValue(reference.name.Substring(reference.name.LastIndexOf('.') + 1), out shown))
 			{
 				reference.prefab = template(shown);
 			}

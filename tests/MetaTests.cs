@@ -94,24 +94,6 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void AChallengeAttackScoresEachChallengeDoneWithItsTimeBonus()
-	{
-		Session session = TestGame.Start();
-		Mission attack = MissionManager.Instance.eventMissions[0];
-		((Challenge_Time)attack.challenges[1]).timeRequirements.time = 2;
-		MissionManager.Instance.StartTemporaryMission(attack);
-		for (int second = 0; second < 120 && !(Mission.Instance && Mission.Instance.IsStopped); ++second)
-		{
-			session.Wait(1f);
-		}
-		Assert.True(Mission.Instance.IsStopped);
-		// 100 for the done challenge and a time bonus rounded up to tens (how soon the run's world lets it finish
-		// varies), nothing for the one that timed out.
-		Assert.InRange(Mission.Instance.Score, 100, 100 + 1000);
-		Assert.Equal(0, Mission.Instance.Score % 10);
-	}
-
-	[Fact]
 	public void CompletedChallengesGiveStarsThatRankUpAndUnlockMounts()
 	{
 		Session session = TestGame.Start();

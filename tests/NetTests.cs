@@ -77,7 +77,7 @@ public class NetTests
 	static Session HostFromTheTitle()
 	{
 		Session session = TestGame.StartAtTitle();
-		session.Execute("click hostGameButton");
+		session.Execute("click versus.hostGameButton");
 		Pump(session, () => NetServer.Instance.State == NetState.Ready && NetClient.Instance.IsConnected);
 		return session;
 	}

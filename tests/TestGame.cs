@@ -22,6 +22,8 @@ public static class TestGame
 			System.Threading.Thread.Sleep(10);
 			session.Wait(0.05f);
 		}
+		// The same world each time: the engine seeds its generator from the clock.
+		UnityEngine.Random.InitState(1);
 		return session;
 	}
 

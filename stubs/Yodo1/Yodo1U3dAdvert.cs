@@ -34,12 +34,26 @@ public class Yodo1U3dAdvert
 		{
 			RewardVideosShown++;
 			Debug.Log("[Yodo1 stand-in] rewarded video viewed to the end");
-			Yodo1U3dSDK.RewardVideoDelegate(Yodo1U3dConstants.AdEvent.AdEventFinish, 1);
 		}
 		else
 		{
 			Debug.Log("[Yodo1 stand-in] no rewarded video");
-			Yodo1U3dSDK.RewardVideoDelegate(Yodo1U3dConstants.AdEvent.AdEventClose, 0);
+		}
+		// The SDK answers once the video is over, on a later frame than the call.
+		new GameObject("Yodo1 rewarded video").AddComponent<VideoPlayback>().finished = VideoAdAvailable;
+	}
+
+	class VideoPlayback : MonoBehaviour
+	{
+		public bool finished;
+
+		void Update()
+		{
+			Destroy(gameObject);
+			if (Yodo1U3dSDK.RewardVideoDelegate != null)
+			{
+				Yodo1U3dSDK.RewardVideoDelegate(finished ? Yodo1U3dConstants.AdEvent.AdEventFinish : Yodo1U3dConstants.AdEvent.AdEventClose, finished ? 1 : 0);
+			}
 		}
 	}
 
