@@ -12,6 +12,8 @@ public static class TestGame
 	public static Session Start(string dataPath = null)
 	{
 		EngineHost.ResetScene();
+		// The accounts list is static: a boot starts with none of the earlier boots' accounts.
+		OnlineAccount.Instances.Clear();
 		Settings settings = Settings.FromEnvironment();
 		settings.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
 		Session session = new Session(settings);
