@@ -72,6 +72,7 @@ public static partial class BootScene
 		}
 		AddShopTabs(screens.transform.Find("GUIScreen_HubShop").GetComponent<GUIScreen_HubShop>(), ctx);
 		AddNoviceAward(screens.transform.Find("GUIPiece_NoviceAward").GetComponent<GUIPiece_NoviceAward>(), ctx);
+		AddSupport(screens.transform.Find("GUIScreen_HubSupport").GetComponent<GUIScreen_HubSupport>());
 		screenManager.initialScreen = screens.transform.Find("GUIScreen_TitleLoad").GetComponent<GUIScreen>();
 
 		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenTransitionManager", typeof(ScreenTransitionManager)));
@@ -118,6 +119,15 @@ public static partial class BootScene
 			reward.IconName = ids[i];
 			piece.rewards[i] = reward;
 		}
+	}
+
+	/// <summary>The support screen's ticket categories, and its body field telling the screen of each change.</summary>
+	static void AddSupport(GUIScreen_HubSupport support)
+	{
+		string[] names = { "general", "billing", "bug" };
+		support.categories = names.Select(n => new GUIScreen_HubSupport.Category { name = n, text = "SUPPORT_CATEGORY_" + n.ToUpperInvariant() }).ToArray();
+		support.bodyInput = (UIInput)Placeholder(typeof(UIInput), "bodyInput", support.transform);
+		EventDelegate.Add(support.bodyInput.onChange, support.OnBodyChanged);
 	}
 
 	/// <summary>What each prefab reference (a placeholder named after its field) shows, as its owners' GetInstance calls name it.</summary>

@@ -10,19 +10,16 @@ using UnityEngine;
 using Xunit;
 using OnlineServer;
 
-public class OnlineTests : IDisposable
+public class OnlineTests
 {
-	// The server the start brings up in this process, on the default address.
-	const string ServerAddress = "http://127.0.0.1:8420/";
-
-	public OnlineTests()
+	/// <summary>An address on this machine where nothing answers.</summary>
+	static string DeadAddress()
 	{
-		Environment.SetEnvironmentVariable("SKI_SERVER", ServerAddress);
-	}
-
-	public void Dispose()
-	{
-		Environment.SetEnvironmentVariable("SKI_SERVER", null);
+		System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return "http://127.0.0.1:" + port + "/";
 	}
 
 	static bool Until(Session session, Func<bool> condition, float seconds = 10f)
@@ -137,7 +134,8 @@ public class OnlineTests : IDisposable
 		Assert.True(Until(session, () => MissionManager.Instance.Events.Count == 2));
 
 		// The start's server setting names a port where nothing answers.
-		Environment.SetEnvironmentVariable("SKI_SERVER", "http://127.0.0.1:8421/");
+		string server = Environment.GetEnvironmentVariable("SKI_SERVER");
+		Environment.SetEnvironmentVariable("SKI_SERVER", DeadAddress());
 		try
 		{
 			session = TestGame.Start(dataPath);
@@ -147,7 +145,7 @@ public class OnlineTests : IDisposable
 		}
 		finally
 		{
-			Environment.SetEnvironmentVariable("SKI_SERVER", ServerAddress);
+			Environment.SetEnvironmentVariable("SKI_SERVER", server);
 		}
 	}
 
@@ -185,7 +183,7 @@ public class OnlineTests : IDisposable
 		Assert.True(Until(session, () => news != null));
 		session.Wait(1f);
 
-		OnlineClient.Instance.serverAddress = "http://127.0.0.1:8421";
+		OnlineClient.Instance.serverAddress = DeadAddress();
 		OnlineClient.Result stale = OnlineClient.Result.InProgress;
 		object staleNews = null;
 		OnlineClient.Instance.Get("/news/combined", (result, data, headers) => { stale = result; staleNews = data; });
@@ -206,5 +204,92 @@ public class OnlineTests : IDisposable
 		Assert.Equal(OnlineClient.Result.ServerBlocked, Run(session, new OnlineTask_ServerStatus()).LastResult);
 		session.Wait(60f);
 		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_ServerStatus()).LastResult);
+	}
+
+	[Fact]
+	public void TheNewsScreenListsTheServersItemsAndRemembersTheSeenOnes()
+	{
+		Session session = LoggedIn();
+		Assert.True(Until(session, () => GUIScreen_HubNews.NewNewsCount == 3));
+
+		DeepLink.CreateFromUrl("news://").Open();
+		Assert.True(session.WaitForScreen("GUIScreen_HubNews"));
+		Assert.True(Until(session, () => GUIScreen.Get<GUIScreen_HubNews>().newsItemList.ElementCount == 3));
+		string screen = session.Execute("screen");
+		Assert.Contains("Welcome to the slopes", screen);
+		Assert.Contains("Need help?", screen);
+		// Seen: the title counts no new items any more.
+		session.Execute("back");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		Assert.Equal(0, GUIScreen_HubNews.NewNewsCount);
+	}
+
+	[Fact]
+	public void ASupportTicketIsSentAndAnErrorReplyShown()
+	{
+		// The news item's link opens the support screen.
+		Session session = LoggedIn();
+		DeepLink.CreateFromUrl("news://").Open();
+		GUIElementList newsList = GUIScreen.Get<GUIScreen_HubNews>().newsItemList;
+		Assert.True(Until(session, () => newsList.ElementCount == 3));
+		UICamera.HostClick(newsList.FindElement<GUIElement_HubNewsItem>(n => n.NewsItem.Id == "n3").linkButton.gameObject);
+		Assert.True(session.WaitForScreen("GUIScreen_HubSupport"));
+		GUIScreen_HubSupport support = GUIScreen.Get<GUIScreen_HubSupport>();
+		session.Wait(1f);
+		UICamera.HostClick(support.categoryList.FindElement<GUIElement_HubSupportCategory>(c => c.name == "bug").button.gameObject);
+		session.Wait(1f);
+		// Nothing typed: nothing to send.
+		session.Execute("click sendButton");
+		Assert.True(support.composeTransition.IsShowing);
+		session.Execute("type The lift is stuck");
+		session.Execute("click sendButton");
+		Assert.True(Until(session, () => support.sentTransition.IsShowing));
+		Assert.Equal("The lift is stuck", (string)GameServer.SupportTickets.Last()["body"]);
+		Assert.Equal("bug", (string)GameServer.SupportTickets.Last()["category"]);
+		Assert.True(session.WaitForScreen("GUIScreen_HubNews"));
+
+		DeepLink.CreateFromUrl("support://").Open();
+		Assert.True(session.WaitForScreen("GUIScreen_HubSupport"));
+		session.Wait(1f);
+		UICamera.HostClick(support.categoryList.FindElement<GUIElement_HubSupportCategory>(c => c.name == "general").button.gameObject);
+		session.Wait(1f);
+		session.Execute("type Hello");
+		GameServer.Maintenance = true;
+		try
+		{
+			session.Execute("click sendButton");
+			Assert.True(Until(session, () => support.failedTransition.IsShowing));
+		}
+		finally
+		{
+			GameServer.Maintenance = false;
+		}
+		Assert.Equal("ONLINE_ERROR_MAINTENANCE", support.failedReasonLabel.text);
+	}
+
+	[Fact]
+	public void ALinkedAccountBringsItsSaveToAnotherDeviceThroughBothConflicts()
+	{
+		string account = "acc-" + Guid.NewGuid().ToString("N");
+		Session session = LoggedIn();
+		string first = OnlineManager.Instance.Player.id;
+		PlayerPrefs.SetString("account_test_id_Test", account);
+		session.Execute("click toggleButton");
+		Assert.True(Until(session, () => OnlineAccount.Instances.Single().IsLinked));
+		SaveGameManager.AddLeaderboardEntry("Mission_Main_PenguinPeaks", SaveGameManager.GenerateLeaderboardEntry("", "me", 777, Difficulty.Easy, ""));
+		SaveGameManager.Synchronise();
+		Assert.True(Until(session, () => OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
+
+		// Another device: another player with its own save, until the same account links there.
+		session = LoggedIn();
+		Assert.NotEqual(first, OnlineManager.Instance.Player.id);
+		PlayerPrefs.SetString("account_test_id_Test", account);
+		session.Execute("click toggleButton");
+		Assert.True(Until(session, () => GUIScreenManager.CurrentScreen is GUIScreen_AccountLinkConflict));
+		session.Execute("click otherPlayerButton");
+		Assert.True(Until(session, () => GUIScreenManager.CurrentScreen is GUIScreen_SaveGameConflict));
+		Assert.True(Until(session, () => SaveGameManager.CurrentSaveGame.Id == first));
+		Assert.Equal(first, OnlineManager.Instance.Player.id);
+		Assert.Equal(777, SaveGameManager.GetLeaderboard("Mission_Main_PenguinPeaks").GetEntry(0).Score);
 	}
 }
