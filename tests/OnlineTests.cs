@@ -285,7 +285,7 @@ public class OnlineTests
 		Assert.NotEqual(first, OnlineManager.Instance.Player.id);
 		PlayerPrefs.SetString("account_test_id_Test", account);
 		session.Execute("click toggleButton");
-		Assert.True(Until(session, () => GUIScreenManager.CurrentScreen is GUIScreen_AccountLinkConflict));
+		Assert.True(session.WaitForScreen("GUIScreen_AccountLinkConflict"));
 		session.Execute("click otherPlayerButton");
 		Assert.True(Until(session, () => GUIScreenManager.CurrentScreen is GUIScreen_SaveGameConflict));
 		Assert.True(Until(session, () => SaveGameManager.CurrentSaveGame.Id == first));
