@@ -196,20 +196,25 @@ public static partial class BootScene
 		for (int i = 0; i < owners.Count; ++i)
 		{
 			Component owner = owners[i];
-			foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			// A list is the owner's own or sits in one of its [Serializable] parts (a screen's tab), named after the owner.
+			var lists = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).SelectMany(f => IsSerializablePart(f.FieldType) && f.GetValue(owner) != null
+				? f.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(p => Tuple.Create(f.GetValue(owner), p, f.DeclaringType.Name))
+				: new[] { Tuple.Create((object)owner, f, f.DeclaringType.Name) });
+			foreach (var entry in lists)
 			{
+				FieldInfo field = entry.Item2;
 				Type element;
-				if (field.FieldType != typeof(GUIElementList) || !s_listElements.TryGetValue(field.DeclaringType.Name + "." + field.Name, out element))
+				if (field.FieldType != typeof(GUIElementList) || !s_listElements.TryGetValue(entry.Item3 + "." + field.Name, out element))
 				{
 					continue;
 				}
-				GUIElementList list = (GUIElementList)field.GetValue(owner);
+				GUIElementList list = (GUIElementList)field.GetValue(entry.Item1);
 				if (list == null)
 				{
 					GameObject go = new GameObject(field.Name);
 					go.transform.parent = owner.transform;
 					list = go.AddComponent<GUIElementList>();
-					field.SetValue(owner, list);
+					field.SetValue(entry.Item1, list);
 				}
 				list.elementTemplate = template(element);
 			}

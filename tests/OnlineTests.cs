@@ -88,6 +88,16 @@ public class OnlineTests
 		OnlineEvent closed = MissionManager.Instance.Events.Single(e => !e.IsOpen);
 		Assert.True(open.HoursUntilClose > 0 && closed.HoursUntilOpen > 0);
 		Assert.StartsWith("Mission_Event_", open.Mission.MissionId);
+
+		// The open one is played for its tokens.
+		SaveGameManager.AddTokens(5);
+		int tokens = SaveGameManager.Tokens;
+		DeepLink.CreateFromUrl("event://" + open.Id).Open();
+		Assert.True(session.WaitForScreen("GUIScreen_HubEventMissions"));
+		Assert.True(Until(session, () => GUIScreen.Get<GUIScreen_HubEventMissions>().goButtonTransition.IsShowing));
+		session.Execute("click goButton");
+		Assert.True(Until(session, () => Mission.Instance.MissionId == open.Id && Mission.Instance.IsRunningOrStopped));
+		Assert.Equal(tokens - open.Mission.tokensToPlay, SaveGameManager.Tokens);
 	}
 
 	[Fact]
