@@ -1,8 +1,9 @@
 /*
  * The online account's jobs against the game server's stand-in, through the boot scene: login with the player and
- * config, server status with device and profile updates, events, leaderboards, save upload and download through
- * the account link's conflict, friends, and the cached events with the server down; then OnlineClient's and
- * OnlineManager's rules (error header mapping, the session cookie, the stale cache fallback, the request back-off).
+ * config, server status with device and profile updates, events opened and played for tokens, leaderboards, friends,
+ * news, support tickets, a save brought to another device through the link and save conflicts, and the cached events
+ * with the server down; then OnlineClient's and OnlineManager's rules (error header mapping, the session cookie, the
+ * stale cache fallback, the request back-off).
  */
 using System;
 using System.Linq;
@@ -69,9 +70,10 @@ public class OnlineTests
 
 		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_ServerStatus()).LastResult);
 		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_UpdateDevice()).LastResult);
+		// A new name goes up with the next save upload.
 		OnlineManager.Instance.PlayerName = "Snowy";
-		OnlineTask_UpdateProfile update = Run(session, new OnlineTask_UpdateProfile());
-		Assert.Equal("Snowy", update.UpdatedPlayer.name);
+		SaveGameManager.Synchronise();
+		Assert.True(Until(session, () => OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
 		OnlineTask_LookupFriendsById lookup = Run(session, new OnlineTask_LookupFriendsById(new System.Collections.Generic.List<string> { OnlineManager.Instance.Player.id }));
 		Assert.Equal("Snowy", lookup.FriendPlayers.Single().name);
 	}
