@@ -190,6 +190,13 @@ public static partial class BootScene
 				templates[kind] = prefab;
 				FillPlaceholders(prefab);
 				owners.AddRange(prefab.GetComponentsInChildren<MonoBehaviour>(true));
+				if (kind == typeof(GUIElement_HubSupportCategory))
+				{
+					// A support category is its own button, tapped by the category's name.
+					GUIElement_HubSupportCategory category = prefab.GetComponent<GUIElement_HubSupportCategory>();
+					category.button = prefab.AddComponent<GUIButton>();
+					FillPlaceholders(category.button, 1);
+				}
 			}
 			return prefab;
 		};
