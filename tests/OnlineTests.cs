@@ -248,7 +248,7 @@ public class OnlineTests
 		Assert.True(session.WaitForScreen("GUIScreen_HubSupport"));
 		GUIScreen_HubSupport support = GUIScreen.Get<GUIScreen_HubSupport>();
 		session.Wait(1f);
-		UICamera.HostClick(support.categoryList.FindElement<GUIElement_HubSupportCategory>(c => c.name == "bug").button.gameObject);
+		session.Execute("click bug");
 		session.Wait(1f);
 		// Nothing typed: nothing to send.
 		session.Execute("click sendButton");
@@ -263,7 +263,7 @@ public class OnlineTests
 		DeepLink.CreateFromUrl("support://").Open();
 		Assert.True(session.WaitForScreen("GUIScreen_HubSupport"));
 		session.Wait(1f);
-		UICamera.HostClick(support.categoryList.FindElement<GUIElement_HubSupportCategory>(c => c.name == "general").button.gameObject);
+		session.Execute("click general");
 		session.Wait(1f);
 		session.Execute("type Hello");
 		GameServer.Maintenance = true;
