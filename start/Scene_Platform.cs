@@ -45,9 +45,11 @@ static partial class BootScene
 		notifications.projectNumber = "100000000001";
 
 		PlatformManager platformManager = ctx.Prefab("PlatformManager", typeof(PlatformManager)).GetComponent<PlatformManager>();
+		StoreManager_Android storeManager = ctx.Prefab("StoreManager", typeof(StoreManager_Android)).GetComponent<StoreManager_Android>();
+		storeManager.storeUrl = "market://details?id=com.example.game";
 		platformManager.platformManagerPrefabs = new GameObject[]
 		{
-			ctx.Prefab("StoreManager", typeof(StoreManager_Android)),
+			storeManager.gameObject,
 			notifications.gameObject,
 			ctx.Prefab("ReplayManager", typeof(MitaTra.ReplayManager_Test)),
 			ctx.Prefab("AndroidUtilsManager", typeof(MitaTra.AndroidUtilsManager)),

@@ -1,9 +1,11 @@
 /*
- * The platform's jobs through the boot scene and the vendor SDK stand-ins: the KTPlay login's nickname, the title's
- * video reward, purchases and restore, analytics, deep links, KTPlay rewards, notifications; then the refusal paths
- * (an unpaid purchase, no video available, ads removed).
+ * The platform's jobs through the boot scene and the vendor SDK stand-ins: the KTPlay login's nickname, the video
+ * rewards (title, revive, double coins, lucky boost), the interstitial after a run, replays and shares on the photo
+ * screen, purchases and restore, analytics, deep links, KTPlay rewards, notifications; then the refusal paths (an
+ * unpaid purchase, no video available, ads removed or switched off).
  */
 using System.Collections;
+using MitaTra;
 using UnityEngine;
 using Xunit;
 
@@ -54,12 +56,25 @@ public class PlatformTests
 		Assert.True(GUIPiece.Get<GUIPiece_Reward>().IsShowing);
 	}
 
-	[Fact]
-	public void ARevivalVideoBringsTheDeadPlayerBack()
+	static Session StartRun()
 	{
 		Session session = TestGame.StartAtTitle();
 		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
 		Assert.True(session.WaitForScreen("GUIScreen_Game"));
+		return session;
+	}
+
+	static void EndRun(Session session)
+	{
+		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
+		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
+		session.Execute("wait 1");
+	}
+
+	[Fact]
+	public void ARevivalVideoBringsTheDeadPlayerBack()
+	{
+		Session session = StartRun();
 		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
 		Assert.True(session.WaitForScreen("GUIScreen_GameDead"));
 		Object.Destroy(Threat.Instance.gameObject);
@@ -82,6 +97,106 @@ public class PlatformTests
 		SaveGameManager.RemoveAd = true;
 		Yodo1SDKManager.showInterstitialAd();
 		Assert.Equal(shown + 1, Yodo1U3dAdvert.InterstitialsShown);
+	}
+
+	[Fact]
+	public void ARunEndsWithAnInterstitialAndTheDoubleCoinVideoPaysTheRunAgain()
+	{
+		Session session = StartRun();
+		int shown = Yodo1U3dAdvert.InterstitialsShown;
+		EndRun(session);
+		Assert.Equal(shown + 1, Yodo1U3dAdvert.InterstitialsShown);
+
+		// The coins the run picked up (how many depends on the world), paid once more by the video.
+		SaveGameManager.CurrentMissionTotalCoins = 120;
+		int coins = SaveGameManager.Coins;
+		session.Execute("click rewardButton");
+		session.Execute("wait 1");
+		Assert.Equal(coins + 120, SaveGameManager.Coins);
+	}
+
+	[Fact]
+	public void NoInterstitialEndsARunWhenTheChannelSwitchIsOff()
+	{
+		Yodo1U3dUtils.ConfigParams["SHOWADEND_Yodo1"] = "off";
+		try
+		{
+			Session session = StartRun();
+			int shown = Yodo1U3dAdvert.InterstitialsShown;
+			EndRun(session);
+			Assert.Equal(shown, Yodo1U3dAdvert.InterstitialsShown);
+		}
+		finally
+		{
+			Yodo1U3dUtils.ConfigParams.Remove("SHOWADEND_Yodo1");
+		}
+	}
+
+	[Fact]
+	public void TheLuckyVideoStartsTheNextRunWithABoost()
+	{
+		try
+		{
+			Session session = StartRun();
+			EndRun(session);
+			Yodo1U3dUtils.ConfigParams["SWITCH_OPEN_LUCKYVIEW"] = "on";
+			session.Execute("click restartButton");
+			session.Execute("wait 1");
+			Assert.True(GUIPiece.Get<GUIPiece_Yodo1Video>().IsShowing);
+
+			session.Execute("click watchButton");
+			session.Execute("wait 0.1");
+			Assert.NotEqual(GUIPiece_Yodo1Video.Buffer.None, GUIPiece.Get<GUIPiece_Yodo1Video>().CurrentBuffer);
+			Assert.True(session.WaitForScreen("GUIScreen_Game"));
+		}
+		finally
+		{
+			Yodo1U3dUtils.ConfigParams.Remove("SWITCH_OPEN_LUCKYVIEW");
+		}
+	}
+
+	[Fact]
+	public void AReplayIsRecordedPreviewedAndDiscardedOnThePhotoScreen()
+	{
+		Session session = StartRun();
+		// The controller's photo button opens the photo screen this way.
+		TrickShotManager.Instance.TakePauseTrickShot();
+		Assert.True(session.WaitForScreen("GUIScreen_GamePhoto"));
+
+		session.Execute("click takeVideoButton");
+		session.Execute("wait 2");
+		Assert.True(ReplayManager.Instance.IsRecording());
+		Assert.Equal(1f, Time.timeScale);
+		session.Execute("click stopVideoButton");
+		session.Execute("wait 1");
+		Assert.False(ReplayManager.Instance.IsRecording());
+		Assert.IsType<GUIScreen_GamePhoto>(GUIScreenManager.CurrentScreen);
+		session.Execute("wait 2");
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+
+		string previewError = null;
+		System.Action<string> onPreview = error => previewError = error;
+		ReplayManager.PreviewRecordingFinished += onPreview;
+		ReplayManager.Instance.PreviewRecording();
+		ReplayManager.PreviewRecordingFinished -= onPreview;
+		Assert.Equal("No test recording to preview", previewError);
+	}
+
+	[Fact]
+	public void APhotoFromTheRunIsSharedThroughTheSdk()
+	{
+		Session session = StartRun();
+		int shares = Yodo1U3dUtils.Shares.Count;
+		TrickShotManager.Instance.TakePauseTrickShot();
+		Assert.True(session.WaitForScreen("GUIScreen_GamePhoto"));
+
+		session.Execute("click takePhotoButton");
+		session.Execute("wait 1");
+		session.Execute("click shareButton");
+		session.Execute("wait 2");
+		Assert.Equal(shares + 1, Yodo1U3dUtils.Shares.Count);
+		Assert.Equal("photo_1", Yodo1U3dUtils.Shares[shares].Image);
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
 	}
 
 	[Fact]
@@ -126,6 +241,15 @@ public class PlatformTests
 		DeepLink.CreateFromUrl(url).Open();
 		session.Execute("wait 2");
 		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
+	}
+
+	[Fact]
+	public void AStoreLinkOpensTheStorePage()
+	{
+		TestGame.StartAtTitle();
+
+		DeepLink.CreateFromUrl("store://rate").Open();
+		Assert.Equal(StoreManager.Instance.storeUrl, Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
 	}
 
 	[Fact]

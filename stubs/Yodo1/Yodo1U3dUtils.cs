@@ -2,8 +2,9 @@
  * Stand-in for the Yodo1 utility SDK: device id, publish channel, the Umeng remote switches,
  * share, "more games", the exit dialog and activation codes. The switches come from a plain
  * settings file (Yodo1OnlineParams.txt, "key=value" lines, shipped beside this file); shares are
- * recorded and answered as sent. A stand-in: no Yodo1 or Umeng service is reached, so an
- * activation code is never verified.
+ * recorded and answered as sent. Activation codes are checked against the codes the same file
+ * issues ("ActivationCode.<code>=<reward>:<count>,..."), each redeemable once. A stand-in: no
+ * Yodo1 or Umeng service is reached.
  */
 using System;
 using System.Collections.Generic;
@@ -35,6 +36,7 @@ public class Yodo1U3dUtils
 {
 	public const string ParamsFileName = "Yodo1OnlineParams.txt";
 	const string ChannelKey = "PublishChannel";
+	const string ActivationCodePrefix = "ActivationCode.";
 
 	static Dictionary<string, string> s_params = null;
 
@@ -107,14 +109,40 @@ public class Yodo1U3dUtils
 		}
 	}
 
+	static HashSet<string> s_usedCodes = new HashSet<string>();
+
 	/// <summary>
-	/// There is no activation-code service, so every code is refused (code 0 with a reason).
+	/// Answers code 1 with the code's rewards ({"reward":{name:count}}) for an issued code not yet
+	/// used, else code 0 with the reason.
 	/// </summary>
 	public static void verifyActivationcode(string code, object gameObject, Yodo1U3dCallback.onResult callback)
 	{
+		string rewards = getConfigParams_Umeng(ActivationCodePrefix + code.Trim());
+		Dictionary<string, object> answer = new Dictionary<string, object>();
+		if (rewards == null)
+		{
+			answer["code"] = 0;
+			answer["errorMsg"] = "invalid code";
+		}
+		else if (!s_usedCodes.Add(code.Trim()))
+		{
+			answer["code"] = 0;
+			answer["errorMsg"] = "code already used";
+		}
+		else
+		{
+			Dictionary<string, object> reward = new Dictionary<string, object>();
+			foreach (string part in rewards.Split(','))
+			{
+				string[] nameCount = part.Split(':');
+				reward[nameCount[0].Trim()] = int.Parse(nameCount[1].Trim());
+			}
+			answer["code"] = 1;
+			answer["reward"] = reward;
+		}
 		if (callback != null)
 		{
-			callback("{\"code\":0,\"errorMsg\":\"invalid code\"}");
+			callback(Newtonsoft.Json.JsonConvert.SerializeObject(answer));
 		}
 	}
 
