@@ -209,5 +209,6 @@ public class KTManager : MonoBehaviour
 
     public static void ShowRedemptionView()
     {
+        KTPlay.ShowRedemptionView();
     }
 }

@@ -1,6 +1,6 @@
 /*
- * Stand-in for the KTPlay community SDK: the game's delegates are kept, the community window
- * opens and closes at once (the view delegates fire), and an interstitial notification is
+ * Stand-in for the KTPlay community SDK: the game's delegates are kept, the community and
+ * redemption windows open and close at once (the view delegates fire), and an interstitial notification is
  * shown and finished. Rewards and deep links arrive only when the host hands them in through
  * HostDispatchRewards / HostOpenDeepLink, as the SDK would on a player's action. A stand-in: no
  * KTPlay service is reached.
@@ -55,6 +55,18 @@ public class KTPlay
 	{
 		ShowCount++;
 		Debug.Log("[KTPlay stand-in] community window shown and closed");
+		ShowAndCloseView();
+	}
+
+	/// <summary>The redemption window: a code redeemed there comes back as a reward dispatch.</summary>
+	public static void ShowRedemptionView()
+	{
+		Debug.Log("[KTPlay stand-in] redemption window shown and closed");
+		ShowAndCloseView();
+	}
+
+	static void ShowAndCloseView()
+	{
 		if (s_viewDidAppear != null)
 		{
 			s_viewDidAppear();
