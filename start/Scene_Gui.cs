@@ -163,12 +163,12 @@ public static partial class BootScene
 		FillPlaceholders(pan, photo.transform, true, 1, "");
 		pan.name = photo.touchSettingsPan;
 		photo.touchInteraction.dragSettings.Add(pan);
-		// The lengths of a replay, in seconds, that the photo screen's duration button steps through.
-		photo.videoDurations = new int[] { 5, 10, 15 };
-		// The redeem panel's code field: a tap selects it and the label shows the code typed into it.
-		GUIScreen_Title.CdKey cdKey = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_Title>(true)[0].cdKey;
-		cdKey.cdkeyLabel.gameObject.AddComponent<BoxCollider>();
-		cdKey.cdkeyLabel.gameObject.AddComponent<UIInput>().label = cdKey.cdkeyLabel;
+		// The title's settings, profile and challenge buttons toggle their sub-panels open and closed.
+		GUIScreen_Title title = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_Title>(true)[0];
+		foreach (GUIButton expander in new[] { title.settingsButton, title.profileButton, title.challengeButton })
+		{
+			expander.toggleMode = GUIButton.ToggleMode.Toggle;
+		}
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
 		{
 			Type carried;
