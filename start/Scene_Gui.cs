@@ -169,6 +169,11 @@ public static partial class BootScene
 		{
 			expander.toggleMode = GUIButton.ToggleMode.Toggle;
 		}
+		// The lengths of a replay, in seconds, that the photo screen's duration button steps through.
+		photo.videoDurations = new int[] { 5, 10, 15 };
+		// The redeem panel's code field: a tap selects it and the label shows the code typed into it.
+		title.cdKey.cdkeyLabel.gameObject.AddComponent<BoxCollider>();
+		title.cdKey.cdkeyLabel.gameObject.AddComponent<UIInput>().label = title.cdKey.cdkeyLabel;
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
 		{
 			Type carried;

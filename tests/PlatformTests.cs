@@ -200,18 +200,19 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void AnUnpaidPurchaseFailsAndRestoreAnswers()
+	public void AnUnpaidGiftPackIsRefusedAndRestoreAnswers()
 	{
 		Session session = TestGame.StartAtTitle();
 		int coins = SaveGameManager.Coins;
-		string failure = null;
 		bool restored = false;
-		StoreManager.Instance.OnPurchaseProductFailed += reason => failure = reason;
 		StoreManager.Instance.OnRestoreTransactionsSucceeded += () => restored = true;
 
-		StoreManager.Instance.PurchaseProduct(ItemManager.Instance.GetItem("Item_Product_CoinPack1").ProductID);
+		session.Execute("click button_QGiftBag");
 		session.Execute("wait 1");
-		Assert.Equal("fail", failure);
+		session.Execute("click BuyButton");
+		session.Execute("wait 1");
+		Assert.True(GUIPiece.Get<GUIPiece_Tip>().IsShowing);
+		Assert.Equal("GIFT_FAIL", GUIPiece.Get<GUIPiece_Tip>().titleLabel.text);
 		Assert.Equal(coins, SaveGameManager.Coins);
 
 		StoreManager.Instance.RestoreTransactions();
@@ -260,6 +261,33 @@ public class PlatformTests
 		GoogleCloudMessagingManager.HostReceiveNotification(new System.Collections.Generic.Dictionary<string, object> { { "url", "support://general" } });
 		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_HubSupport>(GUIScreenManager.CurrentScreen);
+	}
+
+	[Fact]
+	public void ARedeemCodeGrantsItsRewardsOnce()
+	{
+		Session session = TestGame.StartAtTitle();
+		GUIScreen_Title.CdKey cdKey = GUIScreen.Get<GUIScreen_Title>().cdKey;
+		int coins = SaveGameManager.Coins;
+		int tokens = SaveGameManager.Tokens;
+
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+		session.Execute("click cdKey.button");
+		session.Execute("wait 1");
+		session.Execute("click cdKey.cdkeyLabel");
+		session.Execute("type WELCOME");
+		session.Execute("click cdKey.cdKeySureButton");
+		session.Execute("wait 1");
+		Assert.Equal(coins + 500, SaveGameManager.Coins);
+		Assert.Equal(tokens + 10, SaveGameManager.Tokens);
+		Assert.True(cdKey.cdkeySureTransiton.IsShowing);
+
+		session.Execute("click cdKey.cdKeySureButton");
+		session.Execute("wait 1");
+		Assert.Equal(coins + 500, SaveGameManager.Coins);
+		Assert.True(cdKey.cdKeyErrorTransition.IsShowing);
+		Assert.Equal("code already used", cdKey.errorLabel.text);
 	}
 
 	[Fact]
