@@ -100,6 +100,22 @@ public class PlatformTests
 	}
 
 	[Fact]
+	public void ShortOfTokensForASecondChanceAVideoEarnsThem()
+	{
+		Session session = StartRun();
+		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
+		Assert.True(session.WaitForScreen("GUIScreen_GameDead"));
+		int tokens = SaveGameManager.Tokens;
+		Assert.True(tokens < Mission.Instance.GetSecondchanceCost());
+
+		UICamera.HostClick(GUIScreen.Get<GUIScreen_GameDead>().tokenBooster.button.gameObject);
+		session.Execute("click earnButton");
+		session.Execute("wait 1");
+		Assert.Equal(tokens + Yodo1SDKManager.instance.AdRewardCount(), SaveGameManager.Tokens);
+		Assert.True(GUIPiece.Get<GUIPiece_VideoReward>().IsShowing);
+	}
+
+	[Fact]
 	public void ARunEndsWithAnInterstitialAndTheDoubleCoinVideoPaysTheRunAgain()
 	{
 		Session session = StartRun();
