@@ -161,7 +161,6 @@ public class PlatformTests
 			Assert.True(GUIPiece.Get<GUIPiece_Yodo1Video>().IsShowing);
 
 			session.Execute("click watchButton");
-			session.Execute("wait 0.1");
 			Assert.NotEqual(GUIPiece_Yodo1Video.Buffer.None, GUIPiece.Get<GUIPiece_Yodo1Video>().CurrentBuffer);
 			Assert.True(session.WaitForScreen("GUIScreen_Game"));
 		}
