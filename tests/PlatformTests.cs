@@ -1,9 +1,11 @@
 /*
- * The platform's jobs through the boot scene and the vendor SDK stand-ins: the KTPlay login's nickname, the title's
- * video reward, purchases and restore, analytics, deep links, KTPlay rewards, notifications; then the refusal paths
- * (an unpaid purchase, no video available, ads removed).
+ * The platform's jobs through the boot scene and the vendor SDK stand-ins: the KTPlay login's nickname, the video
+ * rewards (title, revive, double coins, lucky boost), the interstitial after a run, replays and shares on the photo
+ * screen, purchases and restore, analytics, deep links, KTPlay rewards, notifications; then the refusal paths (an
+ * unpaid purchase, no video available, ads removed or switched off).
  */
 using System.Collections;
+using MitaTra;
 using UnityEngine;
 using Xunit;
 
@@ -54,12 +56,25 @@ public class PlatformTests
 		Assert.True(GUIPiece.Get<GUIPiece_Reward>().IsShowing);
 	}
 
-	[Fact]
-	public void ARevivalVideoBringsTheDeadPlayerBack()
+	static Session StartRun()
 	{
 		Session session = TestGame.StartAtTitle();
 		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
 		Assert.True(session.WaitForScreen("GUIScreen_Game"));
+		return session;
+	}
+
+	static void EndRun(Session session)
+	{
+		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
+		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
+		session.Execute("wait 1");
+	}
+
+	[Fact]
+	public void ARevivalVideoBringsTheDeadPlayerBack()
+	{
+		Session session = StartRun();
 		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
 		Assert.True(session.WaitForScreen("GUIScreen_GameDead"));
 		Object.Destroy(Threat.Instance.gameObject);
@@ -85,18 +100,134 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void AnUnpaidPurchaseFailsAndRestoreAnswers()
+	public void ShortOfTokensForASecondChanceAVideoEarnsThem()
+	{
+		Session session = StartRun();
+		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
+		Assert.True(session.WaitForScreen("GUIScreen_GameDead"));
+		int tokens = SaveGameManager.Tokens;
+		Assert.True(tokens < Mission.Instance.GetSecondchanceCost());
+
+		UICamera.HostClick(GUIScreen.Get<GUIScreen_GameDead>().tokenBooster.button.gameObject);
+		session.Execute("click earnButton");
+		session.Execute("wait 1");
+		Assert.Equal(tokens + Yodo1SDKManager.instance.AdRewardCount(), SaveGameManager.Tokens);
+		Assert.True(GUIPiece.Get<GUIPiece_VideoReward>().IsShowing);
+	}
+
+	[Fact]
+	public void ARunEndsWithAnInterstitialAndTheDoubleCoinVideoPaysTheRunAgain()
+	{
+		Session session = StartRun();
+		int shown = Yodo1U3dAdvert.InterstitialsShown;
+		EndRun(session);
+		Assert.Equal(shown + 1, Yodo1U3dAdvert.InterstitialsShown);
+
+		// The coins the run picked up (how many depends on the world), paid once more by the video.
+		SaveGameManager.CurrentMissionTotalCoins = 120;
+		int coins = SaveGameManager.Coins;
+		session.Execute("click rewardButton");
+		session.Execute("wait 1");
+		Assert.Equal(coins + 120, SaveGameManager.Coins);
+	}
+
+	[Fact]
+	public void NoInterstitialEndsARunWhenTheChannelSwitchIsOff()
+	{
+		Yodo1U3dUtils.ConfigParams["SHOWADEND_Yodo1"] = "off";
+		try
+		{
+			Session session = StartRun();
+			int shown = Yodo1U3dAdvert.InterstitialsShown;
+			EndRun(session);
+			Assert.Equal(shown, Yodo1U3dAdvert.InterstitialsShown);
+		}
+		finally
+		{
+			Yodo1U3dUtils.ConfigParams.Remove("SHOWADEND_Yodo1");
+		}
+	}
+
+	[Fact]
+	public void TheLuckyVideoStartsTheNextRunWithABoost()
+	{
+		try
+		{
+			Session session = StartRun();
+			EndRun(session);
+			Yodo1U3dUtils.ConfigParams["SWITCH_OPEN_LUCKYVIEW"] = "on";
+			session.Execute("click restartButton");
+			session.Execute("wait 1");
+			Assert.True(GUIPiece.Get<GUIPiece_Yodo1Video>().IsShowing);
+
+			session.Execute("click watchButton");
+			Assert.NotEqual(GUIPiece_Yodo1Video.Buffer.None, GUIPiece.Get<GUIPiece_Yodo1Video>().CurrentBuffer);
+			Assert.True(session.WaitForScreen("GUIScreen_Game"));
+		}
+		finally
+		{
+			Yodo1U3dUtils.ConfigParams.Remove("SWITCH_OPEN_LUCKYVIEW");
+		}
+	}
+
+	[Fact]
+	public void AReplayIsRecordedPreviewedAndDiscardedOnThePhotoScreen()
+	{
+		Session session = StartRun();
+		// The controller's photo button opens the photo screen this way.
+		TrickShotManager.Instance.TakePauseTrickShot();
+		Assert.True(session.WaitForScreen("GUIScreen_GamePhoto"));
+
+		session.Execute("click takeVideoButton");
+		session.Execute("wait 2");
+		Assert.True(ReplayManager.Instance.IsRecording());
+		Assert.Equal(1f, Time.timeScale);
+		session.Execute("click stopVideoButton");
+		session.Execute("wait 1");
+		Assert.False(ReplayManager.Instance.IsRecording());
+		Assert.IsType<GUIScreen_GamePhoto>(GUIScreenManager.CurrentScreen);
+		session.Execute("wait 2");
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+
+		string previewError = null;
+		System.Action<string> onPreview = error => previewError = error;
+		ReplayManager.PreviewRecordingFinished += onPreview;
+		ReplayManager.Instance.PreviewRecording();
+		ReplayManager.PreviewRecordingFinished -= onPreview;
+		Assert.Equal("No test recording to preview", previewError);
+	}
+
+	[Fact]
+	public void APhotoFromTheRunIsSharedThroughTheSdk()
+	{
+		Session session = StartRun();
+		int shares = Yodo1U3dUtils.Shares.Count;
+		TrickShotManager.Instance.TakePauseTrickShot();
+		Assert.True(session.WaitForScreen("GUIScreen_GamePhoto"));
+
+		session.Execute("click takePhotoButton");
+		session.Execute("wait 1");
+		session.Execute("click shareButton");
+		session.Execute("wait 2");
+		Assert.Equal(shares + 1, Yodo1U3dUtils.Shares.Count);
+		Assert.Equal("photo_1", Yodo1U3dUtils.Shares[shares].Image);
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+	}
+
+	[Fact]
+	public void AnUnpaidGiftPackIsRefusedAndRestoreAnswers()
 	{
 		Session session = TestGame.StartAtTitle();
 		int coins = SaveGameManager.Coins;
-		string failure = null;
 		bool restored = false;
-		StoreManager.Instance.OnPurchaseProductFailed += reason => failure = reason;
 		StoreManager.Instance.OnRestoreTransactionsSucceeded += () => restored = true;
 
-		StoreManager.Instance.PurchaseProduct(ItemManager.Instance.GetItem("Item_Product_CoinPack1").ProductID);
+		session.Execute("click button_QGiftBag");
 		session.Execute("wait 1");
-		Assert.Equal("fail", failure);
+		session.Execute("click BuyButton");
+		session.Execute("wait 1");
+		Assert.True(GUIPiece.Get<GUIPiece_Tip>().IsShowing);
+		Assert.Equal("GIFT_FAIL", GUIPiece.Get<GUIPiece_Tip>().titleLabel.text);
 		Assert.Equal(coins, SaveGameManager.Coins);
 
 		StoreManager.Instance.RestoreTransactions();
@@ -129,6 +260,15 @@ public class PlatformTests
 	}
 
 	[Fact]
+	public void AStoreLinkOpensTheStorePage()
+	{
+		TestGame.StartAtTitle();
+
+		DeepLink.CreateFromUrl("store://rate").Open();
+		Assert.Equal(StoreManager.Instance.storeUrl, Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+	}
+
+	[Fact]
 	public void ANotificationsLinkOpensFromTheTitle()
 	{
 		Session session = TestGame.StartAtTitle();
@@ -136,6 +276,33 @@ public class PlatformTests
 		GoogleCloudMessagingManager.HostReceiveNotification(new System.Collections.Generic.Dictionary<string, object> { { "url", "support://general" } });
 		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_HubSupport>(GUIScreenManager.CurrentScreen);
+	}
+
+	[Fact]
+	public void ARedeemCodeGrantsItsRewardsOnce()
+	{
+		Session session = TestGame.StartAtTitle();
+		GUIScreen_Title.CdKey cdKey = GUIScreen.Get<GUIScreen_Title>().cdKey;
+		int coins = SaveGameManager.Coins;
+		int tokens = SaveGameManager.Tokens;
+
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+		session.Execute("click cdKey.button");
+		session.Execute("wait 1");
+		session.Execute("click cdKey.cdkeyLabel");
+		session.Execute("type WELCOME");
+		session.Execute("click cdKey.cdKeySureButton");
+		session.Execute("wait 1");
+		Assert.Equal(coins + 500, SaveGameManager.Coins);
+		Assert.Equal(tokens + 10, SaveGameManager.Tokens);
+		Assert.True(cdKey.cdkeySureTransiton.IsShowing);
+
+		session.Execute("click cdKey.cdKeySureButton");
+		session.Execute("wait 1");
+		Assert.Equal(coins + 500, SaveGameManager.Coins);
+		Assert.True(cdKey.cdKeyErrorTransition.IsShowing);
+		Assert.Equal("code already used", cdKey.errorLabel.text);
 	}
 
 	[Fact]
