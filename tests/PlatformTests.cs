@@ -285,6 +285,8 @@ public class PlatformTests
 		GUIScreen_Title.CdKey cdKey = GUIScreen.Get<GUIScreen_Title>().cdKey;
 		int coins = SaveGameManager.Coins;
 		int tokens = SaveGameManager.Tokens;
+		// The redeem service issues no code; the test issues one.
+		Yodo1U3dUtils.ConfigParams["ActivationCode.WELCOME"] = "coin:500,token:10";
 
 		session.Execute("click settingsButton");
 		session.Execute("wait 1");
