@@ -316,7 +316,15 @@ static partial class BootScene
 	{
 		DustStorm storm = ctx.Prefab("Threat_Avalanche", typeof(AudioSource), typeof(DustStorm)).GetComponent<DustStorm>();
 		storm.category = "avalanche";
-		storm.distanceModifiers = new DustStorm.DistanceModifier[] { new DustStorm.DistanceModifier() };
+		// It gains on the skier over the first three kilometres, and then outruns it.
+		storm.distanceModifiers = new DustStorm.DistanceModifier[3];
+		for (int i = 0; i < storm.distanceModifiers.Length; i++)
+		{
+			storm.distanceModifiers[i] = new DustStorm.DistanceModifier();
+			storm.distanceModifiers[i].distance = 1000f;
+			storm.distanceModifiers[i].farSpeedIncrease = 20f;
+			storm.distanceModifiers[i].closeSpeedIncrease = 20f;
+		}
 		return storm;
 	}
 

@@ -39,6 +39,44 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void ARunFromTheTitleEndsWhenTheStormCatchesUpAndIsSaved()
+	{
+		Session session = TestGame.StartAtTitle();
+		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+		Assert.True(session.WaitForScreen("GUIScreen_Game"));
+		Mission mission = Mission.Instance;
+		int tricks = 0;
+		Action<Player, Player.Trick, bool> onTrick = (p, trick, success) => tricks += success ? 1 : 0;
+		Player.TrickFinished += onTrick;
+		session.Execute("wait 2");
+		session.Execute("press 400 300");
+		session.Execute("wait 0.3");
+		session.Execute("release 700 300");
+		session.Execute("wait 1");
+		Player.TrickFinished -= onTrick;
+		Assert.Equal(1, tricks);
+
+		for (int i = 0; i < 150 && mission.IsRunning; i++)
+		{
+			session.Execute("wait 1");
+		}
+		Assert.True(mission.IsStopped);
+		session.Execute("wait 2");
+		Assert.Contains("GUIScreen_GameOver", session.Execute("screen"));
+		int coins = SaveGameManager.Coins;
+		int distance = Mathf.FloorToInt(mission.CurrentDistance);
+		Assert.Equal(SaveGameManager.CurrentMissionTotalCoins, coins);
+		session.Execute("click homeButton");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+
+		TestGame.Start(Application.persistentDataPath);
+		Assert.Equal(coins, SaveGameManager.Coins);
+		Assert.Equal(distance, SaveGameManager.GetBestDistance(mission.MissionId));
+		Assert.True(SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_Travel") > 0);
+		Assert.Equal(1, CommentManager.Instance.Runs);
+	}
+
+	[Fact]
 	public void SkierSlidesDownhillOverStreamedTerrain()
 	{
 		Session session = StartRun();
@@ -66,21 +104,35 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void FullTurnInTheAirIsABackflip()
+	public void HoldingForAFullTurnScoresABackflipOnLanding()
 	{
 		Session session = StartRun();
 		int backflips = 0;
+		string scored = null;
 		Action<Player> onBackflipped = p => backflips++;
+		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = description;
 		Player.Backflipped += onBackflipped;
-		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(10f, 25f));
-		session.Wait(EngineHost.FrameTime);
-		for (int i = 0; i < 14; i++)
+		StuntManager.Instance.PointsAdded += onPoints;
+		session.Execute("press");
+		for (int i = 0; i < 150 && backflips == 0; i++)
 		{
-			Player.Instance.Actor.Rotation += 30f;
+			session.Wait(EngineHost.FrameTime);
+		}
+		session.Execute("release");
+		Assert.Null(scored);
+		for (int i = 0; i < 150 && scored == null; i++)
+		{
 			session.Wait(EngineHost.FrameTime);
 		}
 		Player.Backflipped -= onBackflipped;
+		StuntManager.Instance.PointsAdded -= onPoints;
 		Assert.Equal(1, backflips);
+		Assert.Equal("Backflip!", scored);
+		Assert.True(Player.Instance.Actor.OnGround);
+		Assert.IsType<Player_Skier>(Player.Instance);
+		int score = Mission.Instance.Score;
+		session.Wait(2f);
+		Assert.True(Mission.Instance.Score >= score + 250 * 2);
 	}
 
 	[Fact]
@@ -148,6 +200,33 @@ public class GameplayTests
 		SpawnOnPlayer(session, "Hazard_Ice");
 		session.Wait(0.2f);
 		Assert.IsType<Player_IceCube>(Player.Instance);
+	}
+
+	[Fact]
+	public void TheCommentatorHintsToJumpOnceAfterHalfAMinuteOnTheGround()
+	{
+		Session session = StartRun();
+		float started = Time.time;
+		string screen = "";
+		while (!screen.Contains("GUIPiece_Commentator") && Time.time < started + 40f)
+		{
+			session.Wait(0.5f);
+			screen = session.Execute("screen");
+		}
+		Assert.Contains("COMMENT_TAP_TO_JUMP", screen);
+		Assert.True(Time.time > started + 25f);
+		session.Wait(5f);
+		Assert.DoesNotContain("GUIPiece_Commentator", session.Execute("screen"));
+
+		// Shown once: the next run starts with the hint switched off.
+		MissionManager.Instance.Load();
+		session.Wait(1f);
+		Mission.Instance.Begin();
+		for (int i = 0; i < 80; i++)
+		{
+			session.Wait(0.5f);
+			Assert.DoesNotContain("COMMENT_TAP_TO_JUMP", session.Execute("screen"));
+		}
 	}
 
 	[Fact]

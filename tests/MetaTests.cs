@@ -94,6 +94,33 @@ public class MetaTests
 	}
 
 	[Fact]
+	public void AChallengeAttackScoresEachChallengeDoneWithItsTimeBonus()
+	{
+		Session session = TestGame.Start();
+		MissionManager.Instance.StartTemporaryMission(MissionManager.Instance.eventMissions[0]);
+		session.Wait(8f);
+		// Swipes in the air: the first challenge asks for two tricks, the second for ten seconds on skis.
+		for (int i = 0; i < 3; i++)
+		{
+			session.Execute("press 400 300");
+			session.Wait(0.3f);
+			session.Execute("release 700 300");
+			session.Wait(1f);
+		}
+		// 100 for the challenge and a time bonus of 100 to 1000, rounded up to tens, for the time left.
+		int first = Mission.Instance.Score;
+		Assert.InRange(first, 200, 1100);
+		Assert.Equal(0, first % 10);
+		for (int second = 0; second < 60 && Mission.Instance.IsRunning; ++second)
+		{
+			session.Wait(1f);
+		}
+		Assert.True(Mission.Instance.IsStopped);
+		Assert.True(Mission.Instance.Score >= first);
+		Assert.Contains("GUIScreen_GameOver", session.Execute("screen"));
+	}
+
+	[Fact]
 	public void CompletedChallengesGiveStarsThatRankUpAndUnlockMounts()
 	{
 		Session session = TestGame.Start();
