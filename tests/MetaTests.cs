@@ -232,6 +232,32 @@ public class MetaTests
 	}
 
 	[Fact]
+	public void TheSaveFollowsThePlayerToANewInstallKeepingTheLargerValues()
+	{
+		Session session = TestGame.StartAtTitle();
+		SaveGameManager.AddCoins(500);
+		SaveGameManager.SetChallengeValue("Challenge_PenguinPeaks_Tumble", 1);
+		SaveGameManager.SetChallengeValue("Challenge_PenguinPeaks_Travel", 7);
+		SaveGameManager.Synchronise(false);
+		session.Wait(3f);
+
+		// The same device on an empty data folder: the title's synchronise downloads the server's copy and merges.
+		string install = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ski-test-" + System.Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(install);
+		System.IO.File.Copy(System.IO.Path.Combine(Application.persistentDataPath, "device-id.txt"), System.IO.Path.Combine(install, "device-id.txt"));
+		session = TestGame.Start(install);
+		SaveGameManager.AddCoins(20);
+		SaveGameManager.SetChallengeValue("Challenge_PenguinPeaks_Tumble", 2);
+		session.WaitForScreen("GUIScreen_Tutorials");
+		session.Execute("click closeButton");
+		session.WaitForScreen("GUIScreen_Title");
+		session.Wait(3f);
+		Assert.Equal(500, SaveGameManager.Coins);
+		Assert.Equal(2, SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_Tumble"));
+		Assert.Equal(7, SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_Travel"));
+	}
+
+	[Fact]
 	public void TutorialsShowOnce()
 	{
 		Session session = TestGame.Start();
