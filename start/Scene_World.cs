@@ -3,7 +3,7 @@
  * managers (physics queries, pool, terrain, stunts, collectables, spawning, sound, photos, powerups),
  * the Location with its spawn and camera settings, the main camera, a terrain chunk set of spline
  * slopes with edge colliders on the ground layer, the player state prefabs with their actors and
- * bodies, the mounts, the threat, the collectable chains, the hazards and triggers spawned along the
+ * bodies, the mounts (a glider among them), the threat, the collectable chains, the hazards and triggers spawned along the
  * run, and one powerup of each kind. Art is a blank placeholder.
  */
 using System;
@@ -45,10 +45,14 @@ static partial class BootScene
 		Player_Mounted penguin = (Player_Mounted)WorldPlayer(ctx, "Player_Penguin", typeof(Player_Mounted), typeof(Actor_Skier), "penguin");
 		Player_Mounted yeti = (Player_Mounted)WorldPlayer(ctx, "Player_Yeti", typeof(Player_Mounted), typeof(Actor_Skier), "yeti");
 		Player_Mounted reindeer = (Player_Mounted)WorldPlayer(ctx, "Player_Reindeer", typeof(Player_Mounted), typeof(Actor_Skier), "reindeer");
+		Player_Mounted glider = (Player_Mounted)WorldPlayer(ctx, "Player_Glider", typeof(Player_Mounted), typeof(Actor_Flyer), "glider");
+		// The 3D box and body that an updraft's trigger catches.
+		glider.gameObject.AddComponent<BoxCollider>();
+		glider.gameObject.AddComponent<Rigidbody>();
 		Player_SecondChance secondChance = (Player_SecondChance)WorldPlayer(ctx, "Player_SecondChance", typeof(Player_SecondChance), typeof(Actor), "secondchance");
 		Player_Sleeping sleeping = (Player_Sleeping)WorldPlayer(ctx, "Player_Sleeping", typeof(Player_Sleeping), typeof(Actor_Skier), "skier");
 
-		foreach (Player player in new Player[] { skier, penguin, yeti, reindeer, sleeping })
+		foreach (Player player in new Player[] { skier, penguin, yeti, reindeer, glider, sleeping })
 		{
 			player.tricks = WorldTricks();
 			player.statePrefabs.damaged = tumble;
@@ -76,6 +80,8 @@ static partial class BootScene
 		yeti.autoDismountSettings.dismountPrefab = skier;
 		reindeer.autoDismountSettings.delay = 20f;
 		reindeer.autoDismountSettings.dismountPrefab = skier;
+		glider.autoDismountSettings.delay = 15f;
+		glider.autoDismountSettings.dismountPrefab = skier;
 		secondChance.rotationPivot = WorldChild(secondChance.gameObject, "RotationPivot");
 		secondChance.particleSystemsRoot = secondChance.rotationPivot.transform;
 		secondChance.particleSystems = new ParticleSystem[0];
@@ -104,7 +110,7 @@ static partial class BootScene
 		SpawnManager spawnManager = ctx.SceneObject("SpawnManager", typeof(SpawnManager)).GetComponent<SpawnManager>();
 		spawnManager.layer = SpawnLayer.Game;
 		spawnManager.groundLayerMask = ground;
-		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti, reindeer);
+		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti, reindeer, glider);
 
 		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
 		camera.tag = "MainCamera";
@@ -419,9 +425,9 @@ static partial class BootScene
 	/// <summary>
 	/// What the spawn manager places along the run: mounts to touch, reindeer that follow a reindeer
 	/// leader, an animal that knocks skiers
-	/// over unless jumped, freezing ice, snowballs, boost pads and burning coals.
+	/// over unless jumped, a glider and the updrafts that lift it, freezing ice, snowballs, boost pads and burning coals.
 	/// </summary>
-	static List<SpawnParams> WorldSpawns(Context ctx, Player penguin, Player yeti, Player reindeer)
+	static List<SpawnParams> WorldSpawns(Context ctx, Player penguin, Player yeti, Player reindeer, Player glider)
 	{
 		List<SpawnParams> spawns = new List<SpawnParams>();
 
@@ -450,6 +456,19 @@ static partial class BootScene
 		yetiNpc.knockOverPlayer = true;
 		yetiNpc.mountConfig.prefab = yeti;
 		spawns.Add(WorldSpawnParams("yeti", yetiNpc.gameObject, 300f, 500f));
+
+		PlayerSkierMountTrigger kite = WorldTrigger(ctx, "Mount_Glider", new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
+		kite.prefab = glider;
+		kite.mountCategory = "glider";
+		kite.randomAttachments = new Attachment[0];
+		spawns.Add(WorldSpawnParams("glider", kite.gameObject, 700f, 1000f));
+
+		// A column of rising air over the ground that carries flyers up.
+		GameObject updraft = ctx.Prefab("Updraft", typeof(BoxCollider), typeof(Updraft));
+		updraft.GetComponent<BoxCollider>().isTrigger = true;
+		updraft.GetComponent<BoxCollider>().size = new Vector3(20f, 60f, 10f);
+		updraft.GetComponent<Updraft>().speed = 20f;
+		spawns.Add(WorldSpawnParams("updraft", updraft, 150f, 300f));
 
 		FreezeTrigger ice = ctx.Prefab("Hazard_Ice", typeof(FreezeTrigger)).GetComponent<FreezeTrigger>();
 		ice.size = new Vector2(3f, 3f);

@@ -1,7 +1,7 @@
 /*
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
- * breaks the combo, touching a mount rides it until it tires, collectables are picked up, ice freezes, and the
+ * breaks the combo, touching a mount rides it until it tires, an updraft lifts a glider, collectables are picked up, ice freezes, and the
  * threat kills.
  */
 using System;
@@ -176,6 +176,30 @@ public class GameplayTests
 		session.Wait(1.5f);
 		Player.Dismounted -= onDismounted;
 		Assert.Same(penguin, dismounted);
+	}
+
+	[Fact]
+	public void AnUpdraftLiftsAGliderFlyingThroughIt()
+	{
+		Session session = StartRun();
+		float posX = Player.Instance.transform.position.x + 60f;
+		float height = 0f;
+		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("Mount_Glider").gameObject, new Vector3(posX, height, 0f), Quaternion.identity);
+		for (int i = 0; i < 50 && Player.Instance.category != "glider"; i++)
+		{
+			session.Wait(0.1f);
+		}
+		session.Wait(1.5f);
+		Assert.True(Player.Instance.Actor.Velocity.y < 1f);
+		float climb = 0f;
+		SpawnOnPlayer(session, "Updraft").transform.position += new Vector3(8f, 0f, 0f);
+		for (int i = 0; i < 30; i++)
+		{
+			session.Wait(EngineHost.FrameTime);
+			climb = Mathf.Max(climb, Player.Instance.Actor.Velocity.y);
+		}
+		Assert.True(climb > 5f);
 	}
 
 	[Fact]

@@ -49,6 +49,7 @@ namespace UnityEngine
 			{
 				ForEachLive("FixedUpdate");
 				Physics2D.HostStep(Time.fixedDeltaTime);
+				Collider.HostStep();
 				Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 				Time.HostEndFixedStep();
 			}
