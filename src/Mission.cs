@@ -778,6 +778,11 @@ public abstract class Mission : Item
 		}
 		m_isPlayerDead = false;
 		m_usedSecondChance = true;
+		// The dead screen's token button holds no item of its own: the second chance is the mission's.
+		if(booster == null && secondChanceBoosters.Count > 0)
+		{
+			booster = secondChanceBoosters[0];
+		}
 
 		Player dead = Player.Instance;
 		Player prefab = (booster != null && booster.playerPrefab != null) ? booster.playerPrefab : GetDefaultPlayerPrefab();

@@ -1,8 +1,8 @@
 /*
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
- * breaks the combo, touching a mount rides it until it tires, an updraft lifts a glider, collectables are picked up, ice freezes, and the
- * threat kills.
+ * breaks the combo, touching a mount rides it until it tires, an updraft lifts a glider, collectables are picked
+ * up, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;
@@ -262,5 +262,25 @@ public class GameplayTests
 		Assert.IsType<Player_Dead>(Player.Instance);
 		session.Wait(1f);
 		Assert.Contains("GUIScreen_GameDead", session.Execute("screen"));
+	}
+
+	[Fact]
+	public void TokensOnTheDeadScreenReviveThePlayerWithASecondChance()
+	{
+		Session session = StartRun();
+		SaveGameManager.AddTokens(10);
+		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
+		session.Wait(1f);
+		GUIScreen_GameDead dead = GUIScreen.Get<GUIScreen_GameDead>();
+		Assert.Same(dead, GUIScreenManager.CurrentScreen);
+		UICamera.HostClick(dead.tokenBooster.button.gameObject);
+		session.Wait(0.5f);
+		Assert.Equal(5, SaveGameManager.Tokens);
+		Assert.IsType<Player_SecondChance>(Player.Instance);
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+
+		session.Wait(17f);
+		Assert.True(Mission.Instance.IsRunning);
+		Assert.False(Player.Instance is Player_SecondChance || Player.Instance is Player_Dead);
 	}
 }
