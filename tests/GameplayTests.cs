@@ -160,11 +160,7 @@ public class GameplayTests
 		Player dismounted = null;
 		Action<Player, Player> onDismounted = (previous, current) => dismounted = previous;
 		Player.Dismounted += onDismounted;
-		float posX = skier.transform.position.x + 60f;
-		float height = 0f;
-		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
-		GameObject prefab = session.Scene.PrefabRoot.transform.Find("Mount_Penguin").gameObject;
-		Pool.Spawn(prefab, new Vector3(posX, height, 0f), Quaternion.identity);
+		SpawnAhead(session, "Mount_Penguin", 60f);
 		for (int i = 0; i < 50 && Player.Instance == skier; i++)
 		{
 			session.Wait(0.1f);
@@ -182,10 +178,7 @@ public class GameplayTests
 	public void AnUpdraftLiftsAGliderFlyingThroughIt()
 	{
 		Session session = StartRun();
-		float posX = Player.Instance.transform.position.x + 60f;
-		float height = 0f;
-		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
-		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("Mount_Glider").gameObject, new Vector3(posX, height, 0f), Quaternion.identity);
+		SpawnAhead(session, "Mount_Glider", 60f);
 		for (int i = 0; i < 50 && Player.Instance.category != "glider"; i++)
 		{
 			session.Wait(0.1f);
@@ -214,6 +207,37 @@ public class GameplayTests
 		Collectable.OnPlayerCollect -= onCollect;
 		Assert.Equal(1, collected);
 		Assert.False(coin.activeSelf);
+	}
+
+	/// <summary>Spawns a copy of the scene's prefab named name on the ground dx ahead of the player.</summary>
+	static void SpawnAhead(Session session, string name, float dx)
+	{
+		float posX = Player.Instance.transform.position.x + dx;
+		float height = 0f;
+		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find(name).gameObject, new Vector3(posX, height, 0f), Quaternion.identity);
+	}
+
+	[Fact]
+	public void CoalsBurnBoostPadsIgniteAndSnowballsRollTheSkier()
+	{
+		Session session = StartRun();
+		int burns = 0;
+		Action<Player> onBurned = p => burns++;
+		Player.Burned += onBurned;
+		SpawnAhead(session, "BurnCoals", 30f);
+		session.Wait(2f);
+		Player.Burned -= onBurned;
+		Assert.Equal(1, burns);
+
+		session = StartRun();
+		SpawnAhead(session, "BoostPad", 30f);
+		session.Wait(2f);
+		Assert.Equal(FlamePowerup.Level.Yellow, Player.Instance.IgnitionLevel);
+
+		SpawnOnPlayer(session, "Hazard_Snowball");
+		session.Wait(0.2f);
+		Assert.IsType<Player_Snowball>(Player.Instance);
 	}
 
 	[Fact]
