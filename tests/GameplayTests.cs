@@ -2,7 +2,7 @@
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
  * breaks the combo, touching a mount rides it until it tires, an updraft lifts a glider, collectables are picked
- * up, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
+ * up, a trick shot is photographed, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;
@@ -238,6 +238,36 @@ public class GameplayTests
 		SpawnOnPlayer(session, "Hazard_Snowball");
 		session.Wait(0.2f);
 		Assert.IsType<Player_Snowball>(Player.Instance);
+	}
+
+	[Fact]
+	public void ATrickAfterATrickShotPickupIsPhotographedAndScored()
+	{
+		Session session = StartRun();
+		session.Wait(1f);
+		int photos = 0;
+		string scored = null;
+		Action<int, bool> onPhoto = (id, automatic) => photos++;
+		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = scored ?? (points == 1000 ? description : null);
+		TrickShotManager.PhotoTaken += onPhoto;
+		StuntManager.Instance.PointsAdded += onPoints;
+		SpawnOnPlayer(session, "TrickShot");
+		session.Execute("press 400 300");
+		session.Wait(0.3f);
+		session.Execute("release 700 300");
+		bool photographed = false;
+		for (int i = 0; i < 40; i++)
+		{
+			session.Wait(0.1f);
+			photographed |= GUIScreenManager.CurrentScreen is GUIScreen_GamePhoto;
+		}
+		TrickShotManager.PhotoTaken -= onPhoto;
+		StuntManager.Instance.PointsAdded -= onPoints;
+		Assert.True(photographed);
+		Assert.Equal(1, photos);
+		Assert.Equal("Trick shot!", scored);
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
