@@ -425,7 +425,8 @@ static partial class BootScene
 	/// <summary>
 	/// What the spawn manager places along the run: mounts to touch, reindeer that follow a reindeer
 	/// leader, an animal that knocks skiers
-	/// over unless jumped, a glider and the updrafts that lift it, freezing ice, snowballs, boost pads and burning coals.
+	/// over unless jumped, a glider and the updrafts that lift it, scenery triggers, freezing ice, snowballs, boost
+	/// pads and burning coals.
 	/// </summary>
 	static List<SpawnParams> WorldSpawns(Context ctx, Player penguin, Player yeti, Player reindeer, Player glider)
 	{
@@ -469,6 +470,16 @@ static partial class BootScene
 		updraft.GetComponent<BoxCollider>().size = new Vector3(20f, 60f, 10f);
 		updraft.GetComponent<Updraft>().speed = 20f;
 		spawns.Add(WorldSpawnParams("updraft", updraft, 150f, 300f));
+
+		// Scenery the skier sets off: a gap that slows time, a windmill that spins, a tower a yeti or a snowball topples.
+		spawns.Add(WorldSpawnParams("slowmotion", ctx.Prefab("SlowMotionGap", typeof(SlowMotionTrigger)), 600f, 900f));
+		SpinEffectTrigger windmill = WorldTrigger(ctx, "Windmill", new Vector2(3f, 6f), typeof(SpinEffectTrigger)).GetComponent<SpinEffectTrigger>();
+		windmill.effectCategory = "windmill";
+		spawns.Add(WorldSpawnParams("windmill", windmill.gameObject, 300f, 500f));
+		DestroyTrigger tower = WorldTrigger(ctx, "Tower", new Vector2(3f, 8f), typeof(DestroyTrigger)).GetComponent<DestroyTrigger>();
+		tower.allowedPlayerCategories = new string[] { "yeti", "snowball" };
+		tower.target = WorldChild(tower.gameObject, "TowerModel").transform;
+		spawns.Add(WorldSpawnParams("tower", tower.gameObject, 400f, 700f));
 
 		FreezeTrigger ice = ctx.Prefab("Hazard_Ice", typeof(FreezeTrigger)).GetComponent<FreezeTrigger>();
 		ice.size = new Vector2(3f, 3f);

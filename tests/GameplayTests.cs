@@ -2,7 +2,7 @@
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
  * breaks the combo, touching a mount rides it until it tires, an updraft lifts a glider, collectables are picked
- * up, a trick shot is photographed, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
+ * up, a trick shot is photographed, scenery triggers act, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;
@@ -269,6 +269,43 @@ public class GameplayTests
 		Assert.Equal("Trick shot!", scored);
 		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void SceneryTriggersSlowTimeSpinAndToppleForTheRightPlayer()
+	{
+		Session session = StartRun();
+		SpawnOnPlayer(session, "SlowMotionGap");
+		session.Wait(EngineHost.FrameTime);
+		Assert.True(Time.timeScale < 0.5f);
+		for (int i = 0; i < 50 && Time.timeScale < 1f; i++)
+		{
+			session.Wait(0.1f);
+		}
+		Assert.Equal(1f, Time.timeScale);
+
+		int effects = 0;
+		Action<Player, EffectTrigger> onEffect = (p, trigger) => effects++;
+		EffectTrigger.OnPlayerTriggerEffect += onEffect;
+		SpawnAhead(session, "Windmill", 20f);
+		session.Wait(2f);
+		EffectTrigger.OnPlayerTriggerEffect -= onEffect;
+		Assert.Equal(1, effects);
+
+		// A skier passes the tower; a snowball knocks it down.
+		int toppled = 0;
+		DestroyTrigger.TriggeredDelegate onToppled = (p, trigger) => toppled++;
+		DestroyTrigger.Triggered += onToppled;
+		SpawnAhead(session, "Tower", 20f);
+		session.Wait(2f);
+		Assert.Equal(0, toppled);
+		SpawnOnPlayer(session, "Hazard_Snowball");
+		session.Wait(0.2f);
+		Assert.IsType<Player_Snowball>(Player.Instance);
+		SpawnAhead(session, "Tower", 20f);
+		session.Wait(2f);
+		DestroyTrigger.Triggered -= onToppled;
+		Assert.Equal(1, toppled);
 	}
 
 	[Fact]
