@@ -1,7 +1,7 @@
 /*
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
- * breaks the combo, touching a mount rides it until it tires, an updraft lifts a glider, collectables are picked
+ * breaks the combo, touching a mount rides it until it tires, a reindeer leads followers, an updraft lifts a glider, collectables are picked
  * up, a trick shot is photographed, scenery triggers act, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
@@ -172,6 +172,29 @@ public class GameplayTests
 		session.Wait(1.5f);
 		Player.Dismounted -= onDismounted;
 		Assert.Same(penguin, dismounted);
+	}
+
+	[Fact]
+	public void AReindeerLeaderGathersFollowersAndScoresThem()
+	{
+		Session session = StartRun();
+		string scored = null;
+		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = description;
+		StuntManager.Instance.PointsAdded += onPoints;
+		SpawnOnPlayer(session, "Follower_Reindeer");
+		session.Wait(0.5f);
+		Assert.Null(scored);
+
+		SpawnAhead(session, "Mount_Reindeer", 30f);
+		for (int i = 0; i < 50 && Player.Instance.category != "reindeer"; i++)
+		{
+			session.Wait(0.1f);
+		}
+		SpawnOnPlayer(session, "Follower_Reindeer");
+		session.Wait(0.5f);
+		StuntManager.Instance.PointsAdded -= onPoints;
+		Assert.Single(Player.Instance.Followers);
+		Assert.Equal("Dasher!", scored);
 	}
 
 	[Fact]
