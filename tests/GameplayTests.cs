@@ -219,17 +219,21 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void CoinIsCollectedOnce()
+	public void CoinsAndTokensAreCollectedOnceIntoTheRun()
 	{
 		Session session = StartRun();
 		int collected = 0;
+		int coins = SaveGameManager.CurrentMissionTotalCoins;
 		Action<Player, Collectable> onCollect = (p, c) => collected++;
 		Collectable.OnPlayerCollect += onCollect;
 		GameObject coin = SpawnOnPlayer(session, "Coin");
+		SpawnOnPlayer(session, "Token");
 		session.Wait(0.5f);
 		Collectable.OnPlayerCollect -= onCollect;
-		Assert.Equal(1, collected);
+		Assert.Equal(2, collected);
 		Assert.False(coin.activeSelf);
+		Assert.Equal(coins + 1, SaveGameManager.CurrentMissionTotalCoins);
+		Assert.Equal(1, SaveGameManager.CurrentMissionTotalTokens);
 	}
 
 	/// <summary>Spawns a copy of the scene's prefab named name on the ground dx ahead of the player.</summary>
