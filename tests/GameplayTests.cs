@@ -1,8 +1,8 @@
 /*
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
- * breaks the combo, touching a mount rides it until it tires, collectables are picked up, ice freezes, and the
- * threat kills.
+ * breaks the combo, touching a mount rides it until it tires, a reindeer leads followers, an updraft lifts a glider, collectables are picked
+ * up, a trick shot is photographed, scenery triggers act, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;
@@ -39,6 +39,44 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void ARunFromTheTitleEndsWhenTheStormCatchesUpAndIsSaved()
+	{
+		Session session = TestGame.StartAtTitle();
+		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+		Assert.True(session.WaitForScreen("GUIScreen_Game"));
+		Mission mission = Mission.Instance;
+		int tricks = 0;
+		Action<Player, Player.Trick, bool> onTrick = (p, trick, success) => tricks += success ? 1 : 0;
+		Player.TrickFinished += onTrick;
+		session.Execute("wait 2");
+		session.Execute("press 400 300");
+		session.Execute("wait 0.3");
+		session.Execute("release 700 300");
+		session.Execute("wait 1");
+		Player.TrickFinished -= onTrick;
+		Assert.Equal(1, tricks);
+
+		for (int i = 0; i < 150 && mission.IsRunning; i++)
+		{
+			session.Execute("wait 1");
+		}
+		Assert.True(mission.IsStopped);
+		session.Execute("wait 2");
+		Assert.Contains("GUIScreen_GameOver", session.Execute("screen"));
+		int coins = SaveGameManager.Coins;
+		int distance = Mathf.FloorToInt(mission.CurrentDistance);
+		Assert.Equal(SaveGameManager.CurrentMissionTotalCoins, coins);
+		session.Execute("click homeButton");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+
+		TestGame.Start(Application.persistentDataPath);
+		Assert.Equal(coins, SaveGameManager.Coins);
+		Assert.Equal(distance, SaveGameManager.GetBestDistance(mission.MissionId));
+		Assert.True(SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_Travel") > 0);
+		Assert.Equal(1, CommentManager.Instance.Runs);
+	}
+
+	[Fact]
 	public void SkierSlidesDownhillOverStreamedTerrain()
 	{
 		Session session = StartRun();
@@ -66,21 +104,35 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void FullTurnInTheAirIsABackflip()
+	public void HoldingForAFullTurnScoresABackflipOnLanding()
 	{
 		Session session = StartRun();
 		int backflips = 0;
+		string scored = null;
 		Action<Player> onBackflipped = p => backflips++;
+		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = description;
 		Player.Backflipped += onBackflipped;
-		Player.Instance.Actor.ApplyJumpImpulse(new Vector2(10f, 25f));
-		session.Wait(EngineHost.FrameTime);
-		for (int i = 0; i < 14; i++)
+		StuntManager.Instance.PointsAdded += onPoints;
+		session.Execute("press");
+		for (int i = 0; i < 150 && backflips == 0; i++)
 		{
-			Player.Instance.Actor.Rotation += 30f;
+			session.Wait(EngineHost.FrameTime);
+		}
+		session.Execute("release");
+		Assert.Null(scored);
+		for (int i = 0; i < 150 && scored == null; i++)
+		{
 			session.Wait(EngineHost.FrameTime);
 		}
 		Player.Backflipped -= onBackflipped;
+		StuntManager.Instance.PointsAdded -= onPoints;
 		Assert.Equal(1, backflips);
+		Assert.Equal("Backflip!", scored);
+		Assert.True(Player.Instance.Actor.OnGround);
+		Assert.IsType<Player_Skier>(Player.Instance);
+		int score = Mission.Instance.Score;
+		session.Wait(2f);
+		Assert.True(Mission.Instance.Score >= score + 250 * 2);
 	}
 
 	[Fact]
@@ -108,11 +160,7 @@ public class GameplayTests
 		Player dismounted = null;
 		Action<Player, Player> onDismounted = (previous, current) => dismounted = previous;
 		Player.Dismounted += onDismounted;
-		float posX = skier.transform.position.x + 60f;
-		float height = 0f;
-		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
-		GameObject prefab = session.Scene.PrefabRoot.transform.Find("Mount_Penguin").gameObject;
-		Pool.Spawn(prefab, new Vector3(posX, height, 0f), Quaternion.identity);
+		SpawnAhead(session, "Mount_Penguin", 60f);
 		for (int i = 0; i < 50 && Player.Instance == skier; i++)
 		{
 			session.Wait(0.1f);
@@ -127,17 +175,164 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void CoinIsCollectedOnce()
+	public void AReindeerLeaderGathersFollowersAndScoresThem()
+	{
+		Session session = StartRun();
+		string scored = null;
+		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = description;
+		StuntManager.Instance.PointsAdded += onPoints;
+		SpawnOnPlayer(session, "Follower_Reindeer");
+		session.Wait(0.5f);
+		Assert.Null(scored);
+
+		SpawnAhead(session, "Mount_Reindeer", 30f);
+		for (int i = 0; i < 50 && Player.Instance.category != "reindeer"; i++)
+		{
+			session.Wait(0.1f);
+		}
+		SpawnOnPlayer(session, "Follower_Reindeer");
+		session.Wait(0.5f);
+		StuntManager.Instance.PointsAdded -= onPoints;
+		Assert.Single(Player.Instance.Followers);
+		Assert.Equal("Dasher!", scored);
+	}
+
+	[Fact]
+	public void AnUpdraftLiftsAGliderFlyingThroughIt()
+	{
+		Session session = StartRun();
+		SpawnAhead(session, "Mount_Glider", 60f);
+		for (int i = 0; i < 50 && Player.Instance.category != "glider"; i++)
+		{
+			session.Wait(0.1f);
+		}
+		session.Wait(1.5f);
+		Assert.True(Player.Instance.Actor.Velocity.y < 1f);
+		float climb = 0f;
+		SpawnOnPlayer(session, "Updraft").transform.position += new Vector3(8f, 0f, 0f);
+		for (int i = 0; i < 30; i++)
+		{
+			session.Wait(EngineHost.FrameTime);
+			climb = Mathf.Max(climb, Player.Instance.Actor.Velocity.y);
+		}
+		Assert.True(climb > 5f);
+	}
+
+	[Fact]
+	public void CoinsAndTokensAreCollectedOnceIntoTheRun()
 	{
 		Session session = StartRun();
 		int collected = 0;
+		int coins = SaveGameManager.CurrentMissionTotalCoins;
 		Action<Player, Collectable> onCollect = (p, c) => collected++;
 		Collectable.OnPlayerCollect += onCollect;
 		GameObject coin = SpawnOnPlayer(session, "Coin");
+		SpawnOnPlayer(session, "Token");
 		session.Wait(0.5f);
 		Collectable.OnPlayerCollect -= onCollect;
-		Assert.Equal(1, collected);
+		Assert.Equal(2, collected);
 		Assert.False(coin.activeSelf);
+		Assert.Equal(coins + 1, SaveGameManager.CurrentMissionTotalCoins);
+		Assert.Equal(1, SaveGameManager.CurrentMissionTotalTokens);
+	}
+
+	/// <summary>Spawns a copy of the scene's prefab named name on the ground dx ahead of the player.</summary>
+	static void SpawnAhead(Session session, string name, float dx)
+	{
+		float posX = Player.Instance.transform.position.x + dx;
+		float height = 0f;
+		PhysicsManager.Instance.GetGroundHeight(posX, ref height);
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find(name).gameObject, new Vector3(posX, height, 0f), Quaternion.identity);
+	}
+
+	[Fact]
+	public void CoalsBurnBoostPadsIgniteAndSnowballsRollTheSkier()
+	{
+		Session session = StartRun();
+		int burns = 0;
+		Action<Player> onBurned = p => burns++;
+		Player.Burned += onBurned;
+		SpawnAhead(session, "BurnCoals", 30f);
+		session.Wait(2f);
+		Player.Burned -= onBurned;
+		Assert.Equal(1, burns);
+
+		session = StartRun();
+		SpawnAhead(session, "BoostPad", 30f);
+		session.Wait(2f);
+		Assert.Equal(FlamePowerup.Level.Yellow, Player.Instance.IgnitionLevel);
+
+		SpawnOnPlayer(session, "Hazard_Snowball");
+		session.Wait(0.2f);
+		Assert.IsType<Player_Snowball>(Player.Instance);
+	}
+
+	[Fact]
+	public void ATrickAfterATrickShotPickupIsPhotographedAndScored()
+	{
+		Session session = StartRun();
+		session.Wait(1f);
+		int photos = 0;
+		string scored = null;
+		Action<int, bool> onPhoto = (id, automatic) => photos++;
+		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = scored ?? (points == 1000 ? description : null);
+		TrickShotManager.PhotoTaken += onPhoto;
+		StuntManager.Instance.PointsAdded += onPoints;
+		SpawnOnPlayer(session, "TrickShot");
+		session.Execute("press 400 300");
+		session.Wait(0.3f);
+		session.Execute("release 700 300");
+		bool photographed = false;
+		for (int i = 0; i < 40; i++)
+		{
+			session.Wait(0.1f);
+			photographed |= GUIScreenManager.CurrentScreen is GUIScreen_GamePhoto;
+		}
+		TrickShotManager.PhotoTaken -= onPhoto;
+		StuntManager.Instance.PointsAdded -= onPoints;
+		Assert.True(photographed);
+		// Each earlier boot's manager in this process still listens to the photo screen.
+		Assert.True(photos > 0);
+		Assert.Equal("Trick shot!", scored);
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void SceneryTriggersSlowTimeSpinAndToppleForTheRightPlayer()
+	{
+		Session session = StartRun();
+		SpawnOnPlayer(session, "SlowMotionGap");
+		session.Wait(EngineHost.FrameTime);
+		Assert.True(Time.timeScale < 0.5f);
+		for (int i = 0; i < 50 && Time.timeScale < 1f; i++)
+		{
+			session.Wait(0.1f);
+		}
+		Assert.Equal(1f, Time.timeScale);
+
+		int effects = 0;
+		Action<Player, EffectTrigger> onEffect = (p, trigger) => effects++;
+		EffectTrigger.OnPlayerTriggerEffect += onEffect;
+		SpawnAhead(session, "Windmill", 20f);
+		session.Wait(2f);
+		EffectTrigger.OnPlayerTriggerEffect -= onEffect;
+		Assert.Equal(1, effects);
+
+		// A skier passes the tower; a snowball knocks it down.
+		int toppled = 0;
+		DestroyTrigger.TriggeredDelegate onToppled = (p, trigger) => toppled++;
+		DestroyTrigger.Triggered += onToppled;
+		SpawnAhead(session, "Tower", 20f);
+		session.Wait(2f);
+		Assert.Equal(0, toppled);
+		SpawnOnPlayer(session, "Hazard_Snowball");
+		session.Wait(0.2f);
+		Assert.IsType<Player_Snowball>(Player.Instance);
+		SpawnAhead(session, "Tower", 20f);
+		session.Wait(2f);
+		DestroyTrigger.Triggered -= onToppled;
+		Assert.Equal(1, toppled);
 	}
 
 	[Fact]
@@ -151,6 +346,33 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void TheCommentatorHintsToJumpOnceAfterHalfAMinuteOnTheGround()
+	{
+		Session session = StartRun();
+		float started = Time.time;
+		string screen = "";
+		while (!screen.Contains("GUIPiece_Commentator") && Time.time < started + 40f)
+		{
+			session.Wait(0.5f);
+			screen = session.Execute("screen");
+		}
+		Assert.Contains("COMMENT_TAP_TO_JUMP", screen);
+		Assert.True(Time.time > started + 25f);
+		session.Wait(5f);
+		Assert.DoesNotContain("GUIPiece_Commentator", session.Execute("screen"));
+
+		// Shown once: the next run starts with the hint switched off.
+		MissionManager.Instance.Load();
+		session.Wait(1f);
+		Mission.Instance.Begin();
+		for (int i = 0; i < 80; i++)
+		{
+			session.Wait(0.5f);
+			Assert.DoesNotContain("COMMENT_TAP_TO_JUMP", session.Execute("screen"));
+		}
+	}
+
+	[Fact]
 	public void ThreatCatchingThePlayerKillsIt()
 	{
 		Session session = StartRun();
@@ -159,5 +381,25 @@ public class GameplayTests
 		Assert.IsType<Player_Dead>(Player.Instance);
 		session.Wait(1f);
 		Assert.Contains("GUIScreen_GameDead", session.Execute("screen"));
+	}
+
+	[Fact]
+	public void TokensOnTheDeadScreenReviveThePlayerWithASecondChance()
+	{
+		Session session = StartRun();
+		SaveGameManager.AddTokens(10);
+		Location.Instance.SpawnThreat(Player.Instance.transform.position.x + 10f);
+		session.Wait(1f);
+		GUIScreen_GameDead dead = GUIScreen.Get<GUIScreen_GameDead>();
+		Assert.Same(dead, GUIScreenManager.CurrentScreen);
+		UICamera.HostClick(dead.tokenBooster.button.gameObject);
+		session.Wait(0.5f);
+		Assert.Equal(5, SaveGameManager.Tokens);
+		Assert.IsType<Player_SecondChance>(Player.Instance);
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+
+		session.Wait(17f);
+		Assert.True(Mission.Instance.IsRunning);
+		Assert.False(Player.Instance is Player_SecondChance || Player.Instance is Player_Dead);
 	}
 }

@@ -94,6 +94,33 @@ public class MetaTests
 	}
 
 	[Fact]
+	public void AChallengeAttackScoresEachChallengeDoneWithItsTimeBonus()
+	{
+		Session session = TestGame.Start();
+		MissionManager.Instance.StartTemporaryMission(MissionManager.Instance.eventMissions[0]);
+		session.Wait(8f);
+		// Swipes in the air: the first challenge asks for two tricks, the second for ten seconds on skis.
+		for (int i = 0; i < 3; i++)
+		{
+			session.Execute("press 400 300");
+			session.Wait(0.3f);
+			session.Execute("release 700 300");
+			session.Wait(1f);
+		}
+		// 100 for the challenge and a time bonus of 100 to 1000, rounded up to tens, for the time left.
+		int first = Mission.Instance.Score;
+		Assert.InRange(first, 200, 1100);
+		Assert.Equal(0, first % 10);
+		for (int second = 0; second < 60 && Mission.Instance.IsRunning; ++second)
+		{
+			session.Wait(1f);
+		}
+		Assert.True(Mission.Instance.IsStopped);
+		Assert.True(Mission.Instance.Score >= first);
+		Assert.Contains("GUIScreen_GameOver", session.Execute("screen"));
+	}
+
+	[Fact]
 	public void CompletedChallengesGiveStarsThatRankUpAndUnlockMounts()
 	{
 		Session session = TestGame.Start();
@@ -202,6 +229,32 @@ public class MetaTests
 		Assert.Equal(0, SaveGameManager.Coins);
 		Assert.False(MainMission(1).Unlocked);
 		Assert.True(TutorialManager.Instance.HasUnviewedPageSets());
+	}
+
+	[Fact]
+	public void TheSaveFollowsThePlayerToANewInstallKeepingTheLargerValues()
+	{
+		Session session = TestGame.StartAtTitle();
+		SaveGameManager.AddCoins(500);
+		SaveGameManager.SetChallengeValue("Challenge_PenguinPeaks_Tumble", 1);
+		SaveGameManager.SetChallengeValue("Challenge_PenguinPeaks_Travel", 7);
+		SaveGameManager.Synchronise(false);
+		session.Wait(3f);
+
+		// The same device on an empty data folder: the title's synchronise downloads the server's copy and merges.
+		string install = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ski-test-" + System.Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(install);
+		System.IO.File.Copy(System.IO.Path.Combine(Application.persistentDataPath, "device-id.txt"), System.IO.Path.Combine(install, "device-id.txt"));
+		session = TestGame.Start(install);
+		SaveGameManager.AddCoins(20);
+		SaveGameManager.SetChallengeValue("Challenge_PenguinPeaks_Tumble", 2);
+		session.WaitForScreen("GUIScreen_Tutorials");
+		session.Execute("click closeButton");
+		session.WaitForScreen("GUIScreen_Title");
+		session.Wait(3f);
+		Assert.Equal(500, SaveGameManager.Coins);
+		Assert.Equal(2, SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_Tumble"));
+		Assert.Equal(7, SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_Travel"));
 	}
 
 	[Fact]
