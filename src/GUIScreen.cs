@@ -60,8 +60,10 @@ public abstract class GUIScreen : MonoBehaviour
 		return null;
 	}
 
+	/// <summary> On top of the stack and not closing: a screen covered by another (the game under its pause or intro) is not open. </summary>
+	public bool IsOpen { get { return IsInStack && GUIScreenManager.CurrentScreen == this; } }
 	/// <summary> In the stack and not closing. </summary>
-	public bool IsOpen { get { return m_state == State.Opening || m_state == State.Opened; } }
+	internal bool IsInStack { get { return m_state == State.Opening || m_state == State.Opened; } }
 	public bool IsClosing { get { return m_state == State.Closing; } }
 	/// <summary> Opening or closing, until the screen's transitions have ended. </summary>
 	public bool IsTransitioning { get { return m_state == State.Closing || (m_state == State.Opening && AreTransitionsAnimating()); } }
@@ -140,7 +142,7 @@ public abstract class GUIScreen : MonoBehaviour
 			if (Opened != null)
 				Opened(this);
 		}
-		if (isTop && IsOpen)
+		if (isTop && IsInStack)
 		{
 			OnUpdate();
 		}

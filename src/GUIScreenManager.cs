@@ -84,7 +84,7 @@ public class GUIScreenManager : Singleton<GUIScreenManager>
 		s_stack = newStack;
 		for (int i = s_stack.Count - 1; i >= 0; --i)
 		{
-			if (!s_stack[i].IsOpen)
+			if (!s_stack[i].IsInStack)
 				OpenScreen(s_stack[i]);
 		}
 	}
@@ -180,7 +180,7 @@ public class GUIScreenManager : Singleton<GUIScreenManager>
 		foreach (GUIScreen screen in GetComponentsInChildren<GUIScreen>(true))
 		{
 			screen.OnStart();
-			if (!screen.IsOpen && !screen.IsClosing)
+			if (!screen.IsInStack && !screen.IsClosing)
 				screen.gameObject.SetActive(false);
 		}
 		if (initialScreen && s_stack.Count == 0)

@@ -181,7 +181,7 @@ public static partial class BootScene
 		{
 			return false;
 		}
-		return type.Namespace == "UnityEngine" || IsGui(type) || type == typeof(PrefabReference) || type == typeof(CommentMessageBag) || type == typeof(ModelRenderer) || type == typeof(HoverRotate) || type == typeof(SpeechBag);
+		return type.Namespace == "UnityEngine" || IsGui(type) || type == typeof(PrefabReference) || type == typeof(TextureResourceLoader) || type == typeof(CommentMessageBag) || type == typeof(ModelRenderer) || type == typeof(HoverRotate) || type == typeof(SpeechBag);
 	}
 
 	static Object Placeholder(Type type, string name, Transform parent)

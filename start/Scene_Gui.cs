@@ -177,6 +177,11 @@ public static partial class BootScene
 			if (!templates.TryGetValue(kind, out prefab))
 			{
 				prefab = ctx.Prefab(kind.Name, kind);
+				if (kind == typeof(GUIElement_HubNetLobbyPlayer) || kind == typeof(GUIElement_GameNetPlayerPoints))
+				{
+					// A versus player's slot (lobby, in-game points) shows what the player says in its own speech bubble.
+					prefab.AddComponent<GUISpeechBubble>();
+				}
 				templates[kind] = prefab;
 				FillPlaceholders(prefab);
 				owners.AddRange(prefab.GetComponentsInChildren<MonoBehaviour>(true));

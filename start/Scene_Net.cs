@@ -23,6 +23,9 @@ static partial class BootScene
 		ctx.ManagerPrefabs.Add(ctx.Prefab("NetClient", typeof(NetClient)));
 		ctx.ManagerPrefabs.Add(ctx.Prefab("NetServer", typeof(NetServer)));
 		ctx.ManagerPrefabs.Add(ctx.Prefab("NetDiscovery", typeof(NetDiscovery)));
+
+		// The versus screen redraws the hub title's panel once it is open.
+		ctx.SceneRoot.transform.Find("GUI/Screens/GUIPiece_HubScreenTitle").gameObject.AddComponent<UIPanel>();
 	}
 
 	static NetManager.DisconnectedPopupData NetPopup(NetDisconnectReason reason, string title, string message)
