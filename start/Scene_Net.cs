@@ -1,7 +1,8 @@
 /*
  * The boot scene's net part: the manager prefabs NetManager (with the popup texts shown when a LAN
  * game is lost), NetClient, NetServer and NetDiscovery, as the game's prefabs would hold them.
- * GameManager instantiates them; the transports are created by these managers when needed.
+ * GameManager instantiates them; the transports are created by these managers when needed. Also whom
+ * each of the world's powerups hits in a versus round.
  */
 using UnityEngine;
 
@@ -23,6 +24,15 @@ static partial class BootScene
 		ctx.ManagerPrefabs.Add(ctx.Prefab("NetClient", typeof(NetClient)));
 		ctx.ManagerPrefabs.Add(ctx.Prefab("NetServer", typeof(NetServer)));
 		ctx.ManagerPrefabs.Add(ctx.Prefab("NetDiscovery", typeof(NetDiscovery)));
+
+		// Whom each of the world's powerups hits when a player of a versus round uses it.
+		foreach (Powerup powerup in ctx.PrefabRoot.GetComponentsInChildren<Powerup>(true))
+		{
+			powerup.target = powerup is Powerup_Slap || powerup is Powerup_Obelisk ? PowerupTarget.SingleOther
+				: powerup is Powerup_Missile ? PowerupTarget.Leader
+				: powerup is Powerup_Flip || powerup is Powerup_ReverseControls ? PowerupTarget.AllOthers
+				: PowerupTarget.Myself;
+		}
 
 		// The versus screen redraws the hub title's panel once it is open.
 		ctx.SceneRoot.transform.Find("GUI/Screens/GUIPiece_HubScreenTitle").gameObject.AddComponent<UIPanel>();

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using UnityEngine;
 using Xunit;
 
 public class NetTests
@@ -157,6 +158,128 @@ public class NetTests
 		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.GetPlayerConnectionState(joiners[0].Uid) == BlackboardPlayer.ConnectionState.ManualQuit, joiners));
 		joiners[0].Client.Disconnect();
 		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.Players.Count == 3, joiners));
+	}
+
+	/// <summary>A player joins by the host's game code and is accepted into its lobby.</summary>
+	static Joiner Join(Session session, int uid)
+	{
+		Joiner joiner = new Joiner(NetUtilsTNet.LookupGameCode(NetServer.Instance.GameCode), uid, NetManager.PROTOCOL_VERSION);
+		Assert.True(Pump(session, () => joiner.Last(NetMessageType.AcceptConnection) != null && NetServer.Instance.ServerBlackboard.FindPlayerByUID(uid) != null, joiner));
+		return joiner;
+	}
+
+	/// <summary>The last blackboard snapshot the joiner received, read as a client reads it.</summary>
+	static ClientBlackboard Snapshot(Joiner joiner)
+	{
+		object[] args = joiner.Last(NetMessageType.BlackboardUpdate);
+		if (args == null)
+		{
+			return null;
+		}
+		ClientBlackboard copy = new UnityEngine.GameObject("snapshot").AddComponent<ClientBlackboard>();
+		using (BinaryReader reader = new BinaryReader(new MemoryStream((byte[])args[0])))
+		{
+			copy.Deserialise(reader);
+		}
+		return copy;
+	}
+
+	/// <summary>
+	/// The joiner is ready in the lobby (with the mission it picked, if any), the host presses go; after the
+	/// countdown both load the round and the game screen opens with the skier on the slope.
+	/// </summary>
+	static void StartRound(Session session, Joiner joiner, string mission)
+	{
+		joiner.Send(NetMessageType.SetPlayerState, joiner.Uid, (byte)BlackboardPlayer.State.Ready);
+		if (mission != null)
+		{
+			joiner.Send(NetMessageType.SetMission, joiner.Uid, mission);
+		}
+		Assert.True(Pump(session, () => !GUIScreen.Get<GUIScreen_HubVersus>().goButton.IsDisabled && !GUIScreenManager.IsBlocked && NetClient.Instance.ClientBlackboard.MissionName == (mission ?? "Mission_Multiplayer_ChallengeAttack"), joiner));
+		session.Execute("click goButton");
+		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.ScreenState == BlackboardScreenState.Loading, joiner));
+		joiner.Send(NetMessageType.SetPlayerState, joiner.Uid, (byte)BlackboardPlayer.State.Loaded);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game && Player.Instance && Player.Instance.Actor.OnGround, joiner));
+		Assert.Equal(mission ?? "Mission_Multiplayer_ChallengeAttack", Mission.Instance.name);
+	}
+
+	[Fact]
+	public void ARoundOfPointRushIsPlayedToThePodium()
+	{
+		Session session = HostFromTheTitle();
+		Joiner joiner = Join(session, 1000002);
+		// room above the points the host's skier picks up on the way, so that the joiner's points decide the winner
+		Mission_Multiplayer pointRush = MissionManager.Instance.multiplayerMissions.Find(m => m.name == "Mission_Multiplayer_PointRush");
+		pointRush.maxPoints = 50;
+		StartRound(session, joiner, pointRush.name);
+		int host = NetManager.Instance.LocalPlayerUID;
+
+		// the host picks up a point, the joiner's points reach the host, and the snapshot carries both
+		ServerBlackboard server = NetServer.Instance.ServerBlackboard;
+		int hostPoints = server.FindPlayerByUID(host).gamePoints;
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("Point").gameObject, Player.Instance.transform.position, Quaternion.identity);
+		joiner.Send(NetMessageType.AddPoints, joiner.Uid, 2);
+		Assert.True(Pump(session, () => server.FindPlayerByUID(host).gamePoints > hostPoints && Snapshot(joiner).FindPlayerByUID(joiner.Uid).gamePoints == pointRush.startingPoints + 2, joiner));
+		Assert.True(Pump(session, () => Snapshot(joiner).FindPlayerByUID(host).gamePoints == server.FindPlayerByUID(host).gamePoints, joiner));
+
+		// the joiner pauses: the host's game pauses with it, and resumes
+		joiner.Send(NetMessageType.IsPaused, true, joiner.Uid, (byte)NetPauseReason.UserInput);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GamePause, joiner));
+		joiner.Send(NetMessageType.IsPaused, false, joiner.Uid, (byte)NetPauseReason.UserInput);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game, joiner));
+
+		// the joiner reaches the mission's points and wins: the podium shows the placements
+		joiner.Send(NetMessageType.AddPoints, joiner.Uid, pointRush.maxPoints);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GameNetPodium && Snapshot(joiner).ScreenState == BlackboardScreenState.Podium, joiner));
+		Assert.Equal(1, Snapshot(joiner).FindPlayerByUID(joiner.Uid).gamePlacement);
+		Assert.Equal(2, Snapshot(joiner).FindPlayerByUID(host).gamePlacement);
+		GUIElementList placements = GUIScreen.Get<GUIScreen_GameNetPodium>().playerPlacementList;
+		Assert.Equal("P1000002", placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(0).nameLabel.text);
+		Assert.Equal(SaveGameManager.LocalPlayerName, placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(1).nameLabel.text);
+
+		// home from the podium ends the round and the hosted game
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		session.Execute("click homeButton");
+		Assert.True(Pump(session, () => joiner.Closed && NetServer.Instance.State == NetState.None, joiner));
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+	}
+
+	[Fact]
+	public void ARoundOfChallengeAttackHandsOutChallengesAndPowerupsHitTheOtherPlayer()
+	{
+		Session session = HostFromTheTitle();
+		Joiner joiner = Join(session, 1000002);
+		StartRound(session, joiner, null);
+		int host = NetManager.Instance.LocalPlayerUID;
+		int startingPoints = ((Mission_Multiplayer)Mission.Instance).startingPoints;
+
+		// the host hands out a challenge: its intro shows on both sides, then the game resumes
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GameNetChallengeIntro, joiner));
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game && Snapshot(joiner).ChallengeName != "", joiner));
+		Assert.True(GUIPiece.Get<GUIPiece_GameNetChallenge>().IsShowing);
+
+		// the joiner completes it first: the result screen shows, the joiner scores and the host, last, loses a point
+		joiner.Send(NetMessageType.ChallengeComplete, joiner.Uid, Snapshot(joiner).ChallengeName);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GameNetChallengeResult, joiner));
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game && Snapshot(joiner).ScreenState == BlackboardScreenState.Game, joiner));
+		Assert.Equal(startingPoints + 1, Snapshot(joiner).FindPlayerByUID(joiner.Uid).gamePoints);
+		Assert.Equal(startingPoints - 1, Snapshot(joiner).FindPlayerByUID(host).gamePoints);
+
+		// the joiner slaps the host: the host's skier takes the hit
+		joiner.Send(NetMessageType.PowerupPickedUp, joiner.Uid, "Powerup_Slap");
+		joiner.Send(NetMessageType.PowerupUsed, joiner.Uid, host);
+		Assert.True(Pump(session, () => PowerupManager.Instance.GetComponentInChildren<Powerup_Slap>() != null, joiner));
+		Assert.Equal(joiner.Uid, PowerupManager.Instance.GetComponentInChildren<Powerup_Slap>().OwnerPlayerUID);
+
+		// the host picks one up and uses it: what it holds reaches the host's blackboard, and its hit the joiner
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("RandomPowerup").gameObject, Player.Instance.transform.position, Quaternion.identity);
+		Assert.True(Pump(session, () => GUIPiece.Get<GUIPiece_GamePowerup>().HeldPowerup != null && Snapshot(joiner).FindPlayerByUID(host).powerupName != "", joiner));
+		Powerup held = GUIPiece.Get<GUIPiece_GamePowerup>().HeldPowerup;
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		UICamera.HostClick(GUIPiece.Get<GUIPiece_GamePowerup>().button.gameObject);
+		Assert.True(Pump(session, () => Snapshot(joiner).FindPlayerByUID(host).powerupName == "", joiner));
+		bool hitsJoiner = held.target != PowerupTarget.Myself;
+		Assert.Equal(hitsJoiner, Snapshot(joiner).FindPlayerByUID(joiner.Uid).messages.Exists(m => m.type == BlackboardMessageType.ApplyPowerup && m.dataString == held.name && m.dataInt == host));
 	}
 
 	class Target
