@@ -129,10 +129,13 @@ public class NetTests
 		// ping: the host asks every client in turn
 		Assert.True(Pump(session, () => joiner.Last(NetMessageType.PingRequest) != null, joiner));
 
-		// the host quits (as the lobby's back does): the joiner is told, then the connection ends
-		NetServer.Instance.Shutdown();
+		// the host leaves the lobby by the back key: the joiner is told, the connection ends, the title shows again
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		session.Execute("back");
 		Assert.True(Pump(session, () => joiner.Closed, joiner));
 		Assert.NotNull(joiner.Last(NetMessageType.ServerQuitting));
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		Assert.True(Pump(session, () => NetServer.Instance.State == NetState.None));
 	}
 
 	[Fact]
