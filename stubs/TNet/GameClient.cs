@@ -123,15 +123,19 @@ namespace TNet
 			}
 
 			Buffer buffer;
+			bool received = false;
 			while (mTcp.stage != TcpProtocol.Stage.NotConnected && mTcp.ReceivePacket(out buffer))
 			{
 				BinaryReader reader = buffer.BeginReading();
 				Packet packet = (Packet)reader.ReadByte();
 				ProcessPacket(packet, reader);
 				buffer.Recycle();
+				received = true;
 			}
 
-			if (mTcp.isClosed)
+			// The end of the connection is reported on the next poll after the last packets, so that
+			// what the handlers queued from them (the host's goodbye) is handled before it.
+			if (mTcp.isClosed && !received)
 			{
 				bool wasVerifying = mTcp.stage == TcpProtocol.Stage.Verifying;
 				if (wasVerifying)
