@@ -1,9 +1,10 @@
 /*
  * The Wi-Fi multiplayer jobs over this machine's network: the player hosts from the title (the server starts, shows
  * its game code and announces itself), the game is discovered, a second player joins by the game code and both reach
- * the lobby, rejections, a client quitting and the host quitting; then the rules they rest on (message routing, the
- * game code). A process holds one game, so the joining side is driven with the net classes directly (a TNet client
- * speaking the game's message frames), as NetClientImpl_TNet does.
+ * the lobby, a countdown is cancelled, rounds of Point Rush and Challenge Attack are played to the podium (points,
+ * challenges, pause, powerups), rejections, a client quitting and the host leaving; then the rules they rest on
+ * (message routing, the game code). A process holds one game, so the joining side is driven with the net classes
+ * directly (a TNet client speaking the game's message frames), as NetClientImpl_TNet does.
  */
 using System;
 using System.Collections.Generic;
@@ -128,6 +129,16 @@ public class NetTests
 
 		// ping: the host asks every client in turn
 		Assert.True(Pump(session, () => joiner.Last(NetMessageType.PingRequest) != null, joiner));
+
+		// the host starts the countdown, the joiner cancels it: both stay in the lobby
+		joiner.Send(NetMessageType.SetPlayerState, joiner.Uid, (byte)BlackboardPlayer.State.Ready);
+		Assert.True(Pump(session, () => !GUIScreen.Get<GUIScreen_HubVersus>().goButton.IsDisabled && !GUIScreenManager.IsBlocked, joiner));
+		session.Execute("click goButton");
+		Assert.True(Pump(session, () => Snapshot(joiner).ScreenState == BlackboardScreenState.Countdown, joiner));
+		joiner.Send(NetMessageType.CancelStartGame, joiner.Uid);
+		Assert.True(Pump(session, () => Snapshot(joiner).ScreenState == BlackboardScreenState.Lobby && Snapshot(joiner).CountdownCancelPlayerUID == joiner.Uid, joiner));
+		session.Wait(4f);
+		Assert.Equal(BlackboardScreenState.Lobby, NetServer.Instance.ServerBlackboard.ScreenState);
 
 		// the host leaves the lobby by the back key: the joiner is told, the connection ends, the title shows again
 		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
