@@ -3,8 +3,9 @@
  * its game code and announces itself), the game is discovered, a second player joins by the game code and both reach
  * the lobby, a countdown is cancelled, rounds of Point Rush and Challenge Attack are played to the podium (points,
  * challenges, pause, powerups), rejections, a client quitting and the host leaving; then the rules they rest on
- * (message routing, the game code). A process holds one game, so the joining side is driven with the net classes
- * directly (a TNet client speaking the game's message frames), as NetClientImpl_TNet does.
+ * (message routing, the game code). A process holds one game, so the other side is driven with the net classes
+ * directly: a TNet client speaking the game's message frames as NetClientImpl_TNet does, or, for the game joining
+ * a host, the game's server transport with a blackboard.
  */
 using System;
 using System.Collections.Generic;
@@ -294,6 +295,77 @@ public class NetTests
 		Assert.True(Pump(session, () => Snapshot(joiner).FindPlayerByUID(host).powerupName == "", joiner));
 		bool hitsJoiner = held.target != PowerupTarget.Myself;
 		Assert.Equal(hitsJoiner, Snapshot(joiner).FindPlayerByUID(joiner.Uid).messages.Exists(m => m.type == BlackboardMessageType.ApplyPowerup && m.dataString == held.name && m.dataInt == host));
+	}
+
+	/// <summary>
+	/// A host on the wire, for the game as the joining side: the game's own server transport, and a blackboard that
+	/// takes a joining player in and sends the snapshot, as NetServer does.
+	/// </summary>
+	class WireHost : ServerBlackboard
+	{
+		public NetServerImpl_TNet Impl;
+
+		public void Start(int uid, string name)
+		{
+			AddPlayer(uid);
+			SetPlayerConnectionState(uid, BlackboardPlayer.ConnectionState.Connected);
+			SetPlayerDisplayName(uid, name);
+			Impl = gameObject.AddComponent<NetServerImpl_TNet>();
+			NetMsgRouter router = new NetMsgRouter();
+			router.InitNetMsgHandlers(this);
+			Impl.DataRecieved += (impl, data) => NetUtils.RouteRawPacket(this, router, data);
+			Assert.True(Impl.Init());
+		}
+
+		[NetMsgHandler(NetMessageType.NegotiateConnection)]
+		void Negotiate(byte version, string userData, int uid, string extraData)
+		{
+			AddPlayer(uid);
+			Impl.OnConnectionAccepted(userData, uid);
+			SetPlayerConnectionState(uid, BlackboardPlayer.ConnectionState.Connected);
+			Impl.Send(NetMessageType.AcceptConnection, NetMessageRecipient.All, uid);
+			SendSnapshot();
+		}
+
+		[NetMsgHandler(NetMessageType.SetPlayerState)]
+		void PlayerState(int uid, BlackboardPlayer.State state)
+		{
+			SetPlayerState(uid, state);
+			SendSnapshot();
+		}
+
+		void SendSnapshot()
+		{
+			using (MemoryStream s = new MemoryStream())
+			using (BinaryWriter writer = new BinaryWriter(s))
+			{
+				Serialise(writer);
+				writer.Flush();
+				Impl.Send(NetMessageType.BlackboardUpdate, NetMessageRecipient.All, s.ToArray());
+			}
+		}
+	}
+
+	[Fact]
+	public void TheGameJoinsAHostOnTheNetworkAndIsToldWhenTheHostLeaves()
+	{
+		Session session = TestGame.StartAtTitle();
+		WireHost host = new GameObject("WireHost").AddComponent<WireHost>();
+		host.enabled = false;
+		host.Start(1000001, "Host");
+
+		// the player joins the first game found: the lobby shows the host, and the player is ready in it
+		session.Execute("click versus.joinGameButton");
+		int uid = NetManager.Instance.LocalPlayerUID;
+		Assert.True(Pump(session, () => host.FindPlayerByUID(uid) != null && host.FindPlayerByUID(uid).state == BlackboardPlayer.State.Ready));
+		Assert.Contains("nameLabel: Host\n", session.Screen());
+		Assert.Equal(NetCommType.WiFi, NetClient.Instance.CommType);
+
+		// the host says goodbye and closes at once: the player is told the host has left
+		host.Impl.Send(NetMessageType.ServerQuitting, NetMessageRecipient.All);
+		host.Impl.Shutdown();
+		Assert.True(Pump(session, () => session.Screen().Contains("The host has left the game.")));
+		Assert.False(NetClient.Instance.IsConnected);
 	}
 
 	class Target
