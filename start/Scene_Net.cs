@@ -2,7 +2,7 @@
  * The boot scene's net part: the manager prefabs NetManager (with the popup texts shown when a LAN
  * game is lost), NetClient, NetServer and NetDiscovery, as the game's prefabs would hold them.
  * GameManager instantiates them; the transports are created by these managers when needed. Also whom
- * each of the world's powerups hits in a versus round.
+ * each of the world's powerups hits in a versus round, and what the players say in the versus lobby.
  */
 using UnityEngine;
 
@@ -36,6 +36,16 @@ static partial class BootScene
 
 		// The versus screen redraws the hub title's panel once it is open.
 		ctx.SceneRoot.transform.Find("GUI/Screens/GUIPiece_HubScreenTitle").gameObject.AddComponent<UIPanel>();
+
+		// What the players say in the versus lobby.
+		GUIScreen_HubVersus versus = ctx.SceneRoot.transform.Find("GUI/Screens/GUIScreen_HubVersus").GetComponent<GUIScreen_HubVersus>();
+		versus.speechOnJoin = AddSpeechBag(versus.gameObject, "SpeechOnJoin", "SPEECH_JOIN");
+		versus.speechOnBored = AddSpeechBag(versus.gameObject, "SpeechOnBored", "SPEECH_BORED");
+		versus.speechOnStartCountdown = AddSpeechBag(versus.gameObject, "SpeechOnStartCountdown", "SPEECH_START_COUNTDOWN");
+		versus.speechOnCancelCountdown = AddSpeechBag(versus.gameObject, "SpeechOnCancelCountdown", "SPEECH_CANCEL_COUNTDOWN");
+		versus.speechOnCountdownStopped = AddSpeechBag(versus.gameObject, "SpeechOnCountdownStopped", "SPEECH_COUNTDOWN_STOPPED");
+		versus.speechOnPokeSelf = AddSpeechBag(versus.gameObject, "SpeechOnPokeSelf", "SPEECH_POKE_SELF");
+		versus.speechOnPokePlayer = AddSpeechBag(versus.gameObject, "SpeechOnPokePlayer", "SPEECH_POKE_PLAYER");
 	}
 
 	static NetManager.DisconnectedPopupData NetPopup(NetDisconnectReason reason, string title, string message)
