@@ -1,15 +1,18 @@
 /*
  * The Wi-Fi multiplayer jobs over this machine's network: the player hosts from the title (the server starts, shows
  * its game code and announces itself), the game is discovered, a second player joins by the game code and both reach
- * the lobby, rejections, a client quitting and the host quitting; then the rules they rest on (message routing, the
- * game code). A process holds one game, so the joining side is driven with the net classes directly (a TNet client
- * speaking the game's message frames), as NetClientImpl_TNet does.
+ * the lobby, a countdown is cancelled, rounds of Point Rush and Challenge Attack are played to the podium (points,
+ * challenges, pause, powerups), rejections, a client quitting and the host leaving; then the rules they rest on
+ * (message routing, the game code). A process holds one game, so the other side is driven with the net classes
+ * directly: a TNet client speaking the game's message frames as NetClientImpl_TNet does, or, for the game joining
+ * a host, the game's server transport with a blackboard.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using UnityEngine;
 using Xunit;
 
 public class NetTests
@@ -128,10 +131,23 @@ public class NetTests
 		// ping: the host asks every client in turn
 		Assert.True(Pump(session, () => joiner.Last(NetMessageType.PingRequest) != null, joiner));
 
-		// the host quits (as the lobby's back does): the joiner is told, then the connection ends
-		NetServer.Instance.Shutdown();
+		// the host starts the countdown, the joiner cancels it: both stay in the lobby
+		joiner.Send(NetMessageType.SetPlayerState, joiner.Uid, (byte)BlackboardPlayer.State.Ready);
+		Assert.True(Pump(session, () => !GUIScreen.Get<GUIScreen_HubVersus>().goButton.IsDisabled && !GUIScreenManager.IsBlocked, joiner));
+		session.Execute("click goButton");
+		Assert.True(Pump(session, () => Snapshot(joiner).ScreenState == BlackboardScreenState.Countdown, joiner));
+		joiner.Send(NetMessageType.CancelStartGame, joiner.Uid);
+		Assert.True(Pump(session, () => Snapshot(joiner).ScreenState == BlackboardScreenState.Lobby && Snapshot(joiner).CountdownCancelPlayerUID == joiner.Uid, joiner));
+		session.Wait(4f);
+		Assert.Equal(BlackboardScreenState.Lobby, NetServer.Instance.ServerBlackboard.ScreenState);
+
+		// the host leaves the lobby by the back key: the joiner is told, the connection ends, the title shows again
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		session.Execute("back");
 		Assert.True(Pump(session, () => joiner.Closed, joiner));
 		Assert.NotNull(joiner.Last(NetMessageType.ServerQuitting));
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		Assert.True(Pump(session, () => NetServer.Instance.State == NetState.None));
 	}
 
 	[Fact]
@@ -157,6 +173,199 @@ public class NetTests
 		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.GetPlayerConnectionState(joiners[0].Uid) == BlackboardPlayer.ConnectionState.ManualQuit, joiners));
 		joiners[0].Client.Disconnect();
 		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.Players.Count == 3, joiners));
+	}
+
+	/// <summary>A player joins by the host's game code and is accepted into its lobby.</summary>
+	static Joiner Join(Session session, int uid)
+	{
+		Joiner joiner = new Joiner(NetUtilsTNet.LookupGameCode(NetServer.Instance.GameCode), uid, NetManager.PROTOCOL_VERSION);
+		Assert.True(Pump(session, () => joiner.Last(NetMessageType.AcceptConnection) != null && NetServer.Instance.ServerBlackboard.FindPlayerByUID(uid) != null, joiner));
+		return joiner;
+	}
+
+	/// <summary>The last blackboard snapshot the joiner received, read as a client reads it.</summary>
+	static ClientBlackboard Snapshot(Joiner joiner)
+	{
+		object[] args = joiner.Last(NetMessageType.BlackboardUpdate);
+		if (args == null)
+		{
+			return null;
+		}
+		ClientBlackboard copy = new UnityEngine.GameObject("snapshot").AddComponent<ClientBlackboard>();
+		using (BinaryReader reader = new BinaryReader(new MemoryStream((byte[])args[0])))
+		{
+			copy.Deserialise(reader);
+		}
+		return copy;
+	}
+
+	/// <summary>
+	/// The joiner is ready in the lobby (with the mission it picked, if any), the host presses go; after the
+	/// countdown both load the round and the game screen opens with the skier on the slope.
+	/// </summary>
+	static void StartRound(Session session, Joiner joiner, string mission)
+	{
+		joiner.Send(NetMessageType.SetPlayerState, joiner.Uid, (byte)BlackboardPlayer.State.Ready);
+		if (mission != null)
+		{
+			joiner.Send(NetMessageType.SetMission, joiner.Uid, mission);
+		}
+		Assert.True(Pump(session, () => !GUIScreen.Get<GUIScreen_HubVersus>().goButton.IsDisabled && !GUIScreenManager.IsBlocked && NetClient.Instance.ClientBlackboard.MissionName == (mission ?? "Mission_Multiplayer_ChallengeAttack"), joiner));
+		session.Execute("click goButton");
+		Assert.True(Pump(session, () => NetServer.Instance.ServerBlackboard.ScreenState == BlackboardScreenState.Loading, joiner));
+		joiner.Send(NetMessageType.SetPlayerState, joiner.Uid, (byte)BlackboardPlayer.State.Loaded);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game && Player.Instance && Player.Instance.Actor.OnGround, joiner));
+		Assert.Equal(mission ?? "Mission_Multiplayer_ChallengeAttack", Mission.Instance.name);
+	}
+
+	[Fact]
+	public void ARoundOfPointRushIsPlayedToThePodium()
+	{
+		Session session = HostFromTheTitle();
+		Joiner joiner = Join(session, 1000002);
+		// room above the points the host's skier picks up on the way, so that the joiner's points decide the winner
+		Mission_Multiplayer pointRush = MissionManager.Instance.multiplayerMissions.Find(m => m.name == "Mission_Multiplayer_PointRush");
+		pointRush.maxPoints = 50;
+		StartRound(session, joiner, pointRush.name);
+		int host = NetManager.Instance.LocalPlayerUID;
+
+		// the host picks up a point, the joiner's points reach the host, and the snapshot carries both
+		ServerBlackboard server = NetServer.Instance.ServerBlackboard;
+		int hostPoints = server.FindPlayerByUID(host).gamePoints;
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("Point").gameObject, Player.Instance.transform.position, Quaternion.identity);
+		joiner.Send(NetMessageType.AddPoints, joiner.Uid, 2);
+		Assert.True(Pump(session, () => server.FindPlayerByUID(host).gamePoints > hostPoints && Snapshot(joiner).FindPlayerByUID(joiner.Uid).gamePoints == pointRush.startingPoints + 2, joiner));
+		Assert.True(Pump(session, () => Snapshot(joiner).FindPlayerByUID(host).gamePoints == server.FindPlayerByUID(host).gamePoints, joiner));
+
+		// the joiner pauses: the host's game pauses with it, and resumes
+		joiner.Send(NetMessageType.IsPaused, true, joiner.Uid, (byte)NetPauseReason.UserInput);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GamePause, joiner));
+		joiner.Send(NetMessageType.IsPaused, false, joiner.Uid, (byte)NetPauseReason.UserInput);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game, joiner));
+
+		// the joiner reaches the mission's points and wins: the podium shows the placements
+		joiner.Send(NetMessageType.AddPoints, joiner.Uid, pointRush.maxPoints);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GameNetPodium && Snapshot(joiner).ScreenState == BlackboardScreenState.Podium, joiner));
+		Assert.Equal(1, Snapshot(joiner).FindPlayerByUID(joiner.Uid).gamePlacement);
+		Assert.Equal(2, Snapshot(joiner).FindPlayerByUID(host).gamePlacement);
+		GUIElementList placements = GUIScreen.Get<GUIScreen_GameNetPodium>().playerPlacementList;
+		Assert.Equal("P1000002", placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(0).nameLabel.text);
+		Assert.Equal(SaveGameManager.LocalPlayerName, placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(1).nameLabel.text);
+
+		// home from the podium ends the round and the hosted game
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		session.Execute("click homeButton");
+		Assert.True(Pump(session, () => joiner.Closed && NetServer.Instance.State == NetState.None, joiner));
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+	}
+
+	[Fact]
+	public void ARoundOfChallengeAttackHandsOutChallengesAndPowerupsHitTheOtherPlayer()
+	{
+		Session session = HostFromTheTitle();
+		Joiner joiner = Join(session, 1000002);
+		StartRound(session, joiner, null);
+		int host = NetManager.Instance.LocalPlayerUID;
+		int startingPoints = ((Mission_Multiplayer)Mission.Instance).startingPoints;
+
+		// the host hands out a challenge: its intro shows on both sides, then the game resumes
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GameNetChallengeIntro, joiner));
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game && Snapshot(joiner).ChallengeName != "", joiner));
+		Assert.True(GUIPiece.Get<GUIPiece_GameNetChallenge>().IsShowing);
+
+		// the joiner completes it first: the result screen shows, the joiner scores and the host, last, loses a point
+		joiner.Send(NetMessageType.ChallengeComplete, joiner.Uid, Snapshot(joiner).ChallengeName);
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_GameNetChallengeResult, joiner));
+		Assert.True(Pump(session, () => GUIScreenManager.CurrentScreen is GUIScreen_Game && Snapshot(joiner).ScreenState == BlackboardScreenState.Game, joiner));
+		Assert.Equal(startingPoints + 1, Snapshot(joiner).FindPlayerByUID(joiner.Uid).gamePoints);
+		Assert.Equal(startingPoints - 1, Snapshot(joiner).FindPlayerByUID(host).gamePoints);
+
+		// the joiner slaps the host: the host's skier takes the hit
+		joiner.Send(NetMessageType.PowerupPickedUp, joiner.Uid, "Powerup_Slap");
+		joiner.Send(NetMessageType.PowerupUsed, joiner.Uid, host);
+		Assert.True(Pump(session, () => PowerupManager.Instance.GetComponentInChildren<Powerup_Slap>() != null, joiner));
+		Assert.Equal(joiner.Uid, PowerupManager.Instance.GetComponentInChildren<Powerup_Slap>().OwnerPlayerUID);
+
+		// the host picks one up and uses it: what it holds reaches the host's blackboard, and its hit the joiner
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("RandomPowerup").gameObject, Player.Instance.transform.position, Quaternion.identity);
+		Assert.True(Pump(session, () => GUIPiece.Get<GUIPiece_GamePowerup>().HeldPowerup != null && Snapshot(joiner).FindPlayerByUID(host).powerupName != "", joiner));
+		Powerup held = GUIPiece.Get<GUIPiece_GamePowerup>().HeldPowerup;
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		UICamera.HostClick(GUIPiece.Get<GUIPiece_GamePowerup>().button.gameObject);
+		Assert.True(Pump(session, () => Snapshot(joiner).FindPlayerByUID(host).powerupName == "", joiner));
+		bool hitsJoiner = held.target != PowerupTarget.Myself;
+		Assert.Equal(hitsJoiner, Snapshot(joiner).FindPlayerByUID(joiner.Uid).messages.Exists(m => m.type == BlackboardMessageType.ApplyPowerup && m.dataString == held.name && m.dataInt == host));
+	}
+
+	/// <summary>
+	/// A host on the wire, for the game as the joining side: the game's own server transport, and a blackboard that
+	/// takes a joining player in and sends the snapshot, as NetServer does.
+	/// </summary>
+	class WireHost : ServerBlackboard
+	{
+		public NetServerImpl_TNet Impl;
+
+		public void Start(int uid, string name)
+		{
+			AddPlayer(uid);
+			SetPlayerConnectionState(uid, BlackboardPlayer.ConnectionState.Connected);
+			SetPlayerDisplayName(uid, name);
+			Impl = gameObject.AddComponent<NetServerImpl_TNet>();
+			NetMsgRouter router = new NetMsgRouter();
+			router.InitNetMsgHandlers(this);
+			Impl.DataRecieved += (impl, data) => NetUtils.RouteRawPacket(this, router, data);
+			Assert.True(Impl.Init());
+		}
+
+		[NetMsgHandler(NetMessageType.NegotiateConnection)]
+		void Negotiate(byte version, string userData, int uid, string extraData)
+		{
+			AddPlayer(uid);
+			Impl.OnConnectionAccepted(userData, uid);
+			SetPlayerConnectionState(uid, BlackboardPlayer.ConnectionState.Connected);
+			Impl.Send(NetMessageType.AcceptConnection, NetMessageRecipient.All, uid);
+			SendSnapshot();
+		}
+
+		[NetMsgHandler(NetMessageType.SetPlayerState)]
+		void PlayerState(int uid, BlackboardPlayer.State state)
+		{
+			SetPlayerState(uid, state);
+			SendSnapshot();
+		}
+
+		void SendSnapshot()
+		{
+			using (MemoryStream s = new MemoryStream())
+			using (BinaryWriter writer = new BinaryWriter(s))
+			{
+				Serialise(writer);
+				writer.Flush();
+				Impl.Send(NetMessageType.BlackboardUpdate, NetMessageRecipient.All, s.ToArray());
+			}
+		}
+	}
+
+	[Fact]
+	public void TheGameJoinsAHostOnTheNetworkAndIsToldWhenTheHostLeaves()
+	{
+		Session session = TestGame.StartAtTitle();
+		WireHost host = new GameObject("WireHost").AddComponent<WireHost>();
+		host.enabled = false;
+		host.Start(1000001, "Host");
+
+		// the player joins the first game found: the lobby shows the host, and the player is ready in it
+		session.Execute("click versus.joinGameButton");
+		int uid = NetManager.Instance.LocalPlayerUID;
+		Assert.True(Pump(session, () => host.FindPlayerByUID(uid) != null && host.FindPlayerByUID(uid).state == BlackboardPlayer.State.Ready));
+		Assert.Contains("nameLabel: Host\n", session.Screen());
+		Assert.Equal(NetCommType.WiFi, NetClient.Instance.CommType);
+
+		// the host says goodbye and closes at once: the player is told the host has left
+		host.Impl.Send(NetMessageType.ServerQuitting, NetMessageRecipient.All);
+		host.Impl.Shutdown();
+		Assert.True(Pump(session, () => session.Screen().Contains("The host has left the game.")));
+		Assert.False(NetClient.Instance.IsConnected);
 	}
 
 	class Target
