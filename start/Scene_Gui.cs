@@ -163,6 +163,12 @@ public static partial class BootScene
 		FillPlaceholders(pan, photo.transform, true, 1, "");
 		pan.name = photo.touchSettingsPan;
 		photo.touchInteraction.dragSettings.Add(pan);
+		// The title's settings, profile and challenge buttons toggle their sub-panels open and closed.
+		GUIScreen_Title title = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_Title>(true)[0];
+		foreach (GUIButton expander in new[] { title.settingsButton, title.profileButton, title.challengeButton })
+		{
+			expander.toggleMode = GUIButton.ToggleMode.Toggle;
+		}
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
 		{
 			Type carried;

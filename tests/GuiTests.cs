@@ -39,6 +39,28 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void TheSettingsPanelOpensByAClickAndItsTutorialsButtonPushesTheTutorials()
+	{
+		Session session = TestGame.StartAtTitle();
+		GUIScreen_Title title = GUIScreen.Get<GUIScreen_Title>();
+
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+		Assert.True(title.settingsExpandedTransitions[0].IsShown);
+		session.Execute("click info.button");
+		session.Execute("wait 1");
+		Assert.True(title.info.transition.IsShown);
+		session.Execute("click info.tutorialsButton");
+		session.Execute("wait 2");
+		Assert.IsType<GUIScreen_Tutorials>(GUIScreenManager.CurrentScreen);
+
+		session.Execute("back");
+		session.Execute("wait 2");
+		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(1, GUIScreenManager.ScreenCount);
+	}
+
+	[Fact]
 	public void GoStartsTheRunAndBackPausesAndResumesIt()
 	{
 		Session session = TestGame.StartAtTitle();
