@@ -163,6 +163,11 @@ public static partial class BootScene
 		FillPlaceholders(pan, photo.transform, true, 1, "");
 		pan.name = photo.touchSettingsPan;
 		photo.touchInteraction.dragSettings.Add(pan);
+		// A blank comment bag's message is a term named after the bag, as the remarks' labels show it.
+		foreach (CommentMessageBag bag in ctx.SceneRoot.GetComponentsInChildren<CommentMessageBag>(true).Concat(ctx.PrefabRoot.GetComponentsInChildren<CommentMessageBag>(true)))
+		{
+			bag.chains.ForEach(chain => chain.messages.ForEach(message => message.text = message.text ?? bag.name));
+		}
 		// The title's settings, profile and challenge buttons toggle their sub-panels open and closed.
 		GUIScreen_Title title = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_Title>(true)[0];
 		foreach (GUIButton expander in new[] { title.settingsButton, title.profileButton, title.challengeButton })
