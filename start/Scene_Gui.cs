@@ -174,6 +174,19 @@ public static partial class BootScene
 		{
 			expander.toggleMode = GUIButton.ToggleMode.Toggle;
 		}
+		// The general settings' switches are toggles the screen reads after each click.
+		GUIScreen_Title.GeneralSettings general = title.generalSettings;
+		foreach (GUIButton toggle in new[] { general.showChallengesButton, general.automaticPhotosButton, general.highQualityPhotosButton, general.musicButton, general.sfxButton })
+		{
+			toggle.toggleMode = GUIButton.ToggleMode.Toggle;
+		}
+		// One button for each language the localization manager has fonts for.
+		title.languages.languageButtons = ctx.PrefabRoot.GetComponentsInChildren<LocManager>(true)[0].fontMap.Select(font => new GUIScreen_Title.LanguageButtonData
+		{
+			languageName = font.languageName,
+			languageButton = (GUIButton)Placeholder(typeof(GUIButton), "languages." + font.languageName.Split(' ')[0], title.transform)
+		}).ToArray();
+		Array.ForEach(title.languages.languageButtons, language => FillPlaceholders(language.languageButton, 1));
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
 		{
 			Type carried;
@@ -197,20 +210,25 @@ public static partial class BootScene
 		for (int i = 0; i < owners.Count; ++i)
 		{
 			Component owner = owners[i];
-			foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			// A list is the owner's own or sits in one of its [Serializable] parts (a screen's tab), named after the owner.
+			var lists = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).SelectMany(f => IsSerializablePart(f.FieldType) && f.GetValue(owner) != null
+				? f.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(p => Tuple.Create(f.GetValue(owner), p, f.DeclaringType.Name))
+				: new[] { Tuple.Create((object)owner, f, f.DeclaringType.Name) });
+			foreach (var entry in lists)
 			{
+				FieldInfo field = entry.Item2;
 				Type element;
-				if (field.FieldType != typeof(GUIElementList) || !s_listElements.TryGetValue(field.DeclaringType.Name + "." + field.Name, out element))
+				if (field.FieldType != typeof(GUIElementList) || !s_listElements.TryGetValue(entry.Item3 + "." + field.Name, out element))
 				{
 					continue;
 				}
-				GUIElementList list = (GUIElementList)field.GetValue(owner);
+				GUIElementList list = (GUIElementList)field.GetValue(entry.Item1);
 				if (list == null)
 				{
 					GameObject go = new GameObject(field.Name);
 					go.transform.parent = owner.transform;
 					list = go.AddComponent<GUIElementList>();
-					field.SetValue(owner, list);
+					field.SetValue(entry.Item1, list);
 				}
 				list.elementTemplate = template(element);
 			}
@@ -219,6 +237,14 @@ public static partial class BootScene
 			if (reference != null && reference.prefab == null && s_prefabReferences.TryGetValue(reference.name.Substring(reference.name.LastIndexOf('.') + 1), out shown))
 			{
 				reference.prefab = template(shown);
+			}
+		}
+		// An input field takes a tap through its collider, as NGUI needs.
+		foreach (UIInput input in ctx.SceneRoot.GetComponentsInChildren<UIInput>(true).Concat(ctx.PrefabRoot.GetComponentsInChildren<UIInput>(true)))
+		{
+			if (input.GetComponent<Collider>() == null)
+			{
+				input.gameObject.AddComponent<BoxCollider>();
 			}
 		}
 	}

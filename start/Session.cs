@@ -119,13 +119,16 @@ public class Session
 		Input.HostSetPointer(s_pointer, down);
 	}
 
-	/// <summary>Presses and clicks the named button (active, not disabled), as a tap on it would.</summary>
+	/// <summary>
+	/// Presses and clicks the named button (active, not disabled), as a tap on it would. A name with '/' is the end
+	/// of the button's path (OWNER/button), for buttons of one name under different owners.
+	/// </summary>
 	public string Click(string name)
 	{
 		GameObject target = null;
 		foreach (GUIButton button in Object.FindObjectsOfType<GUIButton>())
 		{
-			if (button.name == name && button.gameObject.activeInHierarchy && !button.IsDisabled)
+			if ((button.name == name || name.Contains("/") && PathOf(button.transform).EndsWith("/" + name)) && button.gameObject.activeInHierarchy && !button.IsDisabled)
 			{
 				target = button.gameObject;
 				break;
@@ -143,6 +146,11 @@ public class Session
 		UICamera.HostClick(target);
 		Wait(EngineHost.FrameTime);
 		return "";
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
 	/// <summary>Types text into the selected input field, else the first one shown.</summary>
