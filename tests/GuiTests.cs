@@ -22,12 +22,17 @@ public class GuiTests
 	[Theory]
 	[InlineData("shopButton", typeof(GUIScreen_HubShop))]
 	[InlineData("locationButton", typeof(GUIScreen_HubMainMissions))]
-	public void AHubScreenOpensFromTheTitleAndBackReturns(string button, System.Type screen)
+	[InlineData("profileButton photosButton", typeof(GUIScreen_HubPhotos))]
+	public void AHubScreenOpensFromTheTitleAndBackReturns(string buttons, System.Type screen)
 	{
 		Session session = TestGame.StartAtTitle();
 
-		session.Execute("click " + button);
-		session.Execute("wait 2");
+		foreach (string button in buttons.Split(' '))
+		{
+			session.Execute("click " + button);
+			session.Execute("wait 1");
+		}
+		session.Execute("wait 1");
 		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
 		Assert.IsType<GUIScreen_HubScreenTransition>(GUIScreenManager.GetScreen(1));
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.GetScreen(2));
@@ -38,8 +43,10 @@ public class GuiTests
 		Assert.Equal(1, GUIScreenManager.ScreenCount);
 	}
 
-	[Fact]
-	public void TheSettingsPanelOpensByAClickAndItsTutorialsButtonPushesTheTutorials()
+	[Theory]
+	[InlineData("info.tutorialsButton", typeof(GUIScreen_Tutorials))]
+	[InlineData("info.supportButton", typeof(GUIScreen_HubSupport))]
+	public void TheSettingsPanelOpensByAClickAndItsInfoButtonsPushTheirScreens(string button, System.Type screen)
 	{
 		Session session = TestGame.StartAtTitle();
 		GUIScreen_Title title = GUIScreen.Get<GUIScreen_Title>();
@@ -50,9 +57,9 @@ public class GuiTests
 		session.Execute("click info.button");
 		session.Execute("wait 1");
 		Assert.True(title.info.transition.IsShown);
-		session.Execute("click info.tutorialsButton");
+		session.Execute("click " + button);
 		session.Execute("wait 2");
-		Assert.IsType<GUIScreen_Tutorials>(GUIScreenManager.CurrentScreen);
+		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
 
 		session.Execute("back");
 		session.Execute("wait 2");
@@ -61,11 +68,87 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void TheCreditsRunEndsOnTheCreditsScreenWithItsRemarkAndHomeReturnsToTheTitle()
+	{
+		Session session = TestGame.StartAtTitle();
+
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+		session.Execute("click info.button");
+		session.Execute("wait 1");
+		session.Execute("click info.creditsButton");
+		Assert.True(session.WaitForScreen("GUIScreen_GameCredits"));
+		session.Execute("wait 5");
+		Assert.Contains("messageLabel: introComments", session.Screen());
+
+		session.Execute("click homeButton");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+	}
+
+	[Fact]
+	public void TheLanguagePanelSwitchesTheLanguageAndTheGeneralPanelTheMusic()
+	{
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+
+		session.Execute("click languages.button");
+		session.Execute("wait 1");
+		session.Execute("click languages.English");
+		session.Execute("wait 1");
+		Assert.Equal("English", I2.Loc.LocalizationManager.CurrentLanguage);
+
+		session.Execute("click generalSettings.button");
+		session.Execute("wait 1");
+		Assert.True(GUIScreen.Get<GUIScreen_Title>().generalSettings.musicButton.IsSelected);
+		session.Execute("click generalSettings.musicButton");
+		Assert.False(SoundManager.Instance.MusicEnabled);
+		session.Execute("click generalSettings.musicButton");
+		Assert.True(SoundManager.Instance.MusicEnabled);
+	}
+
+	[Fact]
+	public void TheProfilesVersusPanelChangesThePlayersNameAndAvatar()
+	{
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click profileButton");
+		session.Execute("wait 1");
+		session.Execute("click versus.button");
+		session.Execute("wait 1");
+
+		session.Execute("click versus.playerName/avatarButton");
+		Assert.Equal("Item_Avatar_Default", OnlineManager.Instance.PlayerAvatar);
+
+		session.Execute("click versus.playerName/nameInput");
+		session.Execute("type Ann");
+		session.Execute("back");
+		Assert.Equal("Ann", OnlineManager.Instance.PlayerName);
+		Assert.True(GUIScreen.Get<GUIScreen_Title>().versus.transition.IsShowing);
+		session.Execute("back");
+		Assert.False(GUIScreen.Get<GUIScreen_Title>().versus.transition.IsShowing);
+	}
+
+	[Fact]
+	public void TheChallengePanelListsTheMissionsChallengesAndItsNextMedal()
+	{
+		Session session = TestGame.StartAtTitle();
+
+		session.Execute("click challengeButton");
+		session.Execute("wait 1");
+		session.Execute("click challenges.button");
+		session.Execute("wait 1");
+
+		GUIElementList list = GUIScreen.Get<GUIScreen_Title>().challenges.challengeList;
+		Assert.Equal(Mission.Instance.GenerateChallengeList().Count + 1, list.ElementCount);
+		Assert.Same(Mission.Instance.GetNextTargetMedal(), list.GetElementAt<GUIElement_HubChallenge>(list.ElementCount - 1).Objective);
+	}
+
+	[Fact]
 	public void GoStartsTheRunAndBackPausesAndResumesIt()
 	{
 		Session session = TestGame.StartAtTitle();
 
-		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+		session.Execute("click GUIPiece_CommonGoButton/button");
 		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_GameLoad>(GUIScreenManager.CurrentScreen);
 		session.Execute("wait 5");
