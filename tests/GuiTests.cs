@@ -144,6 +144,35 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void NextAfterAFinishedRunCountsItsStarsOnTheRankScreenAndContinueReturns()
+	{
+		Session session = TestGame.StartAtTitle();
+		Mission timeTrial = MissionManager.Instance.mainMissions[1];
+		SaveGameManager.AddCoins(timeTrial.CoinCost);
+		SaveGameManager.CoinBuyItem(timeTrial.CoinCost, timeTrial.name);
+		MissionManager.Instance.SelectMainMission(timeTrial);
+		session.Execute("wait 1");
+		Mission.Instance.Begin();
+		for (int second = 0; second < 120 && !Mission.Instance.IsStopped; ++second)
+		{
+			session.Wait(1f);
+		}
+		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
+		session.Execute("click submitButton");
+		Assert.Equal(1, timeTrial.PendingStars);
+
+		session.Execute("click nextButton");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_Rank>(GUIScreenManager.CurrentScreen);
+		Assert.Contains("starsLabel: +1", session.Screen());
+		Assert.Equal(0, timeTrial.PendingStars);
+
+		session.Execute("click continueButton");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_GameOver>(GUIScreenManager.CurrentScreen);
+	}
+
+	[Fact]
 	public void GoStartsTheRunAndBackPausesAndResumesIt()
 	{
 		Session session = TestGame.StartAtTitle();
