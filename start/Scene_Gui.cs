@@ -32,7 +32,7 @@ public static partial class BootScene
 		{ "GUIScreen_HubProfile.itemList", typeof(GUIElement_HubItemProgress) },
 		{ "GUIScreen_HubProfile.starsList", typeof(GUIElement_CommonStar) },
 		{ "GUIScreen_HubSettings.accountList", typeof(GUIElement_HubSettingsAccount) },
-		{ "GUIScreen_HubSettings.elemList", typeof(GUIElement_HubAccountPlayerName) },
+		{ "GUIScreen_HubSettings.accountPlayerNameList", typeof(GUIElement_HubAccountPlayerName) },
 		{ "GUIScreen_HubShop.categoryList", typeof(GUIElement_ShopItemSetCategory) },
 		{ "GUIScreen_HubSupport.categoryList", typeof(GUIElement_HubSupportCategory) },
 		{ "GUIScreen_HubVersus.missionList", typeof(GUIElement_HubNetLobbyMission) },

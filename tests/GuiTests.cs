@@ -65,6 +65,13 @@ public class GuiTests
 		session.Execute("wait 2");
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(1, GUIScreenManager.ScreenCount);
+		Assert.True(title.info.transition.IsShowing);
+		session.Execute("back");
+		session.Execute("wait 1");
+		Assert.False(title.info.transition.IsShowing);
+		Assert.True(title.settingsExpandedTransitions[0].IsShowing);
+		session.Execute("click settingsButton");
+		Assert.False(title.settingsExpandedTransitions[0].IsShowing);
 	}
 
 	[Fact]
