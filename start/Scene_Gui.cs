@@ -32,7 +32,7 @@ public static partial class BootScene
 		{ "GUIScreen_HubProfile.itemList", typeof(GUIElement_HubItemProgress) },
 		{ "GUIScreen_HubProfile.starsList", typeof(GUIElement_CommonStar) },
 		{ "GUIScreen_HubSettings.accountList", typeof(GUIElement_HubSettingsAccount) },
-		{ "GUIScreen_HubSettings.elemList", typeof(GUIElement_HubAccountPlayerName) },
+		{ "GUIScreen_HubSettings.accountPlayerNameList", typeof(GUIElement_HubAccountPlayerName) },
 		{ "GUIScreen_HubShop.categoryList", typeof(GUIElement_ShopItemSetCategory) },
 		{ "GUIScreen_HubSupport.categoryList", typeof(GUIElement_HubSupportCategory) },
 		{ "GUIScreen_HubVersus.missionList", typeof(GUIElement_HubNetLobbyMission) },
@@ -173,6 +173,11 @@ public static partial class BootScene
 		FillPlaceholders(pan, photo.transform, true, 1, "");
 		pan.name = photo.touchSettingsPan;
 		photo.touchInteraction.dragSettings.Add(pan);
+		// A blank comment bag's message is a term named after the bag, as the remarks' labels show it.
+		foreach (CommentMessageBag bag in ctx.SceneRoot.GetComponentsInChildren<CommentMessageBag>(true).Concat(ctx.PrefabRoot.GetComponentsInChildren<CommentMessageBag>(true)))
+		{
+			bag.chains.ForEach(chain => chain.messages.ForEach(message => message.text = message.text ?? bag.name));
+		}
 		// The title's settings, profile and challenge buttons toggle their sub-panels open and closed.
 		GUIScreen_Title title = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_Title>(true)[0];
 		foreach (GUIButton expander in new[] { title.settingsButton, title.profileButton, title.challengeButton })
@@ -181,9 +186,21 @@ public static partial class BootScene
 		}
 		// The lengths of a replay, in seconds, that the photo screen's duration button steps through.
 		photo.videoDurations = new int[] { 5, 10, 15 };
-		// The redeem panel's code field: a tap selects it and the label shows the code typed into it.
-		title.cdKey.cdkeyLabel.gameObject.AddComponent<BoxCollider>();
+		// The redeem panel's code field: a tap selects it (its collider comes with every input's, below) and the label shows the code typed into it.
 		title.cdKey.cdkeyLabel.gameObject.AddComponent<UIInput>().label = title.cdKey.cdkeyLabel;
+		// The general settings' switches are toggles the screen reads after each click.
+		GUIScreen_Title.GeneralSettings general = title.generalSettings;
+		foreach (GUIButton toggle in new[] { general.showChallengesButton, general.automaticPhotosButton, general.highQualityPhotosButton, general.musicButton, general.sfxButton })
+		{
+			toggle.toggleMode = GUIButton.ToggleMode.Toggle;
+		}
+		// One button for each language the localization manager has fonts for.
+		title.languages.languageButtons = ctx.PrefabRoot.GetComponentsInChildren<LocManager>(true)[0].fontMap.Select(font => new GUIScreen_Title.LanguageButtonData
+		{
+			languageName = font.languageName,
+			languageButton = (GUIButton)Placeholder(typeof(GUIButton), "languages." + font.languageName.Split(' ')[0], title.transform)
+		}).ToArray();
+		Array.ForEach(title.languages.languageButtons, language => FillPlaceholders(language.languageButton, 1));
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))
 		{
 			Type carried;
@@ -246,6 +263,14 @@ public static partial class BootScene
 			if (reference != null && reference.prefab == null && s_prefabReferences.TryGetValue(reference.name.Substring(reference.name.LastIndexOf('.') + 1), out shown))
 			{
 				reference.prefab = template(shown);
+			}
+		}
+		// An input field takes a tap through its collider, as NGUI needs.
+		foreach (UIInput input in ctx.SceneRoot.GetComponentsInChildren<UIInput>(true).Concat(ctx.PrefabRoot.GetComponentsInChildren<UIInput>(true)))
+		{
+			if (input.GetComponent<Collider>() == null)
+			{
+				input.gameObject.AddComponent<BoxCollider>();
 			}
 		}
 	}

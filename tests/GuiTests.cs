@@ -22,12 +22,17 @@ public class GuiTests
 	[Theory]
 	[InlineData("shopButton", typeof(GUIScreen_HubShop))]
 	[InlineData("locationButton", typeof(GUIScreen_HubMainMissions))]
-	public void AHubScreenOpensFromTheTitleAndBackReturns(string button, System.Type screen)
+	[InlineData("profileButton photosButton", typeof(GUIScreen_HubPhotos))]
+	public void AHubScreenOpensFromTheTitleAndBackReturns(string buttons, System.Type screen)
 	{
 		Session session = TestGame.StartAtTitle();
 
-		session.Execute("click " + button);
-		session.Execute("wait 2");
+		foreach (string button in buttons.Split(' '))
+		{
+			session.Execute("click " + button);
+			session.Execute("wait 1");
+		}
+		session.Execute("wait 1");
 		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
 		Assert.IsType<GUIScreen_HubScreenTransition>(GUIScreenManager.GetScreen(1));
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.GetScreen(2));
@@ -36,6 +41,142 @@ public class GuiTests
 		session.Execute("wait 2");
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(1, GUIScreenManager.ScreenCount);
+	}
+
+	[Theory]
+	[InlineData("info.tutorialsButton", typeof(GUIScreen_Tutorials))]
+	[InlineData("info.supportButton", typeof(GUIScreen_HubSupport))]
+	public void TheSettingsPanelOpensByAClickAndItsInfoButtonsPushTheirScreens(string button, System.Type screen)
+	{
+		Session session = TestGame.StartAtTitle();
+		GUIScreen_Title title = GUIScreen.Get<GUIScreen_Title>();
+
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+		Assert.True(title.settingsExpandedTransitions[0].IsShown);
+		session.Execute("click info.button");
+		session.Execute("wait 1");
+		Assert.True(title.info.transition.IsShown);
+		session.Execute("click " + button);
+		session.Execute("wait 2");
+		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
+
+		session.Execute("back");
+		session.Execute("wait 2");
+		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(1, GUIScreenManager.ScreenCount);
+		Assert.True(title.info.transition.IsShowing);
+		session.Execute("back");
+		session.Execute("wait 1");
+		Assert.False(title.info.transition.IsShowing);
+		Assert.True(title.settingsExpandedTransitions[0].IsShowing);
+		session.Execute("click settingsButton");
+		Assert.False(title.settingsExpandedTransitions[0].IsShowing);
+	}
+
+	[Fact]
+	public void TheCreditsRunEndsOnTheCreditsScreenWithItsRemarkAndHomeReturnsToTheTitle()
+	{
+		Session session = TestGame.StartAtTitle();
+
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+		session.Execute("click info.button");
+		session.Execute("wait 1");
+		session.Execute("click info.creditsButton");
+		Assert.True(session.WaitForScreen("GUIScreen_GameCredits"));
+		session.Execute("wait 5");
+		Assert.Contains("messageLabel: introComments", session.Screen());
+
+		session.Execute("click homeButton");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+	}
+
+	[Fact]
+	public void TheLanguagePanelSwitchesTheLanguageAndTheGeneralPanelTheMusic()
+	{
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click settingsButton");
+		session.Execute("wait 1");
+
+		session.Execute("click languages.button");
+		session.Execute("wait 1");
+		session.Execute("click languages.English");
+		session.Execute("wait 1");
+		Assert.Equal("English", I2.Loc.LocalizationManager.CurrentLanguage);
+
+		session.Execute("click generalSettings.button");
+		session.Execute("wait 1");
+		Assert.True(GUIScreen.Get<GUIScreen_Title>().generalSettings.musicButton.IsSelected);
+		session.Execute("click generalSettings.musicButton");
+		Assert.False(SoundManager.Instance.MusicEnabled);
+		session.Execute("click generalSettings.musicButton");
+		Assert.True(SoundManager.Instance.MusicEnabled);
+	}
+
+	[Fact]
+	public void TheProfilesVersusPanelChangesThePlayersNameAndAvatar()
+	{
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click profileButton");
+		session.Execute("wait 1");
+		session.Execute("click versus.button");
+		session.Execute("wait 1");
+
+		session.Execute("click versus.playerName/avatarButton");
+		Assert.Equal("Item_Avatar_Default", OnlineManager.Instance.PlayerAvatar);
+
+		session.Execute("click versus.playerName/nameInput");
+		session.Execute("type Ann");
+		session.Execute("back");
+		Assert.Equal("Ann", OnlineManager.Instance.PlayerName);
+		Assert.True(GUIScreen.Get<GUIScreen_Title>().versus.transition.IsShowing);
+		session.Execute("back");
+		Assert.False(GUIScreen.Get<GUIScreen_Title>().versus.transition.IsShowing);
+	}
+
+	[Fact]
+	public void TheChallengePanelListsTheMissionsChallengesAndItsNextMedal()
+	{
+		Session session = TestGame.StartAtTitle();
+
+		session.Execute("click challengeButton");
+		session.Execute("wait 1");
+		session.Execute("click challenges.button");
+		session.Execute("wait 1");
+
+		GUIElementList list = GUIScreen.Get<GUIScreen_Title>().challenges.challengeList;
+		Assert.Equal(Mission.Instance.GenerateChallengeList().Count + 1, list.ElementCount);
+		Assert.Same(Mission.Instance.GetNextTargetMedal(), list.GetElementAt<GUIElement_HubChallenge>(list.ElementCount - 1).Objective);
+	}
+
+	[Fact]
+	public void NextAfterAFinishedRunCountsItsStarsOnTheRankScreenAndContinueReturns()
+	{
+		Session session = TestGame.StartAtTitle();
+		Mission timeTrial = MissionManager.Instance.mainMissions[1];
+		SaveGameManager.AddCoins(timeTrial.CoinCost);
+		SaveGameManager.CoinBuyItem(timeTrial.CoinCost, timeTrial.name);
+		MissionManager.Instance.SelectMainMission(timeTrial);
+		session.Execute("wait 1");
+		Mission.Instance.Begin();
+		for (int second = 0; second < 120 && !Mission.Instance.IsStopped; ++second)
+		{
+			session.Wait(1f);
+		}
+		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
+		session.Execute("click submitButton");
+		Assert.Equal(1, timeTrial.PendingStars);
+
+		session.Execute("click nextButton");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_Rank>(GUIScreenManager.CurrentScreen);
+		Assert.Contains("starsLabel: +1", session.Screen());
+		Assert.Equal(0, timeTrial.PendingStars);
+
+		session.Execute("click continueButton");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_GameOver>(GUIScreenManager.CurrentScreen);
 	}
 
 	[Fact]
@@ -65,7 +206,7 @@ public class GuiTests
 	{
 		Session session = TestGame.StartAtTitle();
 
-		UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+		session.Execute("click GUIPiece_CommonGoButton/button");
 		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_GameLoad>(GUIScreenManager.CurrentScreen);
 		session.Execute("wait 5");
