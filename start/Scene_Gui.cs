@@ -265,6 +265,11 @@ public static partial class BootScene
 				reference.prefab = template(shown);
 			}
 		}
+		// An event's tabs are toggles the screen reads after each click; its leaderboards tab shows its board of all
+		// players on the server.
+		GUIScreen_HubEventMissions events = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_HubEventMissions>(true)[0];
+		Array.ForEach(new GUIScreen_HubEventMissions.Tab[] { events.infoTab, events.ratingTab, events.leaderboardsTab }, tab => tab.button.toggleMode = GUIButton.ToggleMode.Toggle);
+		events.leaderboardsTab.leaderboardRef.GetInstance<GUILeaderboard>().LeaderboardScope = LeaderboardScope.Global;
 		// An input field takes a tap through its collider, as NGUI needs.
 		foreach (UIInput input in ctx.SceneRoot.GetComponentsInChildren<UIInput>(true).Concat(ctx.PrefabRoot.GetComponentsInChildren<UIInput>(true)))
 		{

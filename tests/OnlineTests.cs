@@ -91,12 +91,21 @@ public class OnlineTests
 		Assert.True(open.HoursUntilClose > 0 && closed.HoursUntilOpen > 0);
 		Assert.StartsWith("Mission_Event_", open.Mission.MissionId);
 
-		// The open one is played for its tokens.
+		// A score sent for it shows on its leaderboards tab, the server's board of all players.
+		SaveGameManager.AddLeaderboardEntry(open.Id, SaveGameManager.GenerateLeaderboardEntry("", "me", 4321, Difficulty.Easy, ""));
+		SaveGameManager.Synchronise();
+		Assert.True(Until(session, () => OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
 		SaveGameManager.AddTokens(5);
 		int tokens = SaveGameManager.Tokens;
 		DeepLink.CreateFromUrl("event://" + open.Id).Open();
 		Assert.True(session.WaitForScreen("GUIScreen_HubEventMissions"));
 		Assert.True(Until(session, () => GUIScreen.Get<GUIScreen_HubEventMissions>().goButtonTransition.IsShowing));
+		session.Execute("click leaderboardsTab.button");
+		UILabel entries = GUIScreen.Get<GUIScreen_HubEventMissions>().leaderboardsTab.leaderboardRef.GetInstance<GUILeaderboard>().entriesLabel;
+		OnlineLeaderboard global = LeaderboardManager.Instance.GetLeaderboardGroup(open.Id).GetOnlineLeaderboard(LeaderboardScope.Global, null);
+		Assert.True(Until(session, () => global.EntryCount > 0 && entries.text.StartsWith("1. " + global.GetEntry(0).PlayerName + " 4321")));
+
+		// The open one is played for its tokens.
 		session.Execute("click goButton");
 		Assert.True(Until(session, () => Mission.Instance.MissionId == open.Id && Mission.Instance.IsRunningOrStopped));
 		Assert.Equal(tokens - open.Mission.tokensToPlay, SaveGameManager.Tokens);

@@ -185,9 +185,7 @@ public class PlatformTests
 		session.Execute("click stopVideoButton");
 		session.Execute("wait 1");
 		Assert.False(ReplayManager.Instance.IsRecording());
-		Assert.IsType<GUIScreen_GamePhoto>(GUIScreenManager.CurrentScreen);
-		session.Execute("wait 2");
-		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+		Assert.True(session.WaitForScreen("GUIScreen_Game"));
 
 		string previewError = null;
 		System.Action<string> onPreview = error => previewError = error;

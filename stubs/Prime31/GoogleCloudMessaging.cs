@@ -32,18 +32,12 @@ public static class GoogleCloudMessagingManager
 		}
 	}
 
-	/// <summary>Host side: delivers a push notification's data to the game (to listeners of the live scene only).</summary>
+	/// <summary>Host side: delivers a push notification's data to the game.</summary>
 	public static void HostReceiveNotification(Dictionary<string, object> data)
 	{
 		if (notificationReceivedEvent != null)
 		{
-			foreach (Action<Dictionary<string, object>> listener in notificationReceivedEvent.GetInvocationList())
-			{
-				if (!(listener.Target is UnityEngine.Object) || (UnityEngine.Object)listener.Target)
-				{
-					listener(data);
-				}
-			}
+			notificationReceivedEvent(data);
 		}
 	}
 }
