@@ -51,9 +51,12 @@ public class Challenge : MonoBehaviour, IObjective
 		get { return iconName; }
 	}
 
+	/// <summary>
+	/// The translated description; "{0}" is left for the kinds that fill in their target.
+	/// </summary>
 	public virtual string Description
 	{
-		get { return description; }
+		get { return GUIUtils.GetTermTranslation(description); }
 	}
 
 	public int Score
