@@ -178,22 +178,18 @@ public static partial class BootScene
 		{
 			bag.chains.ForEach(chain => chain.messages.ForEach(message => message.text = message.text ?? bag.name));
 		}
-		// The title's settings, profile and challenge buttons toggle their sub-panels open and closed.
+		// The title's settings, profile and challenge buttons toggle their sub-panels open and closed; its general
+		// settings' switches are toggles the screen reads after each click.
 		GUIScreen_Title title = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_Title>(true)[0];
-		foreach (GUIButton expander in new[] { title.settingsButton, title.profileButton, title.challengeButton })
+		GUIScreen_Title.GeneralSettings general = title.generalSettings;
+		foreach (GUIButton toggle in new[] { title.settingsButton, title.profileButton, title.challengeButton, general.showChallengesButton, general.automaticPhotosButton, general.highQualityPhotosButton, general.musicButton, general.sfxButton })
 		{
-			expander.toggleMode = GUIButton.ToggleMode.Toggle;
+			toggle.toggleMode = GUIButton.ToggleMode.Toggle;
 		}
 		// The lengths of a replay, in seconds, that the photo screen's duration button steps through.
 		photo.videoDurations = new int[] { 5, 10, 15 };
 		// The redeem panel's code field: a tap selects it (its collider comes with every input's, below) and the label shows the code typed into it.
 		title.cdKey.cdkeyLabel.gameObject.AddComponent<UIInput>().label = title.cdKey.cdkeyLabel;
-		// The general settings' switches are toggles the screen reads after each click.
-		GUIScreen_Title.GeneralSettings general = title.generalSettings;
-		foreach (GUIButton toggle in new[] { general.showChallengesButton, general.automaticPhotosButton, general.highQualityPhotosButton, general.musicButton, general.sfxButton })
-		{
-			toggle.toggleMode = GUIButton.ToggleMode.Toggle;
-		}
 		// One button for each language the localization manager has fonts for.
 		title.languages.languageButtons = ctx.PrefabRoot.GetComponentsInChildren<LocManager>(true)[0].fontMap.Select(font => new GUIScreen_Title.LanguageButtonData
 		{

@@ -411,6 +411,16 @@ static partial class BootScene
 		return spawnParams;
 	}
 
+	/// <summary>A trigger that mounts the skier on the prefab (a mount of the category) as he passes.</summary>
+	static GameObject MountTrigger(Context ctx, string name, Player prefab, string category)
+	{
+		PlayerSkierMountTrigger mount = WorldTrigger(ctx, name, new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
+		mount.prefab = prefab;
+		mount.mountCategory = category;
+		mount.randomAttachments = new Attachment[0];
+		return mount.gameObject;
+	}
+
 	static GameObject WorldTrigger(Context ctx, string name, Vector2 size, params Type[] components)
 	{
 		List<Type> types = new List<Type> { typeof(BoxCollider2D) };
@@ -432,11 +442,7 @@ static partial class BootScene
 	{
 		List<SpawnParams> spawns = new List<SpawnParams>();
 
-		PlayerSkierMountTrigger sleigh = WorldTrigger(ctx, "Mount_Reindeer", new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
-		sleigh.prefab = reindeer;
-		sleigh.mountCategory = "reindeer";
-		sleigh.randomAttachments = new Attachment[0];
-		spawns.Add(WorldSpawnParams("reindeer", sleigh.gameObject, 500f, 800f));
+		spawns.Add(WorldSpawnParams("reindeer", MountTrigger(ctx, "Mount_Reindeer", reindeer, "reindeer"), 500f, 800f));
 
 		Follower follower = WorldTrigger(ctx, "Follower_Reindeer", new Vector2(2f, 2f), typeof(Follower)).GetComponent<Follower>();
 		follower.followerCategory = "reindeer";
@@ -446,11 +452,7 @@ static partial class BootScene
 		followerSpawn.maxActiveSpawns = 3;
 		spawns.Add(followerSpawn);
 
-		PlayerSkierMountTrigger mount = WorldTrigger(ctx, "Mount_Penguin", new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
-		mount.prefab = penguin;
-		mount.mountCategory = "penguin";
-		mount.randomAttachments = new Attachment[0];
-		spawns.Add(WorldSpawnParams("penguin", mount.gameObject, 250f, 400f));
+		spawns.Add(WorldSpawnParams("penguin", MountTrigger(ctx, "Mount_Penguin", penguin, "penguin"), 250f, 400f));
 
 		InteractionTrigger yetiNpc = WorldTrigger(ctx, "Npc_Yeti", new Vector2(2f, 4f), typeof(InteractionTrigger)).GetComponent<InteractionTrigger>();
 		yetiNpc.category = "yeti";
@@ -458,11 +460,7 @@ static partial class BootScene
 		yetiNpc.mountConfig.prefab = yeti;
 		spawns.Add(WorldSpawnParams("yeti", yetiNpc.gameObject, 300f, 500f));
 
-		PlayerSkierMountTrigger kite = WorldTrigger(ctx, "Mount_Glider", new Vector2(3f, 3f), typeof(PlayerSkierMountTrigger)).GetComponent<PlayerSkierMountTrigger>();
-		kite.prefab = glider;
-		kite.mountCategory = "glider";
-		kite.randomAttachments = new Attachment[0];
-		spawns.Add(WorldSpawnParams("glider", kite.gameObject, 700f, 1000f));
+		spawns.Add(WorldSpawnParams("glider", MountTrigger(ctx, "Mount_Glider", glider, "glider"), 700f, 1000f));
 
 		// A column of rising air over the ground that carries flyers up.
 		GameObject updraft = ctx.Prefab("Updraft", typeof(BoxCollider), typeof(Updraft));

@@ -14,9 +14,6 @@ public static class TestGame
 		EngineHost.ResetScene();
 		// The accounts list is static: a boot starts with none of the earlier boots' accounts.
 		OnlineAccount.Instances.Clear();
-		// Nor the earlier boots' online managers listening for links: they would hear this boot's.
-		OnlineAccount.Linked = null;
-		OnlineAccount.Unlinked = null;
 		Settings settings = Settings.FromEnvironment();
 		settings.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
 		Session session = new Session(settings);
