@@ -17,7 +17,7 @@ public class GUIScreen_HubShop : GUIScreen
 		public string[] itemSetNames = new string[0];
 		/// <summary> A tab of products bought with money (coin and token packs). </summary>
 		public bool isProductTab;
-		public GUIButton button;
+		public GUIElement_ShopTab button;
 	}
 
 	/// <summary> The selected item shown large, with its buy or equip button. </summary>
@@ -257,7 +257,7 @@ public class GUIScreen_HubShop : GUIScreen
 
 	private void OnTabButtonClicked(GUIButton button)
 	{
-		Tab tab = Array.Find(tabs, t => t.button == button);
+		Tab tab = Array.Find(tabs, t => t.button && t.button.button == button);
 		if (tab != null && tab != m_currentTab)
 		{
 			m_currentTab = tab;
@@ -285,7 +285,7 @@ public class GUIScreen_HubShop : GUIScreen
 		foreach (Tab tab in tabs)
 		{
 			if (tab.button)
-				tab.button.Clicked += OnTabButtonClicked;
+				tab.button.button.Clicked += OnTabButtonClicked;
 		}
 	}
 

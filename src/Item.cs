@@ -50,6 +50,10 @@ public class Item : MonoBehaviour
 	public Requirements requirements = new Requirements();
 	public List<Challenge> challenges = new List<Challenge>();
 	public List<string> challengeFlags = new List<string>();
+	/// <summary>
+	/// Modifiers a run starts with while this item is equipped.
+	/// </summary>
+	public List<Modifier> modifiers = new List<Modifier>();
 
 	[Header("Cost")]
 	public int coinCost;

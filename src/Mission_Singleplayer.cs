@@ -48,6 +48,16 @@ public abstract class Mission_Singleplayer : Mission
 				m_modifiers.Add(TransformUtils.Instantiate(modifierPrefab, transform, true, false));
 			}
 		}
+		foreach(ItemSet itemSet in ItemManager.Instance.itemSets)
+		{
+			if(itemSet.EquippedItem)
+			{
+				foreach(Modifier modifierPrefab in itemSet.EquippedItem.modifiers)
+				{
+					m_modifiers.Add(TransformUtils.Instantiate(modifierPrefab, transform, true, false));
+				}
+			}
+		}
 	}
 
 	protected override void OnStopMission(StopMissionResult result)

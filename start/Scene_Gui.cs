@@ -73,6 +73,10 @@ public static partial class BootScene
 		AddShopTabs(screens.transform.Find("GUIScreen_HubShop").GetComponent<GUIScreen_HubShop>(), ctx);
 		AddNoviceAward(screens.transform.Find("GUIPiece_NoviceAward").GetComponent<GUIPiece_NoviceAward>(), ctx);
 		AddSupport(screens.transform.Find("GUIScreen_HubSupport").GetComponent<GUIScreen_HubSupport>());
+		// The title shows the game's version.
+		GameObject versionLabel = new GameObject("GUIVersionLabel");
+		versionLabel.transform.parent = screens.transform.Find("GUIScreen_Title");
+		versionLabel.AddComponent<GUIVersionLabel>();
 		screenManager.initialScreen = screens.transform.Find("GUIScreen_TitleLoad").GetComponent<GUIScreen>();
 
 		ctx.ManagerPrefabs.Add(ctx.Prefab("ScreenTransitionManager", typeof(ScreenTransitionManager)));
@@ -96,8 +100,11 @@ public static partial class BootScene
 			tab.title = "SHOP_TAB_" + itemSet.name.ToUpperInvariant();
 			tab.itemSetNames = new[] { itemSet.name };
 			tab.isProductTab = itemSet.name == "pack";
-			tab.button = (GUIButton)Placeholder(typeof(GUIButton), itemSet.name + "Tab", shop.transform);
+			tab.button = (GUIElement_ShopTab)Placeholder(typeof(GUIElement_ShopTab), itemSet.name + "Tab", shop.transform);
+			// A tab is its own button, tapped by the tab's name.
+			tab.button.button = tab.button.gameObject.AddComponent<GUIButton>();
 			FillPlaceholders(tab.button, 1);
+			FillPlaceholders(tab.button.button, 1);
 			tabs.Add(tab);
 		}
 		shop.tabs = tabs.ToArray();

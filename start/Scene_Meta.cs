@@ -93,6 +93,18 @@ public static partial class BootScene
 		challengeStar.moneyCost = 1f;
 		challengeStar.productId = "product_challenge_star_1";
 
+		// Worn items that change a run: each starts it with its modifier; the ghost costume's suit watches the
+		// equipped costume itself, beside the item manager.
+		AddModifier<Modifier_PlayerWukong>(ctx, AddItem<Item_Costume>(ctx, costumes, "Item_Costume_Wukong", 100, 0));
+		AddModifier<Modifier_Fuwa>(ctx, AddItem<Item_Costume>(ctx, costumes, "Item_Costume_Fuwa", 100, 0));
+		AddModifier<Modifier_Lantern>(ctx, AddItem<Item>(ctx, scarves, "Item_Scarf_Lantern", 100, 0));
+		AddModifier<Modifier_Ignition>(ctx, AddItem<Item>(ctx, scarves, "Item_Scarf_Flame", 100, 0));
+		AddItem<Item_Costume>(ctx, costumes, "Item_Costume_Ghost", 100, 0);
+		EquipmentSuit_TrickGhost ghostSuit = AddChild<EquipmentSuit_TrickGhost>(itemManagerObject, "EquipmentSuit_TrickGhost");
+		ghostSuit.costumeItemName = "Item_Costume_Ghost";
+		ghostSuit.ghostPrefab = ctx.Prefab("Ghost_Trick", typeof(GhostBehaviour)).GetComponent<GhostBehaviour>();
+		ghostSuit.ghostPrefab.particleEmitters = new ParticleSystem[0];
+
 		// Missions ----------------------------------------------------------------------------
 		List<StartingMount> mounts = new List<StartingMount>();
 		if(defaultMount != null)
@@ -259,6 +271,12 @@ public static partial class BootScene
 		item.tokenCost = tokenCost;
 		itemSet.itemsList.Add(item);
 		return item;
+	}
+
+	static void AddModifier<T>(Context ctx, Item item) where T : Modifier
+	{
+		T modifier = ctx.Prefab(item.name + "_" + typeof(T).Name, typeof(T)).GetComponent<T>();
+		item.modifiers.Add(modifier);
 	}
 
 	static T AddMission<T>(Context ctx, string name, int coinCost, StartingMount defaultMount, List<StartingMount> mounts) where T : Mission

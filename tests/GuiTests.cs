@@ -5,6 +5,7 @@
  * screen transition runs).
  */
 using UnityEngine;
+using System.Linq;
 using Xunit;
 
 public class GuiTests
@@ -41,6 +42,21 @@ public class GuiTests
 		session.Execute("wait 2");
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(1, GUIScreenManager.ScreenCount);
+	}
+
+	[Fact]
+	public void TheTitleShowsTheVersionAndAShopTabSelectsItsItemSet()
+	{
+		Session session = TestGame.StartAtTitle();
+		Assert.Contains("版本 " + AppInfo.Version, session.Execute("screen"));
+
+		session.Execute("click shopButton");
+		session.Execute("wait 2");
+		session.Execute("click scarfTab");
+		session.Execute("wait 1");
+		GUIScreen_HubShop.Tab[] tabs = GUIScreen.Get<GUIScreen_HubShop>().tabs;
+		Assert.Equal(new[] { "scarfTab" }, tabs.Where(t => t.button.button.IsSelected).Select(t => t.button.name));
+		Assert.Contains("nameLabel: 灯笼围巾", session.Execute("screen"));
 	}
 
 	[Theory]

@@ -296,6 +296,21 @@ public class MetaTests
 		Assert.Null(LocManager.Instance.fontReferences.title.replacement);
 	}
 
+	[Fact]
+	public void ABoughtCostumesModifierActsInTheNextRun()
+	{
+		Session session = TestGame.Start();
+		BeginRun(session, MainMission(0));
+		float plainJump = ((Actor_Skier)Player.Instance.Actor).minJumpImpulse.Value;
+
+		SaveGameManager.AddCoins(100);
+		GUIScreen_HubShop shop = GUIScreen.Get<GUIScreen_HubShop>();
+		shop.SelectItem(ItemManager.Instance.GetItem("Item_Costume_Wukong"));
+		shop.BuySelectedItem();
+		BeginRun(session, MainMission(0));
+		Assert.Equal(plainJump + 23f, ((Actor_Skier)Player.Instance.Actor).minJumpImpulse.Value);
+	}
+
 	//--------------------------------------------------------------------------------------------------
 	// Rules
 
