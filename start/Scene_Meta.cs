@@ -110,6 +110,53 @@ public static partial class BootScene
 		escape.challenges.Add(AddTrickChallenge(ctx, "Challenge_PenguinPeaks_Tricks", 3, "CHALLENGE_TRICKS"));
 		escape.challenges.Add(AddTimeChallenge<Challenge_TravelTime>(ctx, "Challenge_PenguinPeaks_Travel", 30, "CHALLENGE_TRAVEL"));
 		escape.challenges.Add(AddCountChallenge<Challenge_Tumble>(ctx, "Challenge_PenguinPeaks_Tumble", 2, "CHALLENGE_TUMBLE"));
+		// The challenges on what the run meets: crashes, the avalanche, graves and their ghosts, coals, towers,
+		// windmills, yetis, dragons, boost pads and pylons.
+		Challenge_Piledrive piledrive = AddCountChallenge<Challenge_Piledrive>(ctx, "Challenge_PenguinPeaks_Piledrive", 1, "CHALLENGE_PILEDRIVE");
+		piledrive.piledriveRequirements = new Challenge_Piledrive.PiledriveRequirements();
+		piledrive.piledriveRequirements.materials = new PhysicsMaterial2D[0];
+		escape.challenges.Add(piledrive);
+		Challenge_RideAvalanche rideAvalanche = AddCountChallenge<Challenge_RideAvalanche>(ctx, "Challenge_PenguinPeaks_RideAvalanche", 1, "CHALLENGE_RIDE_AVALANCHE");
+		rideAvalanche.rideAvalancheRequirements = new Challenge_RideAvalanche.RideAvalancheRequirements();
+		escape.challenges.Add(rideAvalanche);
+		Challenge_SpawnGhost spawnGhost = AddCountChallenge<Challenge_SpawnGhost>(ctx, "Challenge_PenguinPeaks_SpawnGhost", 1, "CHALLENGE_SPAWN_GHOST");
+		spawnGhost.spawnGhostRequirements = new Challenge_SpawnGhost.SpawnGhostRequirements();
+		escape.challenges.Add(spawnGhost);
+		Challenge_TakeDamage takeDamage = AddCountChallenge<Challenge_TakeDamage>(ctx, "Challenge_PenguinPeaks_TakeDamage", 3, "CHALLENGE_TAKE_DAMAGE");
+		takeDamage.takeDamageRequirements = new Challenge_TakeDamage.TakeDamageRequirements();
+		takeDamage.takeDamageRequirements.previousPlayerCategories = new string[0];
+		takeDamage.takeDamageRequirements.playerCategories = new string[0];
+		escape.challenges.Add(takeDamage);
+		Challenge_TouchCollision touchCoals = AddCountChallenge<Challenge_TouchCollision>(ctx, "Challenge_PenguinPeaks_TouchCoals", 1, "CHALLENGE_TOUCH_COLLISION");
+		touchCoals.physicsMaterial = ctx.PrefabRoot.transform.Find("BurnCoals").GetComponent<Collider2D>().sharedMaterial;
+		escape.challenges.Add(touchCoals);
+		Challenge_TriggerDestroy triggerDestroy = AddCountChallenge<Challenge_TriggerDestroy>(ctx, "Challenge_PenguinPeaks_TriggerDestroy", 1, "CHALLENGE_TRIGGER_DESTROY");
+		triggerDestroy.triggerDestroyRequirements = new Challenge_TriggerDestroy.TriggerDestroyRequirements();
+		triggerDestroy.triggerDestroyRequirements.triggerCategory = "tower";
+		escape.challenges.Add(triggerDestroy);
+		Challenge_TriggerEffect triggerEffect = AddCountChallenge<Challenge_TriggerEffect>(ctx, "Challenge_PenguinPeaks_TriggerEffect", 1, "CHALLENGE_TRIGGER_EFFECT");
+		triggerEffect.triggerEffectRequirements = new Challenge_TriggerEffect.TriggerEffectRequirements();
+		triggerEffect.triggerEffectRequirements.effectCategory = "windmill";
+		escape.challenges.Add(triggerEffect);
+		Challenge_TriggerPass triggerPass = AddCountChallenge<Challenge_TriggerPass>(ctx, "Challenge_PenguinPeaks_TriggerPass", 1, "CHALLENGE_TRIGGER_PASS");
+		triggerPass.triggerPassRequirements = new Challenge_TriggerPass.TriggerPassRequirements();
+		triggerPass.triggerPassRequirements.interactionCategory = "yeti";
+		escape.challenges.Add(triggerPass);
+		Challenge_TriggerTumble triggerTumble = AddCountChallenge<Challenge_TriggerTumble>(ctx, "Challenge_PenguinPeaks_TriggerTumble", 1, "CHALLENGE_TRIGGER_TUMBLE");
+		triggerTumble.triggerTumbleRequirements = new Challenge_TriggerTumble.TriggerTumbleRequirements();
+		triggerTumble.triggerTumbleRequirements.interactionCategory = "dragon";
+		escape.challenges.Add(triggerTumble);
+		escape.challenges.Add(AddTimeChallenge<Challenge_TumbleTime>(ctx, "Challenge_PenguinPeaks_TumbleTime", 3, "CHALLENGE_TUMBLE_TIME"));
+		Challenge_UseBoostTrigger useBoost = AddCountChallenge<Challenge_UseBoostTrigger>(ctx, "Challenge_PenguinPeaks_UseBoostTrigger", 1, "CHALLENGE_USE_BOOST_TRIGGER");
+		useBoost.boostTriggerRequirements = new Challenge_UseBoostTrigger.BoostTriggerRequirements();
+		useBoost.boostTriggerRequirements.attachmentCategories = new string[0];
+		escape.challenges.Add(useBoost);
+		Challenge_ZapCount zapCount = AddCountChallenge<Challenge_ZapCount>(ctx, "Challenge_PenguinPeaks_ZapCount", 2, "CHALLENGE_ZAP_COUNT");
+		zapCount.zapRequirements = new Challenge_ZapCount.ZapRequirements();
+		escape.challenges.Add(zapCount);
+		Challenge_ZapTime zapTime = AddTimeChallenge<Challenge_ZapTime>(ctx, "Challenge_PenguinPeaks_ZapTime", 2, "CHALLENGE_ZAP_TIME");
+		zapTime.zapRequirements = new Challenge_ZapTime.ZapRequirements();
+		escape.challenges.Add(zapTime);
 		escape.secondChanceBoosters.Add(secondChance);
 		escape.startingBoosters.Add(superBlue);
 		escape.startingBoosters.Add(coinMagnet);
@@ -185,6 +232,31 @@ public static partial class BootScene
 		AddComment<Comment_Backflip>(commentManagerObject, "Comment_Backflip", "COMMENT_BACKFLIP");
 		AddComment<Comment_HoldToBackflip>(commentManagerObject, "Comment_HoldToBackflip", "COMMENT_HOLD_TO_BACKFLIP");
 		AddComment<Comment_TapToJump>(commentManagerObject, "Comment_TapToJump", "COMMENT_TAP_TO_JUMP");
+		AddComment<Comment_Booster>(commentManagerObject, "Comment_Booster", "COMMENT_BOOSTER");
+		AddComment<Comment_Burn>(commentManagerObject, "Comment_Burn", "COMMENT_BURN");
+		Comment_BurnOnBypass burnOnBypass = AddComment<Comment_BurnOnBypass>(commentManagerObject, "Comment_BurnOnBypass", "COMMENT_BURN_ON_BYPASS");
+		burnOnBypass.playerCategories = new string[0];
+		burnOnBypass.interactionCategories = new string[0];
+		AddComment<Comment_Collect>(commentManagerObject, "Comment_Collect", "COMMENT_COLLECT");
+		AddComment<Comment_Follow>(commentManagerObject, "Comment_Follow", "COMMENT_FOLLOW");
+		AddComment<Comment_Freeze>(commentManagerObject, "Comment_Freeze", "COMMENT_FREEZE");
+		AddComment<Comment_GhostHaunt>(commentManagerObject, "Comment_GhostHaunt", "COMMENT_GHOST_HAUNT");
+		AddComment<Comment_Glide>(commentManagerObject, "Comment_Glide", "COMMENT_GLIDE");
+		AddComment<Comment_HardLanding>(commentManagerObject, "Comment_HardLanding", "COMMENT_HARD_LANDING").categories = new List<string>();
+		AddComment<Comment_HeightAboveGround>(commentManagerObject, "Comment_HeightAboveGround", "COMMENT_HEIGHT_ABOVE_GROUND");
+		Comment_LineSlide lineSlide = AddComment<Comment_LineSlide>(commentManagerObject, "Comment_LineSlide", "COMMENT_LINE_SLIDE");
+		lineSlide.playerCategories = new string[0];
+		lineSlide.collisionHandlerCategories = new string[0];
+		AddComment<Comment_LowGravity>(commentManagerObject, "Comment_LowGravity", "COMMENT_LOW_GRAVITY");
+		AddComment<Comment_PressPowerupButton>(commentManagerObject, "Comment_PressPowerupButton", "COMMENT_PRESS_POWERUP_BUTTON");
+		AddComment<Comment_RestoreGravity>(commentManagerObject, "Comment_RestoreGravity", "COMMENT_RESTORE_GRAVITY");
+		Comment_TakeDamage takeDamageComment = AddComment<Comment_TakeDamage>(commentManagerObject, "Comment_TakeDamage", "COMMENT_TAKE_DAMAGE");
+		takeDamageComment.previousPlayerCategories = new string[0];
+		takeDamageComment.playerCategories = new string[0];
+		AddComment<Comment_TapToRecover>(commentManagerObject, "Comment_TapToRecover", "COMMENT_TAP_TO_RECOVER");
+		AddComment<Comment_Tired>(commentManagerObject, "Comment_Tired", "COMMENT_TIRED");
+		AddComment<Comment_TrickShot>(commentManagerObject, "Comment_TrickShot", "COMMENT_TRICK_SHOT");
+		AddComment<Comment_TriggerEffect>(commentManagerObject, "Comment_TriggerEffect", "COMMENT_TRIGGER_EFFECT").effectCategory = "windmill";
 
 		// The save game is loaded first: every other manager reads it when it wakes.
 		ctx.ManagerPrefabs.Insert(0, ctx.Prefab("SaveGameManager", typeof(SaveGameManager)));
@@ -416,13 +488,14 @@ public static partial class BootScene
 		return pageSet;
 	}
 
-	static void AddComment<T>(GameObject commentManager, string name, string text) where T : Comment
+	static T AddComment<T>(GameObject commentManager, string name, string text) where T : Comment
 	{
 		T comment = AddChild<T>(commentManager, name);
 		CommentMessage message = new CommentMessage();
 		message.text = text;
 		message.expression = CommentExpression.Talk_Blink;
 		comment.messages.Add(message);
+		return comment;
 	}
 
 	static T AddChild<T>(GameObject parent, string name) where T : Component

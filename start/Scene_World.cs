@@ -111,6 +111,7 @@ static partial class BootScene
 		spawnManager.layer = SpawnLayer.Game;
 		spawnManager.groundLayerMask = ground;
 		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti, reindeer, glider);
+		WorldChallengeSpawns(ctx, spawnManager.spawnParams);
 
 		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
 		camera.tag = "MainCamera";
@@ -500,5 +501,35 @@ static partial class BootScene
 		spawns.Add(WorldSpawnParams("burn", coals, 350f, 600f));
 
 		return spawns;
+	}
+
+	/// <summary>
+	/// What the missions' challenges and the commentator count and the spawns did not hold: a grave that tumbles
+	/// the skier who hits it and may let out a ghost that haunts him, a pylon whose arcs zap the players passing
+	/// it, a dragon that knocks over the skier who runs into it and burns the one who gets past, and a zone of
+	/// low gravity; the coals get a material of their own, by which a challenge tells a touch of them.
+	/// </summary>
+	static void WorldChallengeSpawns(Context ctx, List<SpawnParams> spawns)
+	{
+		GhostBehaviour ghost = ctx.Prefab("Ghost", typeof(GhostBehaviour)).GetComponent<GhostBehaviour>();
+		ghost.particleEmitters = new ParticleSystem[0];
+		Hazard_Rect grave = ctx.Prefab("Hazard_Grave", typeof(Hazard_Rect), typeof(GhostSpawner)).GetComponent<Hazard_Rect>();
+		WorldHazardAnimation(grave);
+		grave.GetComponent<GhostSpawner>().hazard = grave;
+		grave.GetComponent<GhostSpawner>().ghostPrefab = ghost;
+		spawns.Add(WorldSpawnParams("grave", grave.gameObject, 500f, 800f));
+
+		ElectricityTrigger pylon = ctx.Prefab("Pylon", typeof(ElectricityTrigger)).GetComponent<ElectricityTrigger>();
+		pylon.arcPrefab = ctx.Prefab("ElectricityArc", typeof(FXElectricityArc)).GetComponent<FXElectricityArc>();
+		pylon.arcPrefab.otherParticles = new List<ParticleSystem>();
+		spawns.Add(WorldSpawnParams("pylon", pylon.gameObject, 400f, 700f));
+
+		InteractionTrigger dragon = WorldTrigger(ctx, "Npc_Dragon", new Vector2(2f, 4f), typeof(InteractionTrigger), typeof(BurnOnBypass)).GetComponent<InteractionTrigger>();
+		dragon.category = "dragon";
+		dragon.knockOverPlayer = true;
+		spawns.Add(WorldSpawnParams("dragon", dragon.gameObject, 600f, 900f));
+		spawns.Add(WorldSpawnParams("lowgravity", WorldTrigger(ctx, "LowGravityZone", new Vector2(60f, 60f), typeof(LowGravity)), 800f, 1200f));
+
+		ctx.PrefabRoot.transform.Find("BurnCoals").GetComponent<BoxCollider2D>().sharedMaterial = new PhysicsMaterial2D("Coals");
 	}
 }

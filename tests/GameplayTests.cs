@@ -2,7 +2,7 @@
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
  * breaks the combo, touching a mount rides it until it tires, a reindeer leads followers, an updraft lifts a glider, collectables are picked
- * up, a trick shot is photographed, scenery triggers act, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
+ * up, a trick shot is photographed, scenery triggers act, pylons zap for the zap challenges, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;
@@ -12,12 +12,17 @@ public class GameplayTests
 {
 	/// <summary>
 	/// Boots, starts the title's mission as its GO button does and waits until the skier is on the slope; the
-	/// mission's threat is taken away so that only the test's own steps act on the skier.
+	/// mission's threat is taken away so that only the test's own steps act on the skier. The mission's challenges
+	/// that match completed are done before the run, so that the others are the ones it plays.
 	/// </summary>
-	static Session StartRun()
+	static Session StartRun(Predicate<Challenge> completed = null)
 	{
 		Session session = TestGame.Start();
 		session.Wait(1f);
+		if (completed != null)
+		{
+			Mission.Instance.challenges.FindAll(completed).ForEach(c => c.ForceComplete());
+		}
 		Mission.Instance.Begin();
 		for (int i = 0; i < 100 && !(Player.Instance && Player.Instance.Actor.OnGround); i++)
 		{
@@ -67,6 +72,15 @@ public class GameplayTests
 		int distance = Mathf.FloorToInt(mission.CurrentDistance);
 		Assert.Equal(SaveGameManager.CurrentMissionTotalCoins, coins);
 		session.Execute("click homeButton");
+		// A challenge done in the run (the world's hazards may tumble the skier twice) earns a star: the rank
+		// screen and the tutorial of challenges come first.
+		session.Wait(3f);
+		if (GUIScreenManager.CurrentScreen is GUIScreen_Rank)
+		{
+			session.Execute("click continueButton");
+			Assert.True(session.WaitForScreen("GUIScreen_Tutorials"));
+			session.Execute("click closeButton");
+		}
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
 
 		TestGame.Start(Application.persistentDataPath);
@@ -268,6 +282,19 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void PylonsZapThePassingSkierForTheZapChallenges()
+	{
+		Session session = StartRun(c => !(c is Challenge_ZapCount || c is Challenge_ZapTime));
+		for (int i = 0; i < 2; i++)
+		{
+			SpawnAhead(session, "Pylon", 30f);
+			session.Wait(4f);
+		}
+		Assert.Equal(2, SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_ZapCount"));
+		Assert.Equal(2, SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_ZapTime"));
+	}
+
+	[Fact]
 	public void ATrickAfterATrickShotPickupIsPhotographedAndScored()
 	{
 		Session session = StartRun();
@@ -351,7 +378,7 @@ public class GameplayTests
 		Session session = StartRun();
 		float started = Time.time;
 		string screen = "";
-		while (!screen.Contains("GUIPiece_Commentator") && Time.time < started + 40f)
+		while (!screen.Contains("COMMENT_TAP_TO_JUMP") && Time.time < started + 40f)
 		{
 			session.Wait(0.5f);
 			screen = session.Execute("screen");
@@ -359,7 +386,7 @@ public class GameplayTests
 		Assert.Contains("COMMENT_TAP_TO_JUMP", screen);
 		Assert.True(Time.time > started + 25f);
 		session.Wait(5f);
-		Assert.DoesNotContain("GUIPiece_Commentator", session.Execute("screen"));
+		Assert.DoesNotContain("COMMENT_TAP_TO_JUMP", session.Execute("screen"));
 
 		// Shown once: the next run starts with the hint switched off.
 		MissionManager.Instance.Load();

@@ -139,7 +139,7 @@ public class MetaTests
 		Assert.True(tumbleChallenge.IsComplete);
 		Assert.Equal(1, escape.PendingStars);
 
-		escape.challenges.ForEach(c => c.ForceComplete());
+		escape.challenges.GetRange(0, 3).ForEach(c => c.ForceComplete());
 		GUIScreen_Rank.Show();
 		Assert.Equal(3, ChallengeManager.Instance.TotalCurrentStars);
 		Assert.Equal(2, RankManager.Instance.CurrentRank);
