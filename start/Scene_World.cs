@@ -111,6 +111,7 @@ static partial class BootScene
 		spawnManager.layer = SpawnLayer.Game;
 		spawnManager.groundLayerMask = ground;
 		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti, reindeer, glider);
+		WorldObstacles(ctx, spawnManager.spawnParams, glider, startingMount);
 
 		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
 		camera.tag = "MainCamera";
@@ -500,5 +501,84 @@ static partial class BootScene
 		spawns.Add(WorldSpawnParams("burn", coals, 350f, 600f));
 
 		return spawns;
+	}
+
+	/// <summary>
+	/// The obstacles and scenery of the run: a boulder that knocks the skier over and breaks into debris
+	/// (the storm breaks it too), checkpoints, a hurdle's jump lines, tumbleweed rolling ahead of the storm,
+	/// a gate the skier breaks open, a sleeping owl that wakes as he passes, a police car with its policeman
+	/// and a launcher that fires a glider at the skier; the saucer threat; the starting pod's sleeping bear.
+	/// </summary>
+	static void WorldObstacles(Context ctx, List<SpawnParams> spawns, Player_Mounted glider, StartingMount startingMount)
+	{
+		GameObject boulder = ctx.Prefab("Hazard_Boulder", typeof(CircleCollider2D), typeof(Hazard_Circle), typeof(HazardOnHitSpawner), typeof(ThreatHittable));
+		boulder.GetComponent<CircleCollider2D>().isTrigger = true;
+		boulder.GetComponent<HazardOnHitSpawner>().hazard = boulder.GetComponent<Hazard>();
+		boulder.GetComponent<HazardOnHitSpawner>().spawnPrefab = WorldEffect(ctx, "BoulderDebris");
+		WorldHazardAnimation(boulder.GetComponent<Hazard>());
+		spawns.Add(WorldSpawnParams("boulder", boulder, 400f, 700f));
+
+		spawns.Add(WorldSpawnParams("checkpoint", ctx.Prefab("Checkpoint", typeof(Checkpoint)), 1000f, 1000f));
+		spawns.Add(WorldSpawnParams("hurdle", ctx.Prefab("Hurdle", typeof(Hurdle)), 500f, 800f));
+
+		SpawnParams tumbleweed = WorldSpawnParams("tumbleweed", ctx.Prefab("Tumbleweed", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Tumbleweed)), 300f, 500f);
+		tumbleweed.heightAboveGround = 2f;
+		tumbleweed.alignToGround = false;
+		spawns.Add(tumbleweed);
+
+		HingeTrigger gate = WorldTrigger(ctx, "Gate", new Vector2(2f, 4f), typeof(HingeTrigger)).GetComponent<HingeTrigger>();
+		gate.breakAnimation = WorldChild(gate.gameObject, "GateModel").AddComponent<Animation>();
+		gate.breakAnimation.clip = new AnimationClip();
+		gate.breakAnimation.clip.name = "Gate_Closed";
+		gate.breakAnimationClip = new AnimationClip();
+		gate.breakAnimationClip.name = "Gate_Break";
+		gate.breakAnimation.AddClip(gate.breakAnimationClip, gate.breakAnimationClip.name);
+		gate.breakEffect = WorldEffect(ctx, "GateBreakEffect");
+		gate.linkedObjects = new GameObject[] { WorldChild(gate.gameObject, "GateDebris") };
+		spawns.Add(WorldSpawnParams("gate", gate.gameObject, 400f, 600f));
+
+		OwlTrigger owl = WorldTrigger(ctx, "Owl", new Vector2(4f, 8f), typeof(OwlTrigger)).GetComponent<OwlTrigger>();
+		owl.effectCategory = "owl";
+		owl.anim = WorldChild(owl.gameObject, "OwlModel").AddComponent<Animation>();
+		owl.sleepAnimClip = owl.anim.clip = new AnimationClip();
+		owl.sleepAnimClip.name = "Owl_Sleep";
+		owl.wakeAnimClip = new AnimationClip();
+		owl.wakeAnimClip.name = "Owl_Wake";
+		owl.anim.AddClip(owl.wakeAnimClip, owl.wakeAnimClip.name);
+		owl.headNode = WorldChild(owl.anim.gameObject, "Head").transform;
+		owl.modelLookNode = owl.anim.gameObject.AddComponent<ModelLookNode>();
+		owl.modelLookNode.segments = new ModelLookNode.Segment[] { new ModelLookNode.Segment() };
+		owl.modelLookNode.segments[0].transform = owl.headNode;
+		owl.modelLookNode.segments[0].slaveTransforms = new Transform[0];
+		spawns.Add(WorldSpawnParams("owl", owl.gameObject, 500f, 800f));
+
+		GameObject policeCar = ctx.Prefab("PoliceCar");
+		WorldChild(policeCar, "Policeman").AddComponent<Policeman>();
+		spawns.Add(WorldSpawnParams("police", policeCar, 600f, 900f));
+
+		MountainLauncherTrigger launcher = ctx.Prefab("MountainLauncher", typeof(MountainLauncherTrigger)).GetComponent<MountainLauncherTrigger>();
+		launcher.pivot = WorldChild(launcher.gameObject, "Pivot").transform;
+		launcher.projectile = WorldChild(launcher.pivot.gameObject, "Projectile");
+		launcher.ignitionEffects = WorldChild(launcher.gameObject, "IgnitionEffects");
+		launcher.launchEffects = WorldChild(launcher.gameObject, "LaunchEffects");
+		launcher.playerPrefab = glider;
+		launcher.fizzleEffectPrefab = WorldEffect(ctx, "LauncherFizzle");
+		SpawnParams launcherSpawn = WorldSpawnParams("launcher", launcher.gameObject, 1200f, 1800f);
+		launcherSpawn.requiredDistance = 800f;
+		spawns.Add(launcherSpawn);
+
+		Spaceship spaceship = ctx.Prefab("Threat_Spaceship", typeof(AudioSource), typeof(BoxCollider2D), typeof(Spaceship)).GetComponent<Spaceship>();
+		spaceship.category = "spaceship";
+		spaceship.groundLayerMask = 1 << GroundLayer;
+		spaceship.collision = spaceship.GetComponent<BoxCollider2D>();
+		spaceship.collision.isTrigger = true;
+		spaceship.groundParticles = new ParticleSystem[0];
+		spaceship.distanceModifiers = new WallThreat.DistanceModifier[] { new WallThreat.DistanceModifier() };
+
+		// The starting pod's NPC: a bear asleep behind it, that stirs as the run is about to begin and is gone once the skier is out.
+		SleepingTrigger bear = WorldTrigger(ctx, "SleepingBear", new Vector2(4f, 3f), typeof(SleepingTrigger)).GetComponent<SleepingTrigger>();
+		bear.particles = new ParticleSystem[0];
+		bear.sounds = new SoundEffect[0];
+		startingMount.npc = bear.gameObject;
 	}
 }

@@ -2,7 +2,7 @@
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
  * breaks the combo, touching a mount rides it until it tires, a reindeer leads followers, an updraft lifts a glider, collectables are picked
- * up, a trick shot is photographed, scenery triggers act, ice freezes, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
+ * up, a trick shot is photographed, scenery triggers act, ice freezes, a boulder tumbles the skier and the storm breaks it, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;
@@ -343,6 +343,24 @@ public class GameplayTests
 		SpawnOnPlayer(session, "Hazard_Ice");
 		session.Wait(0.2f);
 		Assert.IsType<Player_IceCube>(Player.Instance);
+	}
+
+	[Fact]
+	public void ABoulderTumblesTheSkierIntoItsDebrisAndTheStormBreaksTheNext()
+	{
+		Session session = StartRun();
+		session.Wait(1f);
+		GameObject boulder = SpawnOnPlayer(session, "Hazard_Boulder");
+		session.Wait(0.2f);
+		Assert.IsType<Player_Tumble>(Player.Instance);
+		Assert.False(boulder.GetComponent<Collider2D>().enabled);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<TimedDestroy>(), effect => effect.name.StartsWith("BoulderDebris"));
+
+		boulder = Pool.Spawn(session.Scene.PrefabRoot.transform.Find("Hazard_Boulder").gameObject, Player.Instance.transform.position - new Vector3(30f, 0f, 0f), Quaternion.identity);
+		Location.Instance.SpawnThreat(boulder.transform.position.x + 10f);
+		session.Wait(0.1f);
+		Assert.False(boulder.GetComponent<Collider2D>().enabled);
+		Assert.Equal(2, Array.FindAll(UnityEngine.Object.FindObjectsOfType<TimedDestroy>(), effect => effect.name.StartsWith("BoulderDebris")).Length);
 	}
 
 	[Fact]
