@@ -538,7 +538,7 @@ static partial class BootScene
 	/// The obstacles and scenery of the run: a boulder that knocks the skier over and breaks into debris
 	/// (the storm breaks it too), checkpoints, a hurdle's jump lines, tumbleweed rolling ahead of the storm,
 	/// a gate the skier breaks open, a sleeping owl that wakes as he passes, a police car with its policeman
-	/// and a launcher that fires a glider at the skier; the saucer threat; the starting pod's sleeping bear.
+	/// and a launcher that fires a glider at the skier; the starting pod's sleeping bear.
 	/// </summary>
 	static void WorldObstacles(Context ctx, List<SpawnParams> spawns, Player_Mounted glider, StartingMount startingMount)
 	{
@@ -597,14 +597,6 @@ static partial class BootScene
 		SpawnParams launcherSpawn = WorldSpawnParams("launcher", launcher.gameObject, 1200f, 1800f);
 		launcherSpawn.requiredDistance = 800f;
 		spawns.Add(launcherSpawn);
-
-		Spaceship spaceship = ctx.Prefab("Threat_Spaceship", typeof(AudioSource), typeof(BoxCollider2D), typeof(Spaceship)).GetComponent<Spaceship>();
-		spaceship.category = "spaceship";
-		spaceship.groundLayerMask = 1 << GroundLayer;
-		spaceship.collision = spaceship.GetComponent<BoxCollider2D>();
-		spaceship.collision.isTrigger = true;
-		spaceship.groundParticles = new ParticleSystem[0];
-		spaceship.distanceModifiers = new WallThreat.DistanceModifier[] { new WallThreat.DistanceModifier() };
 
 		// The starting pod's NPC: a bear asleep behind it, that stirs as the run is about to begin and is gone once the skier is out.
 		SleepingTrigger bear = WorldTrigger(ctx, "SleepingBear", new Vector2(4f, 3f), typeof(SleepingTrigger)).GetComponent<SleepingTrigger>();
