@@ -155,6 +155,7 @@ public class TrickShotManager : MonoBehaviour
         GUIScreen_GamePhoto.PhotoTaken += OnPhotoTaken;
         GUIScreen_GamePhoto.PhotoCancelled += OnPhotoCancelled;
         GUIScreen.Get<GUIScreen_GamePause>().Opening += OnPauseScreenOpening;
+        GUIScreen.Get<GUIScreen_GameRestart>().Opening += OnPauseScreenOpening;
     }
     
     void StartOfferingEffects()

@@ -252,11 +252,15 @@ public class NetTests
 		Assert.Equal("P1000002", placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(0).nameLabel.text);
 		Assert.Equal(SaveGameManager.LocalPlayerName, placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(1).nameLabel.text);
 
-		// home from the podium ends the round and the hosted game
+		// home from the podium ends the round and the hosted game, and a trick shot picked up on the podium with it
 		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("TrickShot").gameObject, Player.Instance.transform.position, Quaternion.identity);
+		Assert.True(Pump(session, () => TrickShotManager.Instance.CurrentState == TrickShotManager.State.Offering, joiner));
 		session.Execute("click homeButton");
 		Assert.True(Pump(session, () => joiner.Closed && NetServer.Instance.State == NetState.None, joiner));
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		session.Wait(3f);
+		Assert.True(GUIScreenManager.CurrentScreen is GUIScreen_Title);
 	}
 
 	[Fact]
