@@ -370,6 +370,19 @@ public class NetTests
 		host.Impl.Shutdown();
 		Assert.True(Pump(session, () => session.Screen().Contains("The host has left the game.")));
 		Assert.False(NetClient.Instance.IsConnected);
+
+		// back at the title, the player joins the next game found: its lobby shows the new host, and nothing of the last
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked));
+		session.Execute("back");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		WireHost next = new GameObject("WireHost").AddComponent<WireHost>();
+		next.enabled = false;
+		next.Start(1000003, "Next");
+		session.Execute("click versus.joinGameButton");
+		Assert.True(Pump(session, () => next.FindPlayerByUID(uid) != null && next.FindPlayerByUID(uid).state == BlackboardPlayer.State.Ready));
+		Assert.Contains("nameLabel: Next\n", session.Screen());
+		Assert.DoesNotContain("The host has left the game.", session.Screen());
+		next.Impl.Shutdown();
 	}
 
 	class Target
