@@ -252,11 +252,15 @@ public class NetTests
 		Assert.Equal("P1000002", placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(0).nameLabel.text);
 		Assert.Equal(SaveGameManager.LocalPlayerName, placements.GetElementAt<GUIElement_GameNetPodiumPlacement>(1).nameLabel.text);
 
-		// home from the podium ends the round and the hosted game
+		// home from the podium ends the round and the hosted game, and a trick shot picked up on the podium with it
 		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
+		Pool.Spawn(session.Scene.PrefabRoot.transform.Find("TrickShot").gameObject, Player.Instance.transform.position, Quaternion.identity);
+		Assert.True(Pump(session, () => TrickShotManager.Instance.CurrentState == TrickShotManager.State.Offering, joiner));
 		session.Execute("click homeButton");
 		Assert.True(Pump(session, () => joiner.Closed && NetServer.Instance.State == NetState.None, joiner));
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		session.Wait(3f);
+		Assert.True(GUIScreenManager.CurrentScreen is GUIScreen_Title);
 	}
 
 	[Fact]
@@ -366,6 +370,19 @@ public class NetTests
 		host.Impl.Shutdown();
 		Assert.True(Pump(session, () => session.Screen().Contains("The host has left the game.")));
 		Assert.False(NetClient.Instance.IsConnected);
+
+		// back at the title, the player joins the next game found: its lobby shows the new host, and nothing of the last
+		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked));
+		session.Execute("back");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		WireHost next = new GameObject("WireHost").AddComponent<WireHost>();
+		next.enabled = false;
+		next.Start(1000003, "Next");
+		session.Execute("click versus.joinGameButton");
+		Assert.True(Pump(session, () => next.FindPlayerByUID(uid) != null && next.FindPlayerByUID(uid).state == BlackboardPlayer.State.Ready));
+		Assert.Contains("nameLabel: Next\n", session.Screen());
+		Assert.DoesNotContain("The host has left the game.", session.Screen());
+		next.Impl.Shutdown();
 	}
 
 	class Target
