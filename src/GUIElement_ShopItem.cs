@@ -1,7 +1,7 @@
 /*
  * One item tile in a shop category: icon, name, and either its price (coins, tokens or money) or
- * that it is owned, with the new, discount and equipped markers. UpdateAfterPurchase refreshes
- * the tile after any purchase.
+ * that it is owned, with the new, discount and equipped markers and a booster's count held.
+ * UpdateAfterPurchase refreshes the tile after any purchase.
  */
 using UnityEngine;
 
@@ -11,6 +11,7 @@ public class GUIElement_ShopItem : GUIElement_Base
 	public UISprite iconSprite;
 	public UILabel nameLabel;
 	public UILabel priceLabel;
+	public UILabel countLabel;
 	public GameObject coinIcon;
 	public GameObject tokenIcon;
 	public GameObject ownedObject;
@@ -49,6 +50,8 @@ public class GUIElement_ShopItem : GUIElement_Base
 		lockedObject.SetActive(!m_item.IsAvailable);
 		newObject.SetActive(m_item.IsNew);
 		discountObject.SetActive(m_item.IsDiscounted);
+		Item_Booster booster = m_item as Item_Booster;
+		countLabel.text = booster != null ? booster.CurrentCount.ToString() : string.Empty;
 
 		bool tokens = m_item.TokenCost > 0;
 		coinIcon.SetActive(!owned && !tokens && m_item.CoinCost > 0);

@@ -1,7 +1,8 @@
 /*
  * The rank screen: stars won since they were last counted (challenges and medals complete but not
- * yet finalised) are finalised here, the rank is worked out again, and each new rank's rewards are
- * given. It shows the stars won, the rank and its name. It is skipped while no stars are pending.
+ * yet finalised) are finalised here with the starting mounts those stars reach, the rank is worked
+ * out again, and each new rank's rewards are given. It shows the stars won, the rank and its name.
+ * It is skipped while no stars are pending.
  */
 using UnityEngine;
 
@@ -62,6 +63,11 @@ public class GUIScreen_Rank : GUIScreen
 			{
 				if (medal.IsComplete && !medal.IsFinalised)
 					medal.IsFinalised = true;
+			}
+			foreach (MissionStartingMount mount in mission.startingMounts)
+			{
+				if (mount.IsComplete && !mount.IsFinalised)
+					mount.IsFinalised = true;
 			}
 		}
 		rankManager.Load();

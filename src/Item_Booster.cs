@@ -32,11 +32,11 @@ public class Item_Booster : Item
 	}
 
 	/// <summary>
-	/// Boosters are consumables: never unlocked for good, only held.
+	/// Boosters are consumables: never unlocked for good, only held (CurrentCount), so one more can always be bought.
 	/// </summary>
 	public override bool Unlocked
 	{
-		get { return CurrentCount > 0; }
+		get { return false; }
 	}
 
 	/// <summary>

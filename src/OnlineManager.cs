@@ -65,6 +65,7 @@ public class OnlineManager : MonoBehaviour
         set
         {
             SaveGameManager.SetString(SaveGamePlayerNameKey, value);
+            SaveGameManager.LocalPlayerName = value;
             if (m_player != null)
             {
                 m_player.name = value;

@@ -35,7 +35,11 @@ public class OnlineTask_UpdateProfile : OnlineTask
 
     protected override Hashtable GetPostData()
     {
-        return OnlineManager.Instance.Player.ToHashtable();
+        OnlinePlayer player = OnlineManager.Instance.Player;
+        player.rank = Singleton<RankManager>.Instance.CurrentRank;
+        player.stars = ChallengeManager.Instance.TotalCurrentStars;
+        player.coins = SaveGameManager.Coins;
+        return player.ToHashtable();
     }
 
     protected override void DoHandleRequestSuccess()

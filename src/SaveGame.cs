@@ -436,8 +436,7 @@ public class SaveGame
 	}
 
 	/// <summary>
-	/// Ratings given and not yet sent. No online task for ratings exists in this build, so they
-	/// stay pending until one does.
+	/// Sends the ratings given and not yet sent; the server's answer marks each submitted.
 	/// </summary>
 	public void SubmitMissionRatings()
 	{
@@ -445,7 +444,7 @@ public class SaveGame
 		{
 			if(mission.Rating != 0 && mission.Rating != mission.SubmittedRating)
 			{
-				Debug.Log("SaveGame: rating of " + mission.Id + " waits to be submitted");
+				OnlineManager.Instance.AddTask(new OnlineTask_SubmitRating(mission.Id, mission.Rating));
 			}
 		}
 	}
@@ -502,16 +501,16 @@ public class SaveGame
 	}
 
 	/// <summary>
-	/// Best scores not yet sent. No online task for high scores exists in this build, so they
-	/// stay pending until one does.
+	/// Sends each mission's best score not yet sent; the server's answer marks it submitted.
 	/// </summary>
 	public void SubmitHighScores()
 	{
 		foreach(SaveGameMission mission in m_missions)
 		{
-			if(mission.Leaderboard.EntryCount > 0 && !((SaveGameLeaderboardEntry)mission.Leaderboard.GetEntry(0)).IsSubmitted)
+			SaveGameLeaderboardEntry best = mission.Leaderboard.EntryCount > 0 ? (SaveGameLeaderboardEntry)mission.Leaderboard.GetEntry(0) : null;
+			if(best != null && !best.IsSubmitted)
 			{
-				Debug.Log("SaveGame: high score of " + mission.Id + " waits to be submitted");
+				OnlineManager.Instance.AddTask(new OnlineTask_SubmitHighScore(mission.Id, best.Score, best.Difficulty));
 			}
 		}
 	}

@@ -17,6 +17,8 @@ public static class Program
 		{
 			Console.Write(session.Execute(line));
 		}
+		if (!session.Quit)
+			session.Execute("quit");
 		return 0;
 	}
 }

@@ -70,12 +70,14 @@ public class OnlineTests
 
 		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_ServerStatus()).LastResult);
 		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_UpdateDevice()).LastResult);
-		// A new name goes up with the next save upload.
+		// A new name and the coins go up with the next save upload.
 		OnlineManager.Instance.PlayerName = "Snowy";
+		SaveGameManager.AddCoins(38);
 		SaveGameManager.Synchronise();
 		Assert.True(Until(session, () => OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
 		OnlineTask_LookupFriendsById lookup = Run(session, new OnlineTask_LookupFriendsById(new System.Collections.Generic.List<string> { OnlineManager.Instance.Player.id }));
 		Assert.Equal("Snowy", lookup.FriendPlayers.Single().name);
+		Assert.Equal(38, lookup.FriendPlayers.Single().coins);
 	}
 
 	[Fact]
@@ -93,7 +95,7 @@ public class OnlineTests
 
 		// A score sent for it shows on its leaderboards tab, the server's board of all players.
 		SaveGameManager.AddLeaderboardEntry(open.Id, SaveGameManager.GenerateLeaderboardEntry("", "me", 4321, Difficulty.Easy, ""));
-		SaveGameManager.Synchronise();
+		GameManager.Instance.SubmitHighScores();
 		Assert.True(Until(session, () => OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
 		SaveGameManager.AddTokens(5);
 		int tokens = SaveGameManager.Tokens;
@@ -118,8 +120,9 @@ public class OnlineTests
 		string playerId = OnlineManager.Instance.Player.id;
 
 		SaveGameManager.AddLeaderboardEntry("Mission_Main_PenguinPeaks", SaveGameManager.GenerateLeaderboardEntry("", "me", 4321, Difficulty.Easy, ""));
-		SaveGameManager.Synchronise();
+		GameManager.Instance.SubmitHighScores();
 		Assert.True(Until(session, () => OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
+		Assert.True(((SaveGameLeaderboardEntry)SaveGameManager.GetLeaderboard("Mission_Main_PenguinPeaks").GetEntry(0)).IsSubmitted);
 		LeaderboardGroup group = LeaderboardManager.Instance.GetLeaderboardGroup("Mission_Main_PenguinPeaks");
 		foreach (LeaderboardScope scope in new[] { LeaderboardScope.Global, LeaderboardScope.Friends })
 		{

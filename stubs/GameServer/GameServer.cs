@@ -4,13 +4,13 @@
  * OnlineClient reads: JSON {"result": ...} replies, the x-game-error-reason header and HTTP
  * status for errors, a session cookie from /login, and binary save games with the
  * x-game-save-token header. It keeps what the game sends in memory (players by device id,
- * linked accounts, saves with their tokens, best scores per leaderboard taken from the uploaded
- * saves, support tickets); news, events and the login config come from GameServerData.json.
+ * linked accounts, saves with their tokens, the scores submitted to each leaderboard, mission
+ * ratings per player, support tickets); news, events and the login config come from
+ * GameServerData.json.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -56,6 +56,7 @@ namespace OnlineServer
 		static Dictionary<string, Player> s_playersByDevice = new Dictionary<string, Player>();
 		static Dictionary<string, Player> s_sessions = new Dictionary<string, Player>();
 		static Dictionary<string, Dictionary<string, JObject>> s_scores = new Dictionary<string, Dictionary<string, JObject>>();
+		static Dictionary<string, int> s_ratings = new Dictionary<string, int>();
 
 		/// <summary>Every support ticket received, as sent (with the sender's player id).</summary>
 		public static List<JObject> SupportTickets = new List<JObject>();
@@ -76,6 +77,7 @@ namespace OnlineServer
 				s_playersByDevice.Clear();
 				s_sessions.Clear();
 				s_scores.Clear();
+				s_ratings.Clear();
 				SupportTickets.Clear();
 				Maintenance = false;
 			}
@@ -214,6 +216,12 @@ namespace OnlineServer
 				return Json(PlayerList(LookupAccounts(ReadJson(body)["accounts"] as JObject)));
 			case "/linkaccount":
 				return LinkAccount(request, player, ReadJson(body));
+			case "/scores/submit":
+				return SubmitScore(player, request.QueryString["lb_id"], ReadJson(body));
+			case "/missions/rate":
+				JObject rating = ReadJson(body);
+				s_ratings[(string)rating["mission_id"] + "/" + player.id] = (int)rating["rating"];
+				return Json(new JObject { { "rated", true } });
 			case "/scores/list/global":
 				return Json(Scores(request.QueryString["lb_id"], null));
 			case "/scores/list/friends":
@@ -344,45 +352,24 @@ namespace OnlineServer
 			}
 			player.save = body;
 			player.saveToken = Guid.NewGuid().ToString("N");
-			RecordScores(player, body);
 			return new Reply { result = new JObject { { "saved", true } }, headers = { { "x-game-save-token", player.saveToken } } };
 		}
 
-		/// <summary>
-		/// The best entry of each mission's leaderboard in an uploaded save (gzip JSON) becomes the
-		/// player's score on that leaderboard.
-		/// </summary>
-		static void RecordScores(Player player, byte[] save)
+		/// <summary>A submitted score becomes the player's entry on that leaderboard.</summary>
+		static Reply SubmitScore(Player player, string leaderboardId, JObject data)
 		{
-			JObject data;
-			try
+			if (string.IsNullOrEmpty(leaderboardId))
 			{
-				using (GZipStream gzip = new GZipStream(new MemoryStream(save), CompressionMode.Decompress))
-				using (StreamReader reader = new StreamReader(gzip, Encoding.UTF8))
-				{
-					data = JObject.Parse(reader.ReadToEnd());
-				}
+				throw new ServerError(404, "err_leaderboard_not_found");
 			}
-			catch (Exception)
+			Dictionary<string, JObject> board;
+			if (!s_scores.TryGetValue(leaderboardId, out board))
 			{
-				return;
+				board = new Dictionary<string, JObject>();
+				s_scores[leaderboardId] = board;
 			}
-			foreach (JToken mission in (data["missions"] as JArray) ?? new JArray())
-			{
-				JArray entries = mission.SelectToken("leaderboard.entries") as JArray;
-				string missionId = (string)mission["id"];
-				if (string.IsNullOrEmpty(missionId) || entries == null || entries.Count == 0)
-				{
-					continue;
-				}
-				Dictionary<string, JObject> board;
-				if (!s_scores.TryGetValue(missionId, out board))
-				{
-					board = new Dictionary<string, JObject>();
-					s_scores[missionId] = board;
-				}
-				board[player.id] = new JObject { { "score", entries[0]["score"] }, { "difficulty", entries[0]["difficulty"] ?? 0 } };
-			}
+			board[player.id] = new JObject { { "score", data["score"] }, { "difficulty", data["difficulty"] ?? 0 } };
+			return Json(new JObject { { "submitted", true } });
 		}
 
 		static JObject Scores(string leaderboardId, List<string> playerIds)

@@ -24,9 +24,11 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { OpenedURLs.Add(url); }
 
-		/// <summary>Sends OnApplicationQuit to the scripts and asks the host loop to end.</summary>
+		/// <summary>Pauses the scripts (OnApplicationPause(true)), as a phone does before it ends an app, then sends OnApplicationQuit and asks the host loop to end.</summary>
 		public static void Quit()
 		{
+			foreach (GameObject go in EngineHost.AllGameObjects())
+				EngineHost.Send(go, "OnApplicationPause", true);
 			foreach (GameObject go in EngineHost.AllGameObjects())
 				EngineHost.Send(go, "OnApplicationQuit", null);
 			EngineHost.QuitRequested = true;
