@@ -145,6 +145,7 @@ public class MetaTests
 		Assert.Equal(2, RankManager.Instance.CurrentRank);
 		Assert.Equal(10, SaveGameManager.Tokens);
 		Assert.True(penguinRide.IsComplete);
+		Assert.True(penguinRide.IsFinalised);
 	}
 
 	[Fact]
@@ -177,6 +178,20 @@ public class MetaTests
 		TestGame.Start(Application.persistentDataPath);
 		Assert.True(ItemManager.Instance.IsItemEquipped(ItemManager.Instance.GetItem("Item_Costume_Penguin")));
 		Assert.True(ItemManager.Instance.IsItemEquipped(ItemManager.Instance.GetItem("Item_Equipment_Snowboard")));
+	}
+
+	[Fact]
+	public void ABoosterIsBoughtAgainWhileOneIsHeld()
+	{
+		TestGame.Start();
+		GUIScreen_HubShop shop = GUIScreen.Get<GUIScreen_HubShop>();
+		Item_Booster magnet = (Item_Booster)ItemManager.Instance.GetItem("Item_Booster_CoinMagnet");
+		SaveGameManager.AddCoins(400);
+		shop.SelectItem(magnet);
+		shop.BuySelectedItem();
+		shop.BuySelectedItem();
+		Assert.Equal(2, magnet.CurrentCount);
+		Assert.Equal(0, SaveGameManager.Coins);
 	}
 
 	[Fact]
@@ -267,6 +282,24 @@ public class MetaTests
 		session = TestGame.Start(Application.persistentDataPath);
 		session.Execute("wait 5");
 		Assert.DoesNotContain("GUIScreen_Tutorials", session.Execute("screen"));
+	}
+
+	[Fact]
+	public void ANameTypedBeforeQuittingIsThePlayersOneNameOnTheNextStart()
+	{
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click profileButton");
+		session.Execute("wait 1");
+		session.Execute("click versus.button");
+		session.Execute("wait 1");
+		session.Execute("click versus.playerName/nameInput");
+		session.Execute("type Ann");
+		session.Execute("back");
+		session.Execute("quit");
+
+		TestGame.Start(Application.persistentDataPath);
+		Assert.Equal("Ann", OnlineManager.Instance.PlayerName);
+		Assert.Equal("Ann", SaveGameManager.LocalPlayerName);
 	}
 
 	[Fact]
