@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -107,13 +108,27 @@ public static partial class BootScene
 	/// <summary>
 	/// Fills the fields of owner, a component, an asset or a [Serializable] part of one; a part's placeholders are
 	/// named after the part's field too (versus.button), so that buttons of different parts can be told apart.
+	/// The fields are read in the inspector's order. A transition is the panel of the fields after it whose names
+	/// it begins (rewardTransition: rewardButton, rewardCountLabel) in its [Header] group, and a part's own
+	/// transition of all the part's fields after it: their placeholders go under it, so hiding the panel hides them.
 	/// </summary>
 	static void FillPlaceholders(object owner, Transform parent, bool isGui, int depth, string prefix)
 	{
+		List<Type> types = new List<Type>();
 		for (Type type = owner.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject) && type != typeof(object); type = type.BaseType)
+		{
+			types.Insert(0, type);
+		}
+		Dictionary<string, Transform> panels = new Dictionary<string, Transform>(StringComparer.OrdinalIgnoreCase);
+		foreach (Type type in types)
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
+				if (field.IsDefined(typeof(HeaderAttribute), false))
+				{
+					panels = panels.Where(panel => panel.Key == "").ToDictionary(panel => panel.Key, panel => panel.Value, StringComparer.OrdinalIgnoreCase);
+				}
+				Transform under = panels.Where(panel => field.Name.StartsWith(panel.Key, StringComparison.OrdinalIgnoreCase)).OrderBy(panel => -panel.Key.Length).Select(panel => panel.Value).FirstOrDefault() ?? parent;
 				bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
 				if (!serialized || field.IsInitOnly)
 				{
@@ -124,7 +139,7 @@ public static partial class BootScene
 				{
 					// An empty array of widgets gets one blank widget, as the callers index its first.
 					Array widgets = Array.CreateInstance(fieldType.GetElementType(), 1);
-					widgets.SetValue(Placeholder(fieldType.GetElementType(), prefix + field.Name + "0", parent), 0);
+					widgets.SetValue(Placeholder(fieldType.GetElementType(), prefix + field.Name + "0", under), 0);
 					field.SetValue(owner, widgets);
 					continue;
 				}
@@ -132,7 +147,7 @@ public static partial class BootScene
 				{
 					object part = field.GetValue(owner) ?? Activator.CreateInstance(fieldType, true);
 					field.SetValue(owner, part);
-					FillPlaceholders(part, parent, isGui, depth + 1, prefix + field.Name + ".");
+					FillPlaceholders(part, under, isGui, depth + 1, prefix + field.Name + ".");
 					continue;
 				}
 				if (depth > 0 && fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) && IsSerializablePart(fieldType.GetGenericArguments()[0]) && depth < 5)
@@ -142,7 +157,7 @@ public static partial class BootScene
 					if (list != null && list.Count == 0)
 					{
 						object entry = Activator.CreateInstance(fieldType.GetGenericArguments()[0], true);
-						FillPlaceholders(entry, parent, isGui, depth + 1, prefix + field.Name + ".");
+						FillPlaceholders(entry, under, isGui, depth + 1, prefix + field.Name + ".");
 						list.Add(entry);
 					}
 					continue;
@@ -152,15 +167,18 @@ public static partial class BootScene
 				{
 					continue;
 				}
-				if (!displayOnly || field.GetValue(owner) as Object != null)
+				if (displayOnly && field.GetValue(owner) as Object == null)
 				{
-					continue;
+					Object placeholder = Placeholder(fieldType, prefix + field.Name, under);
+					field.SetValue(owner, placeholder);
+					if ((placeholder is MonoBehaviour || placeholder is ScriptableObject) && depth < 5)
+					{
+						FillPlaceholders(placeholder, depth + 1);
+					}
 				}
-				Object placeholder = Placeholder(fieldType, prefix + field.Name, parent);
-				field.SetValue(owner, placeholder);
-				if ((placeholder is MonoBehaviour || placeholder is ScriptableObject) && depth < 5)
+				if (field.GetValue(owner) is GUITransition && field.Name.EndsWith("Transition", StringComparison.OrdinalIgnoreCase))
 				{
-					FillPlaceholders(placeholder, depth + 1);
+					panels[field.Name.Substring(0, field.Name.Length - "Transition".Length)] = ((GUITransition)field.GetValue(owner)).transform;
 				}
 			}
 		}

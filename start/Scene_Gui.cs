@@ -165,6 +165,10 @@ public static partial class BootScene
 				screen.transitions = screen.transitions.Concat((GUITransition[])main.GetValue(screen)).ToArray();
 			}
 		}
+		// The game over's advert and reward panels, whose buttons it binds on each opening and which it only ever
+		// hides, are among those it shows on opening.
+		GUIScreen_GameOver gameOver = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_GameOver>(true)[0];
+		gameOver.transitions = gameOver.transitions.Concat(new[] { gameOver.adTransition, gameOver.RewardTransition }).ToArray();
 		// The photo screen's touch interaction has the two drag profiles the screen names.
 		GUIScreen_GamePhoto photo = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_GamePhoto>(true)[0];
 		GUITouchInteraction.DragSettings rotate = photo.touchInteraction.dragSettings[0];
@@ -194,7 +198,7 @@ public static partial class BootScene
 		title.languages.languageButtons = ctx.PrefabRoot.GetComponentsInChildren<LocManager>(true)[0].fontMap.Select(font => new GUIScreen_Title.LanguageButtonData
 		{
 			languageName = font.languageName,
-			languageButton = (GUIButton)Placeholder(typeof(GUIButton), "languages." + font.languageName.Split(' ')[0], title.transform)
+			languageButton = (GUIButton)Placeholder(typeof(GUIButton), "languages." + font.languageName.Split(' ')[0], title.languages.transition.transform)
 		}).ToArray();
 		Array.ForEach(title.languages.languageButtons, language => FillPlaceholders(language.languageButton, 1));
 		foreach (Transform placeholder in ctx.SceneRoot.GetComponentsInChildren<Transform>(true))

@@ -87,6 +87,7 @@ static partial class BootScene
 		secondChance.particleSystems = new ParticleSystem[0];
 		secondChance.jetpackSounds = WorldChild(secondChance.gameObject, "JetpackSounds").AddComponent<JetpackSounds>();
 		secondChance.jetpackSounds.audioSourceSettings = ScriptableObject.CreateInstance<AudioSourceSettings>();
+		secondChance.jetpackSounds.accelSound = ctx.Placeholder<Sound>("accelSound");
 		Player_IceCube ice = (Player_IceCube)iceCube;
 		ice.iceCubeMesh = WorldChild(ice.gameObject, "IceCube").AddComponent<MeshRenderer>();
 		ice.iceCubeMesh.material = new Material((Shader)null);

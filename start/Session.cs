@@ -97,13 +97,18 @@ public class Session
 			Input.HostKey(KeyCode.Escape);
 			Wait(EngineHost.FrameTime);
 			return "";
+		case "open":
+			// A tapped notification or link hands the game its data, as the phone's push service does.
+			GoogleCloudMessagingManager.HostReceiveNotification(new Dictionary<string, object> { { "url", arg } });
+			Wait(EngineHost.FrameTime);
+			return "";
 		case "quit":
 			Application.Quit();
 			return "";
 		case "screen":
 			return Screen();
 		default:
-			return "unknown command: " + words[0] + " (wait SECONDS, tap [X Y], press [X Y], release, click NAME, type TEXT, back, screen, quit)\n";
+			return "unknown command: " + words[0] + " (wait SECONDS, tap [X Y], press [X Y], release, click NAME, type TEXT, back, screen, open URL, quit)\n";
 		}
 	}
 

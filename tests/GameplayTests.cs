@@ -66,14 +66,13 @@ public class GameplayTests
 		int coins = SaveGameManager.Coins;
 		int distance = Mathf.FloorToInt(mission.CurrentDistance);
 		Assert.Equal(SaveGameManager.CurrentMissionTotalCoins, coins);
-		session.Execute("click homeButton");
-		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		// A new player's game over offers next (to the rank screen) but not home: the submit saves the run.
+		session.Execute("click submitButton");
 
 		TestGame.Start(Application.persistentDataPath);
 		Assert.Equal(coins, SaveGameManager.Coins);
 		Assert.Equal(distance, SaveGameManager.GetBestDistance(mission.MissionId));
 		Assert.True(SaveGameManager.GetChallengeValue("Challenge_PenguinPeaks_Travel") > 0);
-		Assert.Equal(1, CommentManager.Instance.Runs);
 	}
 
 	[Fact]

@@ -167,8 +167,7 @@ public class GuiTests
 		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
 		session.Execute("click submitButton");
 		Assert.Equal(1, timeTrial.PendingStars);
-
-		session.Execute("click nextButton");
+		session.Execute("click nextButtonTransition/nextButton");
 		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_Rank>(GUIScreenManager.CurrentScreen);
 		Assert.Contains("starsLabel: +1", session.Screen());

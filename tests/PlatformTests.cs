@@ -116,7 +116,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void ARunEndsWithAnInterstitialAndTheDoubleCoinVideoPaysTheRunAgain()
+	public void ARunEndsWithAnInterstitialAndTheDoubleCoinVideoPaysTheRunAgainOnce()
 	{
 		Session session = StartRun();
 		int shown = Yodo1U3dAdvert.InterstitialsShown;
@@ -129,6 +129,8 @@ public class PlatformTests
 		session.Execute("click rewardButton");
 		session.Execute("wait 1");
 		Assert.Equal(coins + 120, SaveGameManager.Coins);
+		// Once: the reward panel hides with its button.
+		Assert.Equal("no button rewardButton\n", session.Execute("click rewardButton"));
 	}
 
 	[Fact]
@@ -154,8 +156,10 @@ public class PlatformTests
 		try
 		{
 			Session session = StartRun();
+			MissionManager.Instance.UnlockAllMainMission();
 			EndRun(session);
 			Yodo1U3dUtils.ConfigParams["SWITCH_OPEN_LUCKYVIEW"] = "on";
+			session.Execute("click submitButton");
 			session.Execute("click restartButton");
 			session.Execute("wait 1");
 			Assert.True(GUIPiece.Get<GUIPiece_Yodo1Video>().IsShowing);
