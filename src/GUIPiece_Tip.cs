@@ -84,7 +84,7 @@ public class GUIPiece_Tip : GUIPiece
         else
             titleLabel.text = string.Empty;
 
-        desLabel.text = ReplaceLine(des);
+        desLabel.text = ReplaceLine(GUIUtils.GetTermTranslation(des));
 
         ClickSureBack = CallSure;
         ClickCancelBack = CallCancel;

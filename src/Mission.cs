@@ -104,7 +104,7 @@ public abstract class Mission : Item
 	/// </summary>
 	public string Description
 	{
-		get { return description; }
+		get { return GUIUtils.GetTermTranslation(description); }
 	}
 
 	public virtual int Score

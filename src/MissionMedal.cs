@@ -26,7 +26,7 @@ public class MissionMedal : MonoBehaviour, IObjective
     {
         get
         {
-            return description;
+            return GUIUtils.GetTermTranslation(description);
         }
     }
 

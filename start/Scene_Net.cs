@@ -13,11 +13,11 @@ static partial class BootScene
 		NetManager netManager = ctx.Prefab("NetManager", typeof(NetManager)).GetComponent<NetManager>();
 		netManager.popupStringsOnDisconnect = new NetManager.DisconnectedPopupData[]
 		{
-			NetPopup(NetDisconnectReason.ConnectionLost, "Connection lost", "The connection to the game was lost."),
-			NetPopup(NetDisconnectReason.ServerShutdown, "Game over", "The host has left the game."),
-			NetPopup(NetDisconnectReason.ServerFull, "Game full", "This game has no room for another player."),
-			NetPopup(NetDisconnectReason.ServerVersionMismatch, "Wrong version", "The host is playing another version of the game."),
-			NetPopup(NetDisconnectReason.ServerKicked, "Removed", "The host removed you from the game."),
+			NetPopup(NetDisconnectReason.ConnectionLost, "MP_CONNECTION_LOST_TITLE", "MP_CONNECTION_LOST"),
+			NetPopup(NetDisconnectReason.ServerShutdown, "MP_SERVER_SHUTDOWN_TITLE", "MP_SERVER_SHUTDOWN"),
+			NetPopup(NetDisconnectReason.ServerFull, "MP_SERVER_FULL_TITLE", "MP_SERVER_FULL"),
+			NetPopup(NetDisconnectReason.ServerVersionMismatch, "MP_VERSION_MISMATCH_TITLE", "MP_VERSION_MISMATCH"),
+			NetPopup(NetDisconnectReason.ServerKicked, "MP_KICKED_TITLE", "MP_KICKED"),
 		};
 		ctx.ManagerPrefabs.Add(netManager.gameObject);
 

@@ -355,7 +355,7 @@ public class GameplayTests
 			session.Wait(0.5f);
 			screen = session.Execute("screen");
 		}
-		Assert.Contains("COMMENT_TAP_TO_JUMP", screen);
+		Assert.Contains(GUIUtils.GetTermTranslation("COMMENT_TAP_TO_JUMP"), screen);
 		Assert.True(Time.time > started + 25f);
 		session.Wait(5f);
 		Assert.DoesNotContain("GUIPiece_Commentator", session.Execute("screen"));
@@ -367,7 +367,7 @@ public class GameplayTests
 		for (int i = 0; i < 80; i++)
 		{
 			session.Wait(0.5f);
-			Assert.DoesNotContain("COMMENT_TAP_TO_JUMP", session.Execute("screen"));
+			Assert.DoesNotContain(GUIUtils.GetTermTranslation("COMMENT_TAP_TO_JUMP"), session.Execute("screen"));
 		}
 	}
 

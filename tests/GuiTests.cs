@@ -86,7 +86,7 @@ public class GuiTests
 		session.Execute("click info.creditsButton");
 		Assert.True(session.WaitForScreen("GUIScreen_GameCredits"));
 		session.Execute("wait 5");
-		Assert.Contains("messageLabel: introComments", session.Screen());
+		Assert.Contains("messageLabel: " + GUIUtils.GetTermTranslation("introComments"), session.Screen());
 
 		session.Execute("click homeButton");
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));

@@ -364,7 +364,7 @@ public class NetTests
 		// the host says goodbye and closes at once: the player is told the host has left
 		host.Impl.Send(NetMessageType.ServerQuitting, NetMessageRecipient.All);
 		host.Impl.Shutdown();
-		Assert.True(Pump(session, () => session.Screen().Contains("The host has left the game.")));
+		Assert.True(Pump(session, () => session.Screen().Contains(GUIUtils.GetTermTranslation("MP_SERVER_SHUTDOWN"))));
 		Assert.False(NetClient.Instance.IsConnected);
 	}
 

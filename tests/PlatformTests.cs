@@ -229,7 +229,7 @@ public class PlatformTests
 		session.Execute("click BuyButton");
 		session.Execute("wait 1");
 		Assert.True(GUIPiece.Get<GUIPiece_Tip>().IsShowing);
-		Assert.Equal("GIFT_FAIL", GUIPiece.Get<GUIPiece_Tip>().titleLabel.text);
+		Assert.Equal(GUIUtils.GetTermTranslation("GIFT_FAIL"), GUIPiece.Get<GUIPiece_Tip>().titleLabel.text);
 		Assert.Equal(coins, SaveGameManager.Coins);
 
 		StoreManager.Instance.RestoreTransactions();
