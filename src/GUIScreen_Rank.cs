@@ -92,7 +92,10 @@ public class GUIScreen_Rank : GUIScreen
 
 	private void Continue()
 	{
-		if (!GUIScreenManager.PopScreen())
+		// Reached by the game over's next: the run is left as its home button leaves it.
+		if (GUIScreenManager.ScreenCount > 1 && GUIScreenManager.GetScreen(1) is GUIScreen_GameOver)
+			GUIScreenManager.PopAndPushScreen(GUIScreen.Get<GUIScreen_GameRestart>());
+		else if (!GUIScreenManager.PopScreen())
 			GUIScreenManager.SetScreen<GUIScreen_Title>();
 	}
 

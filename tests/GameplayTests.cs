@@ -71,14 +71,15 @@ public class GameplayTests
 		int coins = SaveGameManager.Coins;
 		int distance = Mathf.FloorToInt(mission.CurrentDistance);
 		Assert.Equal(SaveGameManager.CurrentMissionTotalCoins, coins);
-		session.Execute("click homeButton");
-		// A challenge done in the run (the world's hazards may tumble the skier twice) earns a star: the rank
-		// screen and the tutorial of challenges come first.
+		// A new player's game over offers next once the run is submitted: the rank screen, then home. A challenge
+		// done in the run (the world's hazards may tumble the skier twice) brings the tutorial of challenges first.
+		session.Execute("click submitButton");
+		session.Execute("click nextButtonTransition/nextButton");
+		Assert.True(session.WaitForScreen("GUIScreen_Rank"));
+		session.Execute("click continueButton");
 		session.Wait(3f);
-		if (GUIScreenManager.CurrentScreen is GUIScreen_Rank)
+		if (GUIScreenManager.CurrentScreen is GUIScreen_Tutorials)
 		{
-			session.Execute("click continueButton");
-			Assert.True(session.WaitForScreen("GUIScreen_Tutorials"));
 			session.Execute("click closeButton");
 		}
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
@@ -401,7 +402,7 @@ public class GameplayTests
 			session.Wait(0.5f);
 			screen = session.Execute("screen");
 		}
-		Assert.Contains("COMMENT_TAP_TO_JUMP", screen);
+		Assert.Contains(GUIUtils.GetTermTranslation("COMMENT_TAP_TO_JUMP"), screen);
 		Assert.True(Time.time > started + 25f);
 		session.Wait(5f);
 		Assert.DoesNotContain("COMMENT_TAP_TO_JUMP", session.Execute("screen"));
@@ -413,7 +414,7 @@ public class GameplayTests
 		for (int i = 0; i < 80; i++)
 		{
 			session.Wait(0.5f);
-			Assert.DoesNotContain("COMMENT_TAP_TO_JUMP", session.Execute("screen"));
+			Assert.DoesNotContain(GUIUtils.GetTermTranslation("COMMENT_TAP_TO_JUMP"), session.Execute("screen"));
 		}
 	}
 

@@ -102,7 +102,7 @@ public class GuiTests
 		session.Execute("click info.creditsButton");
 		Assert.True(session.WaitForScreen("GUIScreen_GameCredits"));
 		session.Execute("wait 5");
-		Assert.Contains("messageLabel: introComments", session.Screen());
+		Assert.Contains("messageLabel: " + GUIUtils.GetTermTranslation("introComments"), session.Screen());
 
 		session.Execute("click homeButton");
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
@@ -183,8 +183,7 @@ public class GuiTests
 		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
 		session.Execute("click submitButton");
 		Assert.Equal(1, timeTrial.PendingStars);
-
-		session.Execute("click nextButton");
+		session.Execute("click nextButtonTransition/nextButton");
 		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_Rank>(GUIScreenManager.CurrentScreen);
 		Assert.Contains("starsLabel: +1", session.Screen());
