@@ -4,7 +4,7 @@
  * the Location with its spawn and camera settings, the main camera, a terrain chunk set of spline
  * slopes with edge colliders on the ground layer, the player state prefabs with their actors and
  * bodies, the mounts (a glider among them), the threat, the collectable chains, the hazards and triggers spawned along the
- * run, and one powerup of each kind. Art is a blank placeholder.
+ * run, the distance signs and the computer-driven actors, and one powerup of each kind. Art is a blank placeholder.
  */
 using System;
 using System.Collections.Generic;
@@ -111,6 +111,7 @@ static partial class BootScene
 		spawnManager.layer = SpawnLayer.Game;
 		spawnManager.groundLayerMask = ground;
 		spawnManager.spawnParams = WorldSpawns(ctx, penguin, yeti, reindeer, glider);
+		WorldActors(ctx, location, spawnManager.spawnParams, reindeer);
 
 		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
 		camera.tag = "MainCamera";
@@ -227,13 +228,20 @@ static partial class BootScene
 
 		Stunt_Follow follow = ctx.Prefab("Stunt_Follow", typeof(Stunt_Follow)).GetComponent<Stunt_Follow>();
 		follow.leaderDescriptors = new Stunt_Follow.LeaderDescriptor[] { new Stunt_Follow.LeaderDescriptor() };
-		follow.leaderDescriptors[0].makeupDescriptors = new Stunt_Follow.MakeupDescriptor[0];
+		follow.leaderDescriptors[0].makeupDescriptors = new Stunt_Follow.MakeupDescriptor[] { new Stunt_Follow.MakeupDescriptor() };
 		follow.leaderDescriptors[0].followDescriptors = new Stunt_Follow.FollowDescriptor[] { new Stunt_Follow.FollowDescriptor(), new Stunt_Follow.FollowDescriptor(), new Stunt_Follow.FollowDescriptor() };
 		stunts.Add(follow);
 
 		stunts.Add(ctx.Prefab("Stunt_Glide", typeof(Stunt_Glide)).GetComponent<Stunt>());
 		stunts.Add(ctx.Prefab("Stunt_NarrowEscape", typeof(Stunt_NarrowEscape)).GetComponent<Stunt>());
 		stunts.Add(ctx.Prefab("Stunt_TrickShot", typeof(Stunt_TrickShot)).GetComponent<Stunt>());
+
+		Stunt_BreakSnowball strike = ctx.Prefab("Stunt_BreakSnowball", typeof(Stunt_BreakSnowball)).GetComponent<Stunt_BreakSnowball>();
+		strike.snowballDescriptors = new Stunt_BreakSnowball.SnowballDescriptor[] { new Stunt_BreakSnowball.SnowballDescriptor() };
+		stunts.Add(strike);
+		Stunt_InteractionPass hitAndRun = ctx.Prefab("Stunt_InteractionPass", typeof(Stunt_InteractionPass)).GetComponent<Stunt_InteractionPass>();
+		hitAndRun.interactionDescriptors = new Stunt_InteractionPass.InteractionDescriptor[] { new Stunt_InteractionPass.InteractionDescriptor() };
+		stunts.Add(hitAndRun);
 
 		go.GetComponent<StuntManager>().stunts = stunts.ToArray();
 		return go;
@@ -500,5 +508,56 @@ static partial class BootScene
 		spawns.Add(WorldSpawnParams("burn", coals, 350f, 600f));
 
 		return spawns;
+	}
+
+	/// <summary>
+	/// The distance signs and the computer-driven actors: a manager that places a sign each kilometre, one that
+	/// makes a reindeer Rudolf (the reindeer ride gets a model whose makeup has that variant), and along the run a
+	/// skier, a bird flying over the ground, a penguin swimming on its belly, a snowman to hit and run past, and
+	/// Santa's yeti, which keeps ahead of the player until he catches it for a gift.
+	/// </summary>
+	static void WorldActors(Context ctx, Location location, List<SpawnParams> spawns, Player reindeer)
+	{
+		DistanceMarkerSpawner markers = ctx.Prefab("DistanceMarkerSpawner", typeof(DistanceMarkerSpawner)).GetComponent<DistanceMarkerSpawner>();
+		markers.brackets = new DistanceMarkerSpawner.Bracket[] { new DistanceMarkerSpawner.Bracket() };
+		ctx.ManagerPrefabs.Add(markers.gameObject);
+		location.spawnSettings.distanceMarkerSpawnParams = WorldSpawnParams("distance", ctx.Prefab("DistanceSign", typeof(DistanceSign)), 0f, 0f);
+
+		ctx.ManagerPrefabs.Add(ctx.Prefab("RudolfManager", typeof(RudolfManager)));
+		ModelMakeup makeup = ctx.Prefab("ReindeerMesh", typeof(ModelMesh), typeof(ModelMakeup)).GetComponent<ModelMakeup>();
+		makeup.category = "reindeer";
+		makeup.variants = Array.ConvertAll(new string[] { "default", "rudolf" }, name => new ModelMakeup.Variant { name = name, objects = new GameObject[0], materials = new Material[0] });
+		reindeer.model = WorldChild(reindeer.gameObject, "Model").AddComponent<ModelRenderer>();
+		reindeer.model.model = ScriptableObject.CreateInstance<Model>();
+		reindeer.model.model.name = reindeer.category;
+		reindeer.model.model.mesh = makeup.GetComponent<ModelMesh>();
+
+		string[] names = { "Skier", "Bird", "Swimmer", "Santa" };
+		Type[][] components = { new Type[] { typeof(Actor_Skier), typeof(AI_Skier) }, new Type[] { typeof(Actor_Flyer), typeof(AI_Flyer) }, new Type[] { typeof(Actor), typeof(AI_Swimmer) }, new Type[] { typeof(Actor_Follower), typeof(BoxCollider2D) } };
+		float[] heights = { 0.5f, 10f, 0.5f, 0.5f };
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject npc = ctx.Prefab("Npc_" + names[i], typeof(Rigidbody2D), typeof(CircleCollider2D));
+			Array.ForEach(components[i], type => npc.AddComponent(type));
+			npc.GetComponent<CircleCollider2D>().radius = 0.5f;
+			npc.GetComponent<Actor>().basePhysics.groundRaycastLayerMask = 1 << GroundLayer;
+			if (npc.GetComponent<AI_Flyer>())
+			{
+				npc.GetComponent<AI_Flyer>().whiskerLayerMask = 1 << GroundLayer;
+			}
+			if (npc.GetComponent<BoxCollider2D>())
+			{
+				// The yeti's gift is handed over when the player runs into the box around it.
+				npc.GetComponent<BoxCollider2D>().isTrigger = true;
+				npc.GetComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
+			}
+			SpawnParams spawn = WorldSpawnParams(names[i].ToLowerInvariant(), npc, 400f, 800f);
+			spawn.heightAboveGround = heights[i];
+			spawns.Add(spawn);
+		}
+
+		InteractionTrigger snowman = WorldTrigger(ctx, "Npc_Snowman", new Vector2(2f, 3f), typeof(InteractionTrigger)).GetComponent<InteractionTrigger>();
+		snowman.category = "snowman";
+		spawns.Add(WorldSpawnParams("snowman", snowman.gameObject, 250f, 450f));
 	}
 }

@@ -12,7 +12,7 @@ public class GameplayTests
 {
 	/// <summary>
 	/// Boots, starts the title's mission as its GO button does and waits until the skier is on the slope; the
-	/// mission's threat is taken away so that only the test's own steps act on the skier.
+	/// mission's threat and the world's spawns are taken away so that only the test's own steps act on the skier.
 	/// </summary>
 	static Session StartRun()
 	{
@@ -28,6 +28,7 @@ public class GameplayTests
 		{
 			UnityEngine.Object.Destroy(Threat.Instance.gameObject);
 		}
+		SpawnManager.GetInstance(SpawnLayer.Game).enabled = false;
 		return session;
 	}
 
@@ -195,6 +196,31 @@ public class GameplayTests
 		StuntManager.Instance.PointsAdded -= onPoints;
 		Assert.Single(Player.Instance.Followers);
 		Assert.Equal("Dasher!", scored);
+	}
+
+	/// <summary>Once the random delay is over, the next reindeer is Rudolf, and leading with it scores as Rudolf.</summary>
+	[Fact]
+	public void AReindeerRiddenAfterTheRudolfDelayIsRudolfAndLeadsForRudolfsScore()
+	{
+		Session session = StartRun();
+		string scored = null;
+		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = description;
+		StuntManager.Instance.PointsAdded += onPoints;
+		session.Wait(RudolfManager.Instance.randomRudolfDelay.max);
+		for (int i = 0; i < 100 && Player.Instance.category != "reindeer"; i++)
+		{
+			if (i % 20 == 0 && Player.Instance is Player_Skier)
+			{
+				// Far enough ahead for the mount to be ready when the skier gets there.
+				SpawnAhead(session, "Mount_Reindeer", 10f + Player.Instance.Actor.Velocity.x * 1.5f);
+			}
+			session.Wait(0.1f);
+		}
+		Assert.Equal("rudolf", Player.Instance.model.Mesh.GetComponent<ModelMakeup>().CurrentVariantName);
+		SpawnOnPlayer(session, "Follower_Reindeer");
+		session.Wait(0.5f);
+		StuntManager.Instance.PointsAdded -= onPoints;
+		Assert.Equal("Rudolf!", scored);
 	}
 
 	[Fact]
