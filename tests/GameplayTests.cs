@@ -78,8 +78,7 @@ public class GameplayTests
 		session.Execute("click nextButtonTransition/nextButton");
 		Assert.True(session.WaitForScreen("GUIScreen_Rank"));
 		session.Execute("click continueButton");
-		session.Wait(3f);
-		if (GUIScreenManager.CurrentScreen is GUIScreen_Tutorials)
+		if (session.WaitForScreen("GUIScreen_Tutorials"))
 		{
 			session.Execute("click closeButton");
 		}
@@ -422,16 +421,16 @@ public class GameplayTests
 	{
 		Session session = StartRun();
 		float started = Time.time;
-		string screen = "";
-		while (!screen.Contains("COMMENT_TAP_TO_JUMP") && Time.time < started + 40f)
+		string screen = "", hint = GUIUtils.GetTermTranslation("COMMENT_TAP_TO_JUMP");
+		while (!screen.Contains(hint) && Time.time < started + 40f)
 		{
 			session.Wait(0.5f);
 			screen = session.Execute("screen");
 		}
-		Assert.Contains(GUIUtils.GetTermTranslation("COMMENT_TAP_TO_JUMP"), screen);
+		Assert.Contains(hint, screen);
 		Assert.True(Time.time > started + 25f);
 		session.Wait(5f);
-		Assert.DoesNotContain("COMMENT_TAP_TO_JUMP", session.Execute("screen"));
+		Assert.DoesNotContain(hint, session.Execute("screen"));
 
 		// Shown once: the next run starts with the hint switched off.
 		MissionManager.Instance.Load();
@@ -440,7 +439,7 @@ public class GameplayTests
 		for (int i = 0; i < 80; i++)
 		{
 			session.Wait(0.5f);
-			Assert.DoesNotContain(GUIUtils.GetTermTranslation("COMMENT_TAP_TO_JUMP"), session.Execute("screen"));
+			Assert.DoesNotContain(hint, session.Execute("screen"));
 		}
 	}
 
