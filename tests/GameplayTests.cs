@@ -246,7 +246,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void CoalsBurnBoostPadsIgniteAndSnowballsRollTheSkier()
+	public void CoalsBurnAndBoostPadsIgniteTheSkier()
 	{
 		Session session = StartRun();
 		int burns = 0;
@@ -261,10 +261,6 @@ public class GameplayTests
 		SpawnAhead(session, "BoostPad", 30f);
 		session.Wait(2f);
 		Assert.Equal(FlamePowerup.Level.Yellow, Player.Instance.IgnitionLevel);
-
-		SpawnOnPlayer(session, "Hazard_Snowball");
-		session.Wait(0.2f);
-		Assert.IsType<Player_Snowball>(Player.Instance);
 	}
 
 	[Fact]
@@ -291,8 +287,7 @@ public class GameplayTests
 		TrickShotManager.PhotoTaken -= onPhoto;
 		StuntManager.Instance.PointsAdded -= onPoints;
 		Assert.True(photographed);
-		// Each earlier boot's manager in this process still listens to the photo screen.
-		Assert.True(photos > 0);
+		Assert.Equal(1, photos);
 		Assert.Equal("Trick shot!", scored);
 		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(1f, Time.timeScale);

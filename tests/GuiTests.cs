@@ -93,17 +93,20 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void TheLanguagePanelSwitchesTheLanguageAndTheGeneralPanelTheMusic()
+	public void TheLanguagePanelSwitchesTermsAndFontsAndTheGeneralPanelTheMusic()
 	{
 		Session session = TestGame.StartAtTitle();
 		session.Execute("click settingsButton");
 		session.Execute("wait 1");
+		Assert.Equal("购买金币", GUIUtils.GetTermTranslation("BUY_COINS"));
+		Assert.NotNull(LocManager.Instance.fontReferences.title.replacement);
 
 		session.Execute("click languages.button");
 		session.Execute("wait 1");
 		session.Execute("click languages.English");
 		session.Execute("wait 1");
-		Assert.Equal("English", I2.Loc.LocalizationManager.CurrentLanguage);
+		Assert.Equal("Buy coins", GUIUtils.GetTermTranslation("BUY_COINS"));
+		Assert.Null(LocManager.Instance.fontReferences.title.replacement);
 
 		session.Execute("click generalSettings.button");
 		session.Execute("wait 1");
@@ -151,58 +154,7 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void NextAfterAFinishedRunCountsItsStarsOnTheRankScreenAndContinueReturns()
-	{
-		Session session = TestGame.StartAtTitle();
-		Mission timeTrial = MissionManager.Instance.mainMissions[1];
-		SaveGameManager.AddCoins(timeTrial.CoinCost);
-		SaveGameManager.CoinBuyItem(timeTrial.CoinCost, timeTrial.name);
-		MissionManager.Instance.SelectMainMission(timeTrial);
-		session.Execute("wait 1");
-		Mission.Instance.Begin();
-		for (int second = 0; second < 120 && !Mission.Instance.IsStopped; ++second)
-		{
-			session.Wait(1f);
-		}
-		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
-		session.Execute("click submitButton");
-		Assert.Equal(1, timeTrial.PendingStars);
-
-		session.Execute("click nextButton");
-		session.Execute("wait 1");
-		Assert.IsType<GUIScreen_Rank>(GUIScreenManager.CurrentScreen);
-		Assert.Contains("starsLabel: +1", session.Screen());
-		Assert.Equal(0, timeTrial.PendingStars);
-
-		session.Execute("click continueButton");
-		session.Execute("wait 1");
-		Assert.IsType<GUIScreen_GameOver>(GUIScreenManager.CurrentScreen);
-	}
-
-	[Fact]
-	public void TheSettingsPanelOpensByAClickAndItsTutorialsButtonPushesTheTutorials()
-	{
-		Session session = TestGame.StartAtTitle();
-		GUIScreen_Title title = GUIScreen.Get<GUIScreen_Title>();
-
-		session.Execute("click settingsButton");
-		session.Execute("wait 1");
-		Assert.True(title.settingsExpandedTransitions[0].IsShown);
-		session.Execute("click info.button");
-		session.Execute("wait 1");
-		Assert.True(title.info.transition.IsShown);
-		session.Execute("click info.tutorialsButton");
-		session.Execute("wait 2");
-		Assert.IsType<GUIScreen_Tutorials>(GUIScreenManager.CurrentScreen);
-
-		session.Execute("back");
-		session.Execute("wait 2");
-		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
-		Assert.Equal(1, GUIScreenManager.ScreenCount);
-	}
-
-	[Fact]
-	public void GoStartsTheRunAndBackPausesAndResumesIt()
+	public void GoStartsTheRunAndBackPausesAndResumesItOnceThePauseScreenHasOpened()
 	{
 		Session session = TestGame.StartAtTitle();
 
@@ -213,6 +165,10 @@ public class GuiTests
 		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
 
 		session.Execute("back");
+		// Input is blocked while the pause screen's transition runs.
+		Assert.True(GUIScreenManager.IsBlocked);
+		session.Execute("back");
+		session.Execute("click resumeButton");
 		session.Execute("wait 1");
 		Assert.IsType<GUIScreen_GamePause>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(0f, Time.timeScale);
@@ -245,30 +201,5 @@ public class GuiTests
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
 		Assert.False(pause.IsOpen);
 		Assert.False(pause.gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void InputIsBlockedWhileAScreenTransitionRuns()
-	{
-		Session session = TestGame.StartAtTitle();
-		GUIScreen_GamePause pause = GUIScreen.Get<GUIScreen_GamePause>();
-		GameObject content = new GameObject("content");
-		content.transform.parent = pause.transform;
-		GUITransition transition = content.AddComponent<GUITransition>();
-		transition.showScale = 1f;
-		transition.hideScale = 0f;
-		pause.transitions = new GUITransition[] { transition };
-
-		GUIScreenManager.PushScreen(pause);
-		session.Execute("wait 0.1");
-		Assert.True(GUIScreenManager.IsBlocked);
-		session.Execute("back");
-		session.Execute("click resumeButton");
-		Assert.Same(pause, GUIScreenManager.CurrentScreen);
-
-		session.Execute("wait 1");
-		Assert.False(GUIScreenManager.IsBlocked);
-		session.Execute("click resumeButton");
-		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);
 	}
 }

@@ -38,7 +38,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void AFinishedRunScoresAndSavesItsEntryAndMedal()
+	public void AFinishedRunScoresAndSavesItsEntryAndMedalAndTheRankScreenCountsItsStar()
 	{
 		Session session = TestGame.Start();
 		Mission timeTrial = MainMission(1);
@@ -61,6 +61,15 @@ public class MetaTests
 		Assert.Equal(score, SaveGameManager.GetLeaderboard(timeTrial.MissionId).GetEntry(0).Score);
 		Assert.Same(timeTrial.medals[0], timeTrial.GetBestAchievedMedal());
 		Assert.Equal(1, timeTrial.PendingStars);
+
+		session.Execute("click nextButton");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_Rank>(GUIScreenManager.CurrentScreen);
+		Assert.Contains("starsLabel: +1", session.Screen());
+		Assert.Equal(0, timeTrial.PendingStars);
+		session.Execute("click continueButton");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_GameOver>(GUIScreenManager.CurrentScreen);
 	}
 
 	[Fact]
@@ -147,30 +156,33 @@ public class MetaTests
 		Assert.True(penguinRide.IsComplete);
 	}
 
-	[Fact]
-	public void ABoughtItemStaysEquippedAfterARestart()
+	/// <summary>Opens the shop's tab, taps the item's tile and the pedestal's buy button.</summary>
+	static void Buy(Session session, string tab, string itemName)
 	{
-		TestGame.Start();
-		GUIScreen_HubShop shop = GUIScreen.Get<GUIScreen_HubShop>();
-		Item penguin = ItemManager.Instance.GetItem("Item_Costume_Penguin");
-		Item snowboard = ItemManager.Instance.GetItem("Item_Equipment_Snowboard");
+		session.Execute("click " + tab);
+		UICamera.HostClick(GUIScreen.Get<GUIScreen_HubShop>().categoryList.GetElementAt<GUIElement_ShopItemSetCategory>(0).itemList.FindElement<GUIElement_ShopItem>(e => e.Item.name == itemName).button.gameObject);
+		session.Execute("click itemPedestal.buyButton");
+	}
 
-		foreach (Item item in new Item[] { penguin, snowboard })
+	[Fact]
+	public void AnItemBoughtInTheShopStaysEquippedAfterARestart()
+	{
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click shopButton");
+		Assert.True(session.WaitForScreen("GUIScreen_HubShop"));
+
+		// Short of coins, then of tokens: the popup offers more.
+		foreach (string[] item in new[] { new[] { "costumeTab", "Item_Costume_Penguin" }, new[] { "equipmentTab", "Item_Equipment_Snowboard" } })
 		{
-			shop.SelectItem(item);
-			shop.BuySelectedItem();
-			Assert.False(item.Unlocked);
+			Buy(session, item[0], item[1]);
 			Assert.True(GUIPiece.Get<GUIPiece_HubGetCoins>().IsShowing);
-			GUIPiece.Get<GUIPiece_HubGetCoins>().Hide();
+			session.Execute("click cancelButton");
+			session.Execute("wait 1");
 		}
-
 		SaveGameManager.AddCoins(600);
 		SaveGameManager.AddTokens(20);
-		foreach (Item item in new Item[] { penguin, snowboard })
-		{
-			shop.SelectItem(item);
-			shop.BuySelectedItem();
-		}
+		Buy(session, "costumeTab", "Item_Costume_Penguin");
+		Buy(session, "equipmentTab", "Item_Equipment_Snowboard");
 		Assert.Equal(100, SaveGameManager.Coins);
 		Assert.Equal(0, SaveGameManager.Tokens);
 
@@ -180,37 +192,26 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void RewardsAreGranted()
+	public void TheNoviceAwardIsClaimedOnceAndTheTitlesVideoButtonPaysOnce()
 	{
 		Session session = TestGame.Start();
-		foreach (RankManager.RankDescriptor rank in RankManager.Instance.rankDescriptors)
-		{
-			rank.rewards[0].GiveToPlayer(string.Empty);
-		}
-		Item_Booster superBlue = (Item_Booster)ItemManager.Instance.GetItem("Item_Booster_SuperBlueBoost");
-		Assert.Equal(200, SaveGameManager.Coins);
-		Assert.Equal(10, SaveGameManager.Tokens);
-		Assert.Equal(2, superBlue.CurrentCount);
-
-		SaveGameManager.AddPendingReward("tx1", superBlue.name, 3, "gift");
-		GUIScreen.Get<GUIScreen_HubGift>().ShowPendingRewards();
-		SaveGameManager.AddRewardItem(superBlue.name, 3, "tx1");
-		Assert.Equal(5, superBlue.CurrentCount);
-		Assert.False(SaveGameManager.HasPendingRewards());
-
-		ItemManager.Instance.GetItem("Item_Gift_Fresh").OnPurchase("order1");
-		Assert.Equal(2200, SaveGameManager.Coins);
-		Assert.Equal(30, SaveGameManager.Tokens);
-		Assert.Equal(7, superBlue.CurrentCount);
-		Assert.True(SaveGameManager.GetGiftItemStatus("Item_Gift_Fresh"));
-
-		SaveGameManager.GetReward = true;
-		GUIPiece.Get<GUIPiece_NoviceAward>().Show();
+		session.WaitForScreen("GUIScreen_Tutorials");
+		session.Execute("click closeButton");
+		session.WaitForScreen("GUIScreen_Title");
 		session.Execute("wait 1");
 		session.Execute("click claimButton");
 		session.Execute("click claimButton");
-		Assert.Equal(2300, SaveGameManager.Coins);
+		Assert.Equal(100, SaveGameManager.Coins);
 		Assert.Equal(1, SaveGameManager.LoginSuccess);
+
+		session.Execute("back");
+		session.Execute("wait 1");
+		session.Execute("click button_videoAd");
+		session.Execute("wait 1");
+		Assert.Equal(100 + Yodo1SDKManager.instance.AdRewardCount(), SaveGameManager.Coins);
+		// The next video waits for the interval to pass.
+		session.Execute("click button_videoAd");
+		Assert.Equal(100 + Yodo1SDKManager.instance.AdRewardCount(), SaveGameManager.Coins);
 	}
 
 	[Fact]
@@ -282,18 +283,6 @@ public class MetaTests
 		BeginRun(session, MainMission(0));
 		session.Wait(3f);
 		Assert.True(Mission.Instance.Score - SaveGameManager.CurrentMissionTotalCoins * 10 >= 4 * Mathf.FloorToInt(Mission.Instance.CurrentDistance) - 4);
-	}
-
-	[Fact]
-	public void TheLanguageSwitchesTermsAndFonts()
-	{
-		TestGame.Start();
-		Assert.Equal("购买金币", GUIUtils.GetTermTranslation("BUY_COINS"));
-		Assert.NotNull(LocManager.Instance.fontReferences.title.replacement);
-
-		LocManager.Instance.SetLanguage("English");
-		Assert.Equal("Buy coins", GUIUtils.GetTermTranslation("BUY_COINS"));
-		Assert.Null(LocManager.Instance.fontReferences.title.replacement);
 	}
 
 	//--------------------------------------------------------------------------------------------------

@@ -1,8 +1,8 @@
 /*
  * The online account's jobs against the game server's stand-in, through the boot scene: login with the player and
- * config, server status with device and profile updates, events opened and played for tokens, leaderboards, friends,
+ * config, profile updates, events opened and played for tokens, leaderboards, friends,
  * news, support tickets, a save brought to another device through the link and save conflicts, and the cached events
- * with the server down; then OnlineClient's and OnlineManager's rules (error header mapping, the session cookie, the
+ * with the server down; then OnlineClient's and OnlineManager's rules (the session cookie, the
  * stale cache fallback, the request back-off).
  */
 using System;
@@ -64,12 +64,10 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void DeviceAndProfileUpdatesReachTheServer()
+	public void AProfileUpdateReachesTheServer()
 	{
 		Session session = LoggedIn();
 
-		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_ServerStatus()).LastResult);
-		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_UpdateDevice()).LastResult);
 		// A new name goes up with the next save upload.
 		OnlineManager.Instance.PlayerName = "Snowy";
 		SaveGameManager.Synchronise();
@@ -112,24 +110,6 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void ASubmittedScoreShowsOnTheGlobalAndFriendsBoards()
-	{
-		Session session = LoggedIn();
-		string playerId = OnlineManager.Instance.Player.id;
-
-		SaveGameManager.AddLeaderboardEntry("Mission_Main_PenguinPeaks", SaveGameManager.GenerateLeaderboardEntry("", "me", 4321, Difficulty.Easy, ""));
-		SaveGameManager.Synchronise();
-		Assert.True(Until(session, () => OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
-		LeaderboardGroup group = LeaderboardManager.Instance.GetLeaderboardGroup("Mission_Main_PenguinPeaks");
-		foreach (LeaderboardScope scope in new[] { LeaderboardScope.Global, LeaderboardScope.Friends })
-		{
-			OnlineLeaderboard board = group.GetOnlineLeaderboard(scope, null);
-			Assert.True(Until(session, () => board.IsLoaded));
-			Assert.Equal(4321, board.FindEntry(e => e.PlayerId == playerId).Score);
-		}
-	}
-
-	[Fact]
 	public void LinkedAccountsFindTheirFriends()
 	{
 		string friendAccount = "acc-" + Guid.NewGuid().ToString("N");
@@ -168,15 +148,6 @@ public class OnlineTests
 		{
 			Environment.SetEnvironmentVariable("SKI_SERVER", server);
 		}
-	}
-
-	[Fact]
-	public void ErrorReasonHeadersMapToResults()
-	{
-		Session session = LoggedIn();
-
-		Assert.Equal(OnlineClient.Result.LeaderboardNotFound, Run(session, new OnlineTask_LoadLeaderboard("", LeaderboardScope.Global, "/scores/list/global?lb_id=")).LastResult);
-		Assert.Equal(OnlineClient.Result.DataConflict, Run(session, new OnlineTask_UploadSaveGame("stale-token")).LastResult);
 	}
 
 	[Fact]

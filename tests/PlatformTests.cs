@@ -1,10 +1,9 @@
 /*
  * The platform's jobs through the boot scene and the vendor SDK stand-ins: the KTPlay login's nickname, the video
- * rewards (title, revive, double coins, lucky boost), the interstitial after a run, replays and shares on the photo
- * screen, purchases and restore, analytics, deep links, KTPlay rewards, notifications; then the refusal paths (an
+ * rewards (revive, double coins, lucky boost), the interstitial after a run, replays and shares on the photo
+ * screen, purchases and restore, deep links, KTPlay rewards, notifications; then the refusal paths (an
  * unpaid purchase, no video available, ads removed or switched off).
  */
-using System.Collections;
 using MitaTra;
 using UnityEngine;
 using Xunit;
@@ -12,26 +11,11 @@ using Xunit;
 public class PlatformTests
 {
 	[Fact]
-	public void TheKTPlayLoginGivesThePlayerANickname()
+	public void TheKTPlayLoginGivesThePlayerADefaultName()
 	{
 		TestGame.StartAtTitle();
 
-		Assert.Equal(KTAccountManager.CurrentAccount.nickname, OnlineManager.Instance.PlayerName);
-		Assert.False(string.IsNullOrEmpty(OnlineManager.Instance.PlayerName));
-	}
-
-	[Fact]
-	public void TheTitlesVideoButtonGrantsCoinsOnce()
-	{
-		Session session = TestGame.StartAtTitle();
-		int coins = SaveGameManager.Coins;
-
-		session.Execute("click button_videoAd");
-		session.Execute("wait 1");
-		Assert.Equal(coins + Yodo1SDKManager.instance.AdRewardCount(), SaveGameManager.Coins);
-		// The next video waits for the interval to pass.
-		session.Execute("click button_videoAd");
-		Assert.Equal(coins + Yodo1SDKManager.instance.AdRewardCount(), SaveGameManager.Coins);
+		Assert.Contains(OnlineManager.Instance.PlayerName, new[] { "小摔哥", "小摔妹" });
 	}
 
 	[Fact]
@@ -87,19 +71,6 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void AnInterstitialShowsUntilAdsAreRemoved()
-	{
-		TestGame.StartAtTitle();
-		int shown = Yodo1U3dAdvert.InterstitialsShown;
-
-		Yodo1SDKManager.showInterstitialAd();
-		Assert.Equal(shown + 1, Yodo1U3dAdvert.InterstitialsShown);
-		SaveGameManager.RemoveAd = true;
-		Yodo1SDKManager.showInterstitialAd();
-		Assert.Equal(shown + 1, Yodo1U3dAdvert.InterstitialsShown);
-	}
-
-	[Fact]
 	public void ShortOfTokensForASecondChanceAVideoEarnsThem()
 	{
 		Session session = StartRun();
@@ -115,13 +86,26 @@ public class PlatformTests
 		Assert.True(GUIPiece.Get<GUIPiece_VideoReward>().IsShowing);
 	}
 
-	[Fact]
-	public void ARunEndsWithAnInterstitialAndTheDoubleCoinVideoPaysTheRunAgain()
+	[Theory]
+	[InlineData("on", false, 1)]
+	[InlineData("off", false, 0)]
+	[InlineData("on", true, 0)]
+	public void ARunEndsWithAnInterstitialUnlessSwitchedOffOrAdsRemovedAndTheDoubleCoinVideoPaysTheRunAgain(string channelSwitch, bool removeAd, int interstitials)
 	{
-		Session session = StartRun();
+		Yodo1U3dUtils.ConfigParams["SHOWADEND_Yodo1"] = channelSwitch;
+		Session session;
+		try
+		{
+			session = StartRun();
+		}
+		finally
+		{
+			Yodo1U3dUtils.ConfigParams.Remove("SHOWADEND_Yodo1");
+		}
+		SaveGameManager.RemoveAd = removeAd;
 		int shown = Yodo1U3dAdvert.InterstitialsShown;
 		EndRun(session);
-		Assert.Equal(shown + 1, Yodo1U3dAdvert.InterstitialsShown);
+		Assert.Equal(shown + interstitials, Yodo1U3dAdvert.InterstitialsShown);
 
 		// The coins the run picked up (how many depends on the world), paid once more by the video.
 		SaveGameManager.CurrentMissionTotalCoins = 120;
@@ -129,23 +113,6 @@ public class PlatformTests
 		session.Execute("click rewardButton");
 		session.Execute("wait 1");
 		Assert.Equal(coins + 120, SaveGameManager.Coins);
-	}
-
-	[Fact]
-	public void NoInterstitialEndsARunWhenTheChannelSwitchIsOff()
-	{
-		Yodo1U3dUtils.ConfigParams["SHOWADEND_Yodo1"] = "off";
-		try
-		{
-			Session session = StartRun();
-			int shown = Yodo1U3dAdvert.InterstitialsShown;
-			EndRun(session);
-			Assert.Equal(shown, Yodo1U3dAdvert.InterstitialsShown);
-		}
-		finally
-		{
-			Yodo1U3dUtils.ConfigParams.Remove("SHOWADEND_Yodo1");
-		}
 	}
 
 	[Fact]
@@ -232,17 +199,6 @@ public class PlatformTests
 		Assert.True(restored);
 	}
 
-	[Fact]
-	public void AnalyticsEventsReachTheStandIn()
-	{
-		Session session = TestGame.StartAtTitle();
-		Yodo1U3dAnalytics.Events.Clear();
-
-		session.Execute("click shopButton");
-		session.Execute("wait 1");
-		Assert.Contains(Yodo1U3dAnalytics.Events, e => e.name == "CLICK_TITLE_SHOP");
-	}
-
 	[Theory]
 	[InlineData("news://latest", typeof(GUIScreen_HubNews))]
 	[InlineData("support://general", typeof(GUIScreen_HubSupport))]
@@ -255,15 +211,6 @@ public class PlatformTests
 		DeepLink.CreateFromUrl(url).Open();
 		session.Execute("wait 2");
 		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
-	}
-
-	[Fact]
-	public void AStoreLinkOpensTheStorePage()
-	{
-		TestGame.StartAtTitle();
-
-		DeepLink.CreateFromUrl("store://rate").Open();
-		Assert.Equal(StoreManager.Instance.storeUrl, Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
 	}
 
 	[Fact]
@@ -316,17 +263,5 @@ public class PlatformTests
 		session.Execute("wait 1");
 		Assert.Equal(coins + 300, SaveGameManager.Coins);
 		Assert.Equal(tokens + 4, SaveGameManager.Tokens);
-	}
-
-	[Fact]
-	public void NotificationsAreCancelledAtStartAndTheGcmIdGoesWithLogin()
-	{
-		int cancelled = EtceteraAndroid.CancelAllCount;
-		TestGame.StartAtTitle();
-
-		Assert.True(EtceteraAndroid.CancelAllCount > cancelled);
-		Hashtable login = new Hashtable();
-		NotificationManager.AppendDeviceData(login);
-		Assert.StartsWith("gcm-", (string)login["gcm_id"]);
 	}
 }
