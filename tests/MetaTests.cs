@@ -56,7 +56,12 @@ public class MetaTests
 		Assert.Contains("GUIScreen_GameOver", session.Execute("screen"));
 		Assert.Equal(score, SaveGameManager.GetBestDistance(timeTrial.MissionId));
 
-		session.Execute("wait 2");
+		// A trick shot picked up near the end still takes its photo over this screen.
+		for (int i = 0; i < 100 && TrickShotManager.Instance.CurrentState != TrickShotManager.State.None; ++i)
+		{
+			session.Wait(0.1f);
+		}
+		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
 		session.Execute("click submitButton");
 		Assert.Equal(score, SaveGameManager.GetLeaderboard(timeTrial.MissionId).GetEntry(0).Score);
 		Assert.Same(timeTrial.medals[0], timeTrial.GetBestAchievedMedal());

@@ -71,12 +71,12 @@ namespace UnityEngine
 			s_PendingDestroys.Clear();
 			s_TimedDestroys.Clear();
 			Coroutines.Clear();
-			// Static events no longer call the destroyed scene's objects, nor the static methods its scripts added
-			// (GUIScreen_Rating's, from MissionManager): the next scene's would hear twice.
+			// Static events no longer call the destroyed scene's objects, nor the static methods of its scripts
+			// (GUIScreen_Rating's, added by MissionManager at each boot): the next scene's would hear twice.
 			foreach (Type type in typeof(EngineHost).Assembly.GetTypes())
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !type.ContainsGenericParameters && !field.IsLiteral && !field.IsInitOnly && field.GetValue(null) != null)
-						field.SetValue(null, Delegate.Combine(Array.FindAll(((Delegate)field.GetValue(null)).GetInvocationList(), d => d.Target is Object ? (Object)d.Target : d.Target != null)));
+						field.SetValue(null, Delegate.Combine(Array.FindAll(((Delegate)field.GetValue(null)).GetInvocationList(), d => d.Target is Object ? (Object)d.Target : d.Target != null || !typeof(Object).IsAssignableFrom(d.Method.DeclaringType))));
 		}
 
 		internal static void Register(GameObject go) { s_GameObjects.Add(go); }
