@@ -85,8 +85,12 @@ public class GuiTests
 		session.Execute("wait 1");
 		session.Execute("click info.creditsButton");
 		Assert.True(session.WaitForScreen("GUIScreen_GameCredits"));
-		session.Execute("wait 5");
-		Assert.Contains("messageLabel: " + GUIUtils.GetTermTranslation("introComments"), session.Screen());
+		string intro = "messageLabel: " + GUIUtils.GetTermTranslation("introComments");
+		for (int i = 0; i < 100 && !session.Screen().Contains(intro); i++)
+		{
+			session.Wait(0.1f);
+		}
+		Assert.Contains(intro, session.Screen());
 
 		session.Execute("click homeButton");
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));

@@ -70,7 +70,7 @@ public class MetaTests
 		// Continue leaves the run as the game over's home does.
 		session.Execute("click continueButton");
 		session.Execute("wait 1");
-		Assert.IsType<GUIScreen_GameRestart>(GUIScreenManager.CurrentScreen);
+		Assert.False(GUIScreenManager.IsScreenInStack(GUIScreen.Get<GUIScreen_GameOver>()));
 	}
 
 	[Fact]

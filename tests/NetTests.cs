@@ -77,10 +77,25 @@ public class NetTests
 		return until();
 	}
 
+	/// <summary>Opens the title's versus panel, in the profile's panel, and clicks one of its buttons once it takes clicks.</summary>
+	static void ClickVersus(Session session, string button)
+	{
+		GUIScreen_Title.Versus versus = GUIScreen.Get<GUIScreen_Title>().versus;
+		if (!versus.transition.IsShowing)
+		{
+			session.Execute("click profileButton");
+			session.Execute("wait 1");
+			session.Execute("click versus.button");
+		}
+		GUIButton target = button == "hostGameButton" ? versus.hostGameButton : versus.joinGameButton;
+		Pump(session, () => versus.transition.IsShowing && !target.IsDisabled);
+		session.Execute("click versus." + button);
+	}
+
 	static Session HostFromTheTitle()
 	{
 		Session session = TestGame.StartAtTitle();
-		session.Execute("click versus.hostGameButton");
+		ClickVersus(session, "hostGameButton");
 		Pump(session, () => NetServer.Instance.State == NetState.Ready && NetClient.Instance.IsConnected);
 		return session;
 	}
@@ -359,7 +374,7 @@ public class NetTests
 		host.Start(1000001, "Host");
 
 		// the player joins the first game found: the lobby shows the host, and the player is ready in it
-		session.Execute("click versus.joinGameButton");
+		ClickVersus(session, "joinGameButton");
 		int uid = NetManager.Instance.LocalPlayerUID;
 		Assert.True(Pump(session, () => host.FindPlayerByUID(uid) != null && host.FindPlayerByUID(uid).state == BlackboardPlayer.State.Ready));
 		Assert.Contains("nameLabel: Host\n", session.Screen());
@@ -378,7 +393,7 @@ public class NetTests
 		WireHost next = new GameObject("WireHost").AddComponent<WireHost>();
 		next.enabled = false;
 		next.Start(1000003, "Next");
-		session.Execute("click versus.joinGameButton");
+		ClickVersus(session, "joinGameButton");
 		Assert.True(Pump(session, () => next.FindPlayerByUID(uid) != null && next.FindPlayerByUID(uid).state == BlackboardPlayer.State.Ready));
 		Assert.Contains("nameLabel: Next\n", session.Screen());
 		Assert.DoesNotContain("The host has left the game.", session.Screen());
