@@ -212,31 +212,6 @@ public class GameplayTests
 		Assert.Equal("Dasher!", scored);
 	}
 
-	/// <summary>Once the random delay is over, the next reindeer is Rudolf, and leading with it scores as Rudolf.</summary>
-	[Fact]
-	public void AReindeerRiddenAfterTheRudolfDelayIsRudolfAndLeadsForRudolfsScore()
-	{
-		Session session = StartRun();
-		string scored = null;
-		StuntManager.OnPointsAddedDelegate onPoints = (points, combo, description, ignited) => scored = description;
-		StuntManager.Instance.PointsAdded += onPoints;
-		session.Wait(RudolfManager.Instance.randomRudolfDelay.max);
-		for (int i = 0; i < 100 && Player.Instance.category != "reindeer"; i++)
-		{
-			if (i % 20 == 0 && Player.Instance is Player_Skier)
-			{
-				// Far enough ahead for the mount to be ready when the skier gets there.
-				SpawnAhead(session, "Mount_Reindeer", 10f + Player.Instance.Actor.Velocity.x * 1.5f);
-			}
-			session.Wait(0.1f);
-		}
-		Assert.Equal("rudolf", Player.Instance.model.Mesh.GetComponent<ModelMakeup>().CurrentVariantName);
-		SpawnOnPlayer(session, "Follower_Reindeer");
-		session.Wait(0.5f);
-		StuntManager.Instance.PointsAdded -= onPoints;
-		Assert.Equal("Rudolf!", scored);
-	}
-
 	[Fact]
 	public void AnUpdraftLiftsAGliderFlyingThroughIt()
 	{

@@ -140,6 +140,12 @@ public class GuiTests
 		Assert.True(GUIScreen.Get<GUIScreen_Title>().versus.transition.IsShowing);
 		session.Execute("back");
 		Assert.False(GUIScreen.Get<GUIScreen_Title>().versus.transition.IsShowing);
+
+		// One name, kept by the quit's pause.
+		session.Execute("quit");
+		TestGame.Start(Application.persistentDataPath);
+		Assert.Equal("Ann", OnlineManager.Instance.PlayerName);
+		Assert.Equal("Ann", SaveGameManager.LocalPlayerName);
 	}
 
 	[Fact]

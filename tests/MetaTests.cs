@@ -287,24 +287,6 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void ANameTypedBeforeQuittingIsThePlayersOneNameOnTheNextStart()
-	{
-		Session session = TestGame.StartAtTitle();
-		session.Execute("click profileButton");
-		session.Execute("wait 1");
-		session.Execute("click versus.button");
-		session.Execute("wait 1");
-		session.Execute("click versus.playerName/nameInput");
-		session.Execute("type Ann");
-		session.Execute("back");
-		session.Execute("quit");
-
-		TestGame.Start(Application.persistentDataPath);
-		Assert.Equal("Ann", OnlineManager.Instance.PlayerName);
-		Assert.Equal("Ann", SaveGameManager.LocalPlayerName);
-	}
-
-	[Fact]
 	public void HardDifficultyScoresMoreAndIsKept()
 	{
 		Session session = TestGame.Start();

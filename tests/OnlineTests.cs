@@ -36,8 +36,6 @@ public class OnlineTests
 
 	static Session LoggedIn()
 	{
-		// One scene load a process in the game: the accounts of the last test's scene are gone.
-		OnlineAccount.Instances.Clear();
 		Session session = TestGame.StartAtTitle();
 		Assert.True(Until(session, () => OnlineManager.Instance.IsLoggedIn && OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
 		return session;

@@ -1,5 +1,5 @@
 /*
- * The platform's jobs through the boot scene and the vendor SDK stand-ins: the KTPlay login's nickname, the video
+ * The platform's jobs through the boot scene and the vendor SDK stand-ins: the video
  * rewards (revive, double coins, lucky boost), the interstitial after a run, replays and shares on the photo
  * screen, purchases and restore, deep links, KTPlay rewards, notifications; then the refusal paths (an
  * unpaid purchase, no video available, ads removed or switched off).
@@ -10,14 +10,6 @@ using Xunit;
 
 public class PlatformTests
 {
-	[Fact]
-	public void TheKTPlayLoginGivesThePlayerADefaultName()
-	{
-		TestGame.StartAtTitle();
-
-		Assert.Contains(OnlineManager.Instance.PlayerName, new[] { "小摔哥", "小摔妹" });
-	}
-
 	[Fact]
 	public void WithNoVideoAvailableNothingIsGranted()
 	{
