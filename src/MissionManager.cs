@@ -425,6 +425,8 @@ public class MissionManager : Singleton<MissionManager>
 	{
 		InitMissionData();
 		GUIScreen_Rating.RegionMissonStarted();
+		// The events a link or the news may open are known from the start.
+		LoadEvents();
 	}
 	
 	public Mission GetDefaultLockMission()

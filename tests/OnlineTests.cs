@@ -96,7 +96,7 @@ public class OnlineTests
 		Assert.True(((SaveGameLeaderboardEntry)SaveGameManager.GetLeaderboard(open.Id).GetEntry(0)).IsSubmitted);
 		SaveGameManager.AddTokens(5);
 		int tokens = SaveGameManager.Tokens;
-		DeepLink.CreateFromUrl("event://" + open.Id).Open();
+		session.Execute("open event://" + open.Id);
 		Assert.True(session.WaitForScreen("GUIScreen_HubEventMissions"));
 		Assert.True(Until(session, () => GUIScreen.Get<GUIScreen_HubEventMissions>().goButtonTransition.IsShowing));
 		session.Execute("click leaderboardsTab.button");
