@@ -102,8 +102,7 @@ public static partial class BootScene
 		AddItem<Item_Costume>(ctx, costumes, "Item_Costume_Ghost", 100, 0);
 		EquipmentSuit_TrickGhost ghostSuit = AddChild<EquipmentSuit_TrickGhost>(itemManagerObject, "EquipmentSuit_TrickGhost");
 		ghostSuit.costumeItemName = "Item_Costume_Ghost";
-		ghostSuit.ghostPrefab = ctx.Prefab("Ghost_Trick", typeof(GhostBehaviour)).GetComponent<GhostBehaviour>();
-		ghostSuit.ghostPrefab.particleEmitters = new ParticleSystem[0];
+		ghostSuit.ghostPrefab = ctx.PrefabRoot.transform.Find("Ghost").GetComponent<GhostBehaviour>();
 
 		// Missions ----------------------------------------------------------------------------
 		List<StartingMount> mounts = new List<StartingMount>();

@@ -2,8 +2,7 @@
  * The boot scene's net part: the manager prefabs NetManager (with the popup texts shown when a LAN
  * game is lost), NetClient, NetServer and NetDiscovery, as the game's prefabs would hold them.
  * GameManager instantiates them; the transports are created by these managers when needed. Also whom
- * each of the world's powerups hits in a versus round, what the players say in the versus lobby, and the lobby's
- * labels inside the transitions that show them.
+ * each of the world's powerups hits in a versus round, and what the players say in the versus lobby.
  */
 using UnityEngine;
 
@@ -47,18 +46,6 @@ static partial class BootScene
 		versus.speechOnCountdownStopped = AddSpeechBag(versus.gameObject, "SpeechOnCountdownStopped", "SPEECH_COUNTDOWN_STOPPED");
 		versus.speechOnPokeSelf = AddSpeechBag(versus.gameObject, "SpeechOnPokeSelf", "SPEECH_POKE_SELF");
 		versus.speechOnPokePlayer = AddSpeechBag(versus.gameObject, "SpeechOnPokePlayer", "SPEECH_POKE_PLAYER");
-
-		// The error, the countdown and the go button's message sit in the transitions that show and hide them.
-		versus.errorTitleLabel = TransitionLabel(versus, ref versus.errorTransition, "errorTransition", "errorTitleLabel");
-		versus.errorMessageLabel = (UILabel)Placeholder(typeof(UILabel), "errorMessageLabel", versus.errorTransition.transform);
-		versus.countdownLabel = TransitionLabel(versus, ref versus.countdownTransition, "countdownTransition", "countdownLabel");
-		versus.goButtonMessageLabel = TransitionLabel(versus, ref versus.goButtonMessageTransition, "goButtonMessageTransition", "goButtonMessageLabel");
-	}
-
-	static UILabel TransitionLabel(GUIScreen screen, ref GUITransition transition, string transitionName, string labelName)
-	{
-		transition = (GUITransition)Placeholder(typeof(GUITransition), transitionName, screen.transform);
-		return (UILabel)Placeholder(typeof(UILabel), labelName, transition.transform);
 	}
 
 	static NetManager.DisconnectedPopupData NetPopup(NetDisconnectReason reason, string title, string message)

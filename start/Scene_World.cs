@@ -651,7 +651,7 @@ static partial class BootScene
 			}
 			if (npc.GetComponent<BoxCollider2D>())
 			{
-				// The yeti's gift is handed over when the player runs into the box around it.
+				// The Santa yeti's gift is handed over when the player runs into the box around it.
 				npc.GetComponent<BoxCollider2D>().isTrigger = true;
 				npc.GetComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
 			}
