@@ -1,7 +1,7 @@
 /*
  * The platform's jobs through the boot scene and the vendor SDK stand-ins: the video
  * rewards (revive, double coins, lucky boost), the interstitial after a run, replays and shares on the photo
- * screen, purchases and restore, deep links, KTPlay rewards, notifications; then the refusal paths (an
+ * screen, purchases and restore, links handed in as a tapped notification does, KTPlay rewards; then the refusal paths (an
  * unpaid purchase, no video available, ads removed or switched off).
  */
 using MitaTra;
@@ -204,19 +204,9 @@ public class PlatformTests
 	{
 		Session session = TestGame.StartAtTitle();
 
-		DeepLink.CreateFromUrl(url).Open();
+		session.Execute("open " + url);
 		session.Execute("wait 2");
 		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
-	}
-
-	[Fact]
-	public void ANotificationsLinkOpensFromTheTitle()
-	{
-		Session session = TestGame.StartAtTitle();
-
-		GoogleCloudMessagingManager.HostReceiveNotification(new System.Collections.Generic.Dictionary<string, object> { { "url", "support://general" } });
-		session.Execute("wait 1");
-		Assert.IsType<GUIScreen_HubSupport>(GUIScreenManager.CurrentScreen);
 	}
 
 	[Fact]
