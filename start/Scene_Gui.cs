@@ -277,6 +277,13 @@ public static partial class BootScene
 		GUIScreen_HubEventMissions events = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_HubEventMissions>(true)[0];
 		Array.ForEach(new GUIScreen_HubEventMissions.Tab[] { events.infoTab, events.ratingTab, events.leaderboardsTab }, tab => tab.button.toggleMode = GUIButton.ToggleMode.Toggle);
 		events.leaderboardsTab.leaderboardRef.GetInstance<GUILeaderboard>().LeaderboardScope = LeaderboardScope.Global;
+		// So are the map's tabs, and the switches of the settings, the lobby and the photo screen that their click
+		// handlers read.
+		GUIPiece_HubMission map = ctx.SceneRoot.GetComponentsInChildren<GUIPiece_HubMission>(true)[0];
+		Array.ForEach(new GUIPiece_HubMission.Tab[] { map.infoTab, map.startingMountsTab, map.ratingTab, map.leaderboardsTab }, tab => tab.button.toggleMode = GUIButton.ToggleMode.Toggle);
+		GUIScreen_HubSettings.GeneralSettingsTab settings = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_HubSettings>(true)[0].generalSettingsTab;
+		GUIButton versusMusic = ctx.SceneRoot.GetComponentsInChildren<GUIScreen_HubVersus>(true)[0].musicButton;
+		Array.ForEach(new[] { settings.musicButton, settings.sfxButton, settings.automaticPhotosButton, versusMusic, photo.videoMicButton }, toggle => toggle.toggleMode = GUIButton.ToggleMode.Toggle);
 		// An input field takes a tap through its collider, as NGUI needs.
 		foreach (UIInput input in ctx.SceneRoot.GetComponentsInChildren<UIInput>(true).Concat(ctx.PrefabRoot.GetComponentsInChildren<UIInput>(true)))
 		{

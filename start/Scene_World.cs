@@ -115,6 +115,7 @@ static partial class BootScene
 		WorldChallengeSpawns(ctx, spawnManager.spawnParams);
 		WorldObstacles(ctx, spawnManager.spawnParams, glider, startingMount);
 		WorldActors(ctx, location, spawnManager.spawnParams, reindeer);
+		WorldRopes(ctx, spawnManager.spawnParams);
 
 		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
 		camera.tag = "MainCamera";
@@ -663,5 +664,29 @@ static partial class BootScene
 		InteractionTrigger snowman = WorldTrigger(ctx, "Npc_Snowman", new Vector2(2f, 3f), typeof(InteractionTrigger)).GetComponent<InteractionTrigger>();
 		snowman.category = "snowman";
 		spawns.Add(WorldSpawnParams("snowman", snowman.gameObject, 250f, 450f));
+	}
+
+	/// <summary>
+	/// Rope poles: each pole's master hangs a rope (a line of the line slide's category, on the ground layer) to the
+	/// pole behind it when that one is near enough and the rope clears the ground; a skier falling onto it lands and
+	/// slides, one jumping up through it passes.
+	/// </summary>
+	static void WorldRopes(Context ctx, List<SpawnParams> spawns)
+	{
+		Rope rope = ctx.Prefab("Rope", typeof(Rope)).GetComponent<Rope>();
+		rope.gameObject.layer = GroundLayer;
+		rope.category = "rope";
+		rope.maxNormalAngle = 60f;
+		rope.clearanceBelow = 2f;
+		rope.heightTestLayerMask = 1 << GroundLayer;
+		rope.attachmentPrefabs = new RopeAttachment[0];
+		rope.npcConfigs = new Rope.RopeNPCConfig[0];
+		GameObject pole = ctx.Prefab("RopePole", typeof(RopeHardpointSlave), typeof(RopeHardpointMaster));
+		pole.GetComponent<RopeHardpointMaster>().ropePrefab = rope;
+		SpawnParams poles = WorldSpawnParams("rope", pole, 40f, 70f);
+		poles.heightAboveGround = 6f;
+		poles.alignToGround = false;
+		poles.maxActiveSpawns = 2;
+		spawns.Add(poles);
 	}
 }

@@ -359,6 +359,31 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void APoleHangsARopeToThePoleBehindItThatTheSkierLandsOnForALineSlide()
+	{
+		Session session = StartRun();
+		// Two poles at one height, so that the second is within the first's reach on a slope of any steepness.
+		SpawnParams poles = SpawnManager.GetInstance(SpawnLayer.Game).spawnParams.Find(p => p.category == "rope");
+		float height = 0f;
+		PhysicsManager.Instance.GetGroundHeight(Player.Instance.transform.position.x + 20f, ref height);
+		foreach (float dx in new[] { 20f, 60f })
+		{
+			Pool.Spawn(poles.prefab, new Vector3(Player.Instance.transform.position.x + dx, height + poles.heightAboveGround, 0f), Quaternion.identity);
+		}
+		session.Wait(EngineHost.FrameTime);
+		Rope rope = Assert.Single(UnityEngine.Object.FindObjectsOfType<Rope>());
+		Assert.Equal(40f, rope.TotalWidth, 1);
+
+		CommentManager.Instance.GetComponentInChildren<Comment_LineSlide>().chance = 1f;
+		Player.Instance.GetComponent<Rigidbody2D>().position = rope.CalculateAttachmentPosition(0.3f) + new Vector3(0f, 2f, 0f);
+		session.Wait(1f);
+		Assert.True(Player.Instance.Actor.OnGround && Player.Instance.transform.position.y > height);
+		string screen = session.Execute("screen");
+		Assert.Contains("Line slide!", screen);
+		Assert.Contains(GUIUtils.GetTermTranslation("COMMENT_LINE_SLIDE"), screen);
+	}
+
+	[Fact]
 	public void IceFreezesTheSkierIntoAnIceCube()
 	{
 		Session session = StartRun();

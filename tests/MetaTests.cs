@@ -158,6 +158,44 @@ public class MetaTests
 		Assert.True(penguinRide.IsFinalised);
 	}
 
+	[Fact]
+	public void TheMapsTabsListTheMissionsBoardAndPickAFinalisedMountForTheNextRun()
+	{
+		Session session = TestGame.StartAtTitle();
+		Mission escape = MainMission(0);
+		BeginRun(session, escape);
+		escape.challenges.GetRange(0, 3).ForEach(c => c.ForceComplete());
+		PlayerManager.ReplacePlayer(Player.Instance, Player.Instance.statePrefabs.dead, Player.Instance.transform.position, Quaternion.identity, Vector2.zero, FlamePowerup.Level.None);
+		Assert.True(session.WaitForScreen("GUIScreen_GameOver"));
+		int score = Mission.Instance.Score;
+		session.Execute("click submitButton");
+		session.Execute("click nextButtonTransition/nextButton");
+		session.Execute("wait 1");
+		session.Execute("click continueButton");
+		Assert.True(session.WaitForScreen("GUIScreen_TitleLoad"));
+		session.Execute("click TitleButton");
+		// The stars won open the challenges' tutorial on the way to the title.
+		Assert.True(session.WaitForScreen("GUIScreen_Tutorials"));
+		session.Execute("click closeButton");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+
+		session.Execute("click locationButton");
+		Assert.True(session.WaitForScreen("GUIScreen_HubMainMissions"));
+		GUIPiece_HubMission map = GUIPiece.Get<GUIPiece_HubMission>();
+		session.Execute("click leaderboardsTab.button");
+		Assert.StartsWith("1. ", map.leaderboardRef.GetInstance<GUILeaderboard>().entriesLabel.text);
+		Assert.Contains(" " + score + " ", map.leaderboardRef.GetInstance<GUILeaderboard>().entriesLabel.text);
+		session.Execute("click startingMountsTab.button");
+		GUIElement_HubMissionStartingMount[] mounts = map.startingMountsGrid.GetComponentsInChildren<GUIElement_HubMissionStartingMount>();
+		UICamera.HostClick(System.Array.Find(mounts, m => m.MissionStartingMount == escape.startingMounts[1]).button.gameObject);
+		Assert.Equal(1, escape.GetSelectedStartingMountIndex());
+		session.Execute("click goButton");
+		Assert.True(session.WaitForScreen("GUIScreen_Title"));
+		session.Execute("click GUIPiece_CommonGoButton/button");
+		session.Wait(8f);
+		Assert.Equal("Player_Penguin", Player.Instance.name);
+	}
+
 	/// <summary>Opens the shop's tab, taps the item's tile and the pedestal's buy button.</summary>
 	static void Buy(Session session, string tab, string itemName)
 	{
