@@ -208,6 +208,34 @@ public class MetaTests
 	}
 
 	[Fact]
+	public void TheShopsTabsAndTheMapsMissionsShowTextNotTheirTerms()
+	{
+		// A label showing its term: a key (ITEM_..., Gift_...), a bare key (BUY) or an item set's name (booster).
+		System.Text.RegularExpressions.Regex term = new System.Text.RegularExpressions.Regex(@": ([A-Z][A-Za-z0-9]*_[A-Za-z0-9_]+|[A-Z]{3,}|[a-z_]+)$", System.Text.RegularExpressions.RegexOptions.Multiline);
+		Session session = TestGame.StartAtTitle();
+		session.Execute("click shopButton");
+		Assert.True(session.WaitForScreen("GUIScreen_HubShop"));
+		foreach (GUIScreen_HubShop.Tab tab in GUIScreen.Get<GUIScreen_HubShop>().tabs)
+		{
+			session.Execute("click " + tab.button.name);
+			Assert.DoesNotMatch(term, session.Screen());
+		}
+
+		session.Execute("back");
+		session.Execute("wait 2");
+		session.Execute("click locationButton");
+		Assert.True(session.WaitForScreen("GUIScreen_HubMainMissions"));
+		GUIElementList thumbnails = GUIPiece.Get<GUIPiece_HubMission>().thumbnailList;
+		for (int i = 0; i < thumbnails.ElementCount; ++i)
+		{
+			UICamera.HostClick(thumbnails.GetElementAt<GUIElement_HubMissionThumbnail>(i).button.gameObject);
+			session.Execute("wait 2");
+			Assert.Contains("missionDescriptionLabel: " + MissionManager.Instance.mainMissions[i].Description, session.Screen());
+			Assert.DoesNotMatch(term, session.Screen());
+		}
+	}
+
+	[Fact]
 	public void TheNoviceAwardIsClaimedOnceAndTheTitlesVideoButtonPaysOnce()
 	{
 		Session session = TestGame.Start();
