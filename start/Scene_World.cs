@@ -667,9 +667,9 @@ static partial class BootScene
 	}
 
 	/// <summary>
-	/// Rope poles: each pole's master hangs a rope (a line of the line slide's category, on the ground layer) to the
-	/// pole behind it when that one is near enough and the rope clears the ground; a skier falling onto it lands and
-	/// slides, one jumping up through it passes.
+	/// Rope poles past the run-in: each pole's master hangs a rope (a line of the line slide's category, on the ground
+	/// layer) to the pole behind it when that one is near enough and the rope clears the ground; a skier falling onto
+	/// it lands and slides, one jumping up through it passes.
 	/// </summary>
 	static void WorldRopes(Context ctx, List<SpawnParams> spawns)
 	{
@@ -687,6 +687,7 @@ static partial class BootScene
 		poles.heightAboveGround = 6f;
 		poles.alignToGround = false;
 		poles.maxActiveSpawns = 2;
+		poles.requiredDistance = 500f;
 		spawns.Add(poles);
 	}
 }
