@@ -682,9 +682,12 @@ static partial class BootScene
 		rope.attachmentPrefabs = new RopeAttachment[0];
 		rope.npcConfigs = new Rope.RopeNPCConfig[0];
 		GameObject pole = ctx.Prefab("RopePole", typeof(RopeHardpointSlave), typeof(RopeHardpointMaster));
-		pole.GetComponent<RopeHardpointMaster>().ropePrefab = rope;
-		SpawnParams poles = WorldSpawnParams("rope", pole, 40f, 70f);
-		poles.heightAboveGround = 6f;
+		RopeHardpointMaster master = pole.GetComponent<RopeHardpointMaster>();
+		master.ropePrefab = rope;
+		master.verticalToleranceNear = 10f;
+		master.verticalToleranceFar = 30f;
+		SpawnParams poles = WorldSpawnParams("rope", pole, 20f, 40f);
+		poles.heightAboveGround = 10f;
 		poles.alignToGround = false;
 		poles.maxActiveSpawns = 2;
 		poles.requiredDistance = 500f;
