@@ -4,7 +4,7 @@
  * the Location with its spawn and camera settings, the main camera, a terrain chunk set of spline
  * slopes with edge colliders on the ground layer, the player state prefabs with their actors and
  * bodies, the mounts (a glider among them), the threat, the collectable chains, the hazards and triggers spawned along the
- * run, the distance signs and the computer-driven actors, and one powerup of each kind. Art is a blank placeholder.
+ * run, the distance signs and the computer-driven actors, the rope poles, and one powerup of each kind. Art is a blank placeholder.
  */
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
  * breaks the combo, touching a mount rides it until it tires, a reindeer leads followers, an updraft lifts a glider, collectables are picked
- * up, a trick shot is photographed, scenery triggers act, pylons zap for the zap challenges, ice freezes, a boulder tumbles the skier and the storm breaks it, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
+ * up, a trick shot is photographed, scenery triggers act, pylons zap for the zap challenges, a skier lands on a rope for a line slide, ice freezes, a boulder tumbles the skier and the storm breaks it, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;

@@ -1,5 +1,5 @@
 /*
- * Missions, challenges, the shop, rewards, the save game, tutorials, difficulty and language, played
+ * Missions, challenges, the map, the shop and its texts, rewards, the save game, tutorials, difficulty and language, played
  * through the boot scene; then the rules they rest on: scoring, counting, medals, costs, saving and merging.
  */
 using UnityEngine;
