@@ -183,8 +183,7 @@ public class MetaTests
 		Assert.True(session.WaitForScreen("GUIScreen_HubMainMissions"));
 		GUIPiece_HubMission map = GUIPiece.Get<GUIPiece_HubMission>();
 		session.Execute("click leaderboardsTab.button");
-		Assert.StartsWith("1. ", map.leaderboardRef.GetInstance<GUILeaderboard>().entriesLabel.text);
-		Assert.Contains(" " + score + " ", map.leaderboardRef.GetInstance<GUILeaderboard>().entriesLabel.text);
+		Assert.StartsWith("1. " + SaveGameManager.LocalPlayerName + " " + score + " ", map.leaderboardRef.GetInstance<GUILeaderboard>().entriesLabel.text);
 		session.Execute("click startingMountsTab.button");
 		GUIElement_HubMissionStartingMount[] mounts = map.startingMountsGrid.GetComponentsInChildren<GUIElement_HubMissionStartingMount>();
 		UICamera.HostClick(System.Array.Find(mounts, m => m.MissionStartingMount == escape.startingMounts[1]).button.gameObject);
