@@ -11,7 +11,7 @@ public static class Program
 		Settings settings = Settings.FromEnvironment();
 		Session session = new Session(settings);
 		session.RealTime = true;
-		Console.WriteLine("ready: type wait SECONDS, tap [X Y], press [X Y], release, click NAME, type TEXT, back, screen, open URL, quit");
+		Console.WriteLine("ready: type wait SECONDS, tap [X Y], press [X Y], release, click NAME [N], type TEXT, back, screen, open URL, quit");
 		string line;
 		while (!session.Quit && (line = Console.ReadLine()) != null)
 		{

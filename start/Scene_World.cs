@@ -217,7 +217,7 @@ static partial class BootScene
 		Stunt_RailSlide rail = ctx.Prefab("Stunt_RailSlide", typeof(Stunt_RailSlide)).GetComponent<Stunt_RailSlide>();
 		rail.lineDescriptors = new Stunt_RailSlide.LineDescriptor[1];
 		rail.lineDescriptors[0] = new Stunt_RailSlide.LineDescriptor();
-		rail.lineDescriptors[0].lineCategory = "rail";
+		rail.lineDescriptors[0].lineCategory = "rope";
 		rail.lineDescriptors[0].playerDescriptors = new Stunt_RailSlide.PlayerDescriptor[] { new Stunt_RailSlide.PlayerDescriptor() };
 		rail.lineDescriptors[0].playerDescriptors[0].playerCategory = "skier";
 		stunts.Add(rail);
@@ -667,9 +667,9 @@ static partial class BootScene
 	}
 
 	/// <summary>
-	/// Rope poles past the run-in: each pole's master hangs a rope (a line of the line slide's category, on the ground
-	/// layer) to the pole behind it when that one is near enough and the rope clears the ground; a skier falling onto
-	/// it lands and slides, one jumping up through it passes.
+	/// Rope poles past the run-in: each pole's master hangs a rope (a line of the line slide's and the grind's category,
+	/// on the ground layer) to the pole behind it when that one is near enough and the rope clears the ground; a skier
+	/// falling onto it lands and slides, one jumping up through it passes.
 	/// </summary>
 	static void WorldRopes(Context ctx, List<SpawnParams> spawns)
 	{

@@ -108,7 +108,7 @@ public class Session
 		case "screen":
 			return Screen();
 		default:
-			return "unknown command: " + words[0] + " (wait SECONDS, tap [X Y], press [X Y], release, click NAME, type TEXT, back, screen, open URL, quit)\n";
+			return "unknown command: " + words[0] + " (wait SECONDS, tap [X Y], press [X Y], release, click NAME [N], type TEXT, back, screen, open URL, quit)\n";
 		}
 	}
 
@@ -126,14 +126,26 @@ public class Session
 
 	/// <summary>
 	/// Presses and clicks the named button (active, not disabled), as a tap on it would. A name with '/' is the end
-	/// of the button's path (OWNER/button), for buttons of one name under different owners.
+	/// of the button's path (OWNER/button), for buttons of one name under different owners. A number after the name
+	/// takes the Nth of the shown buttons it matches, for tiles of one name in a list; without it, the first.
 	/// </summary>
 	public string Click(string name)
 	{
+		int nth = 1;
+		int space = name.LastIndexOf(' ');
+		if (space > 0 && int.TryParse(name.Substring(space + 1), out nth))
+		{
+			name = name.Substring(0, space);
+		}
+		else
+		{
+			nth = 1;
+		}
 		GameObject target = null;
+		int matched = 0;
 		foreach (GUIButton button in Object.FindObjectsOfType<GUIButton>())
 		{
-			if ((button.name == name || name.Contains("/") && PathOf(button.transform).EndsWith("/" + name)) && button.gameObject.activeInHierarchy && !button.IsDisabled)
+			if ((button.name == name || name.Contains("/") && PathOf(button.transform).EndsWith("/" + name)) && button.gameObject.activeInHierarchy && !button.IsDisabled && ++matched == nth)
 			{
 				target = button.gameObject;
 				break;
@@ -141,7 +153,7 @@ public class Session
 		}
 		if (target == null)
 		{
-			GameObject found = GameObject.Find(name);
+			GameObject found = nth == 1 ? GameObject.Find(name) : null;
 			if (found == null || found.GetComponent<Collider>() == null && found.GetComponent<UIEventTrigger>() == null)
 			{
 				return "no button " + name + "\n";

@@ -2,7 +2,7 @@
  * The gameplay jobs, through the boot scene and the typed commands: a run starts from the title's mission and
  * the skier skis down the streamed terrain, taps jump, a full turn in the air is a backflip, a crash tumbles and
  * breaks the combo, touching a mount rides it until it tires, a reindeer leads followers, an updraft lifts a glider, collectables are picked
- * up, a trick shot is photographed, scenery triggers act, pylons zap for the zap challenges, a skier lands on a rope for a line slide, ice freezes, a boulder tumbles the skier and the storm breaks it, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
+ * up, a trick shot is photographed, scenery triggers act, pylons zap for the zap challenges, a skier lands on a rope for a line slide and grinds along it, ice freezes, a boulder tumbles the skier and the storm breaks it, the threat kills, tokens revive, and a run from the title ends when the storm catches up.
  */
 using System;
 using UnityEngine;
@@ -359,7 +359,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void APoleHangsARopeToThePoleBehindItThatTheSkierLandsOnForALineSlide()
+	public void APoleHangsARopeToThePoleBehindItThatTheSkierLandsOnForALineSlideAndGrindsAlong()
 	{
 		Session session = StartRun();
 		// Two poles at one height, so that the second is within the first's reach on a slope of any steepness.
@@ -381,6 +381,13 @@ public class GameplayTests
 		string screen = session.Execute("screen");
 		Assert.Contains("Line slide!", screen);
 		Assert.Contains(GUIUtils.GetTermTranslation("COMMENT_LINE_SLIDE"), screen);
+
+		// Leaving the rope scores the grind.
+		for (float started = Time.time; !screen.Contains("Grind!") && Time.time < started + 5f; screen = session.Execute("screen"))
+		{
+			session.Wait(0.2f);
+		}
+		Assert.Contains("Grind!", screen);
 	}
 
 	[Fact]

@@ -185,8 +185,7 @@ public class MetaTests
 		session.Execute("click leaderboardsTab.button");
 		Assert.StartsWith("1. " + SaveGameManager.LocalPlayerName + " " + score + " ", map.leaderboardRef.GetInstance<GUILeaderboard>().entriesLabel.text);
 		session.Execute("click startingMountsTab.button");
-		GUIElement_HubMissionStartingMount[] mounts = map.startingMountsGrid.GetComponentsInChildren<GUIElement_HubMissionStartingMount>();
-		UICamera.HostClick(System.Array.Find(mounts, m => m.MissionStartingMount == escape.startingMounts[1]).button.gameObject);
+		session.Execute("click startingMountPrefab(Clone)/button 2");
 		Assert.Equal(1, escape.GetSelectedStartingMountIndex());
 		session.Execute("click goButton");
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
