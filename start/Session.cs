@@ -133,13 +133,10 @@ public class Session
 	{
 		int nth = 1;
 		int space = name.LastIndexOf(' ');
-		if (space > 0 && int.TryParse(name.Substring(space + 1), out nth))
+		if (space > 0 && int.TryParse(name.Substring(space + 1), out int number))
 		{
+			nth = number;
 			name = name.Substring(0, space);
-		}
-		else
-		{
-			nth = 1;
 		}
 		GameObject target = null;
 		int matched = 0;
