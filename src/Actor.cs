@@ -619,8 +619,8 @@ public class Actor : MonoBehaviour
 	}
 
 	/// <summary>
-	/// For each contact whose handler's CollisionTest fails, m_lastVelocity is added onto the
-	/// buffered velocity, the handler is told to ignore the contact, and AbortedCollision fires.
+	/// For each contact whose handler's CollisionTest fails, the buffered velocity is set back to
+	/// m_lastVelocity, the handler is told to ignore the contact, and AbortedCollision fires.
 	/// Accepted contacts first update ground or ceiling state, then reach Collided listeners, then
 	/// the handler's CollisionEnter.
 	/// </summary>
@@ -639,7 +639,7 @@ public class Actor : MonoBehaviour
 			}
 			if ((bool)m_contactInfo.collisionHandler && !m_contactInfo.collisionHandler.CollisionTest(this, m_contactInfo))
 			{
-				Velocity += m_contactInfo.relativeVelocity;
+				Velocity = m_contactInfo.relativeVelocity;
 				OnCollisionAbort(m_contactInfo);
 				if (AbortedCollision != null)
 				{
@@ -992,7 +992,7 @@ public class Actor : MonoBehaviour
 		m_burnTimer = 0f;
 		m_jumpStartTime = float.MinValue;
 		m_isOffScreen = false;
-		m_initialVOTimer = (voSettings.enableChatterVO ? voSettings.initialVODelay : 0f);
+		m_initialVOTimer = (voSettings.enableInitialVO ? voSettings.initialVODelay : 0f);
 		m_chatterVOTimer = UnityEngine.Random.Range(voSettings.minTimeBetweenChatterVO, voSettings.maxTimeBetweenChatterVO) + m_initialVOTimer;
 		m_currentGroundSuction = basePhysics.suction;
 		Velocity = basePhysics.initialVelocity;
