@@ -452,6 +452,11 @@ public class Actor_Skier : Actor
 				m_isWaterSkimming = false;
 			}
 
+			if( airPhysics.timeBetweenAirJumps > 0.0f )
+			{
+				m_airJumpTimer += Time.deltaTime;
+			}
+
 			if( m_jumpInput > 0.0f)
 			{
 				float zRot = GeometryUtils.NormaliseAngle180( transform.eulerAngles.z );
@@ -470,12 +475,10 @@ public class Actor_Skier : Actor
 					}
 				}
 
-				// Air jumps are off unless timeBetweenAirJumps is positive. The timer only
-				// advances on frames with a jump press, so the gap is counted in presses that
-				// exceed the interval.
+				// Air jumps are off unless timeBetweenAirJumps is positive. The timer advances
+				// every airborne frame, so the gap is measured in elapsed time.
 				if( airPhysics.timeBetweenAirJumps > 0.0f )
 				{
-					m_airJumpTimer += Time.deltaTime;
 					if( m_jumpInput > 0.0f && m_airJumpTimer > airPhysics.timeBetweenAirJumps )
 					{
 						Jump(forwardSpeedRatio, minJumpImpulse, maxJumpImpulse, false);
