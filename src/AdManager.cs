@@ -150,7 +150,6 @@ public abstract class AdManager : MonoBehaviour
 			AnalyticsManager.SendEvent("ad_request", "zone", zoneId, "network", instance ? instance.GetType().Name : "none");
 
 			s_lastRequestedZoneId = zoneId;
-			s_lastShownInstance = instance;
 		}
 
 		return instance != null;
@@ -197,6 +196,7 @@ public abstract class AdManager : MonoBehaviour
 				}
 				else if (s_cycle && instance.m_cycleViews >= instance.m_cycleCap)
 				{
+					instance.m_cycleViews = 0;
 					s_queue.RemoveAt(i);
 					s_queue.Add(instance);
 				}
