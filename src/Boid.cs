@@ -87,9 +87,9 @@ public class Boid : MonoBehaviour
           //separation:
           if (dist < separationRadius)
           {
-            // t rises from 0 at contact to 1 at the radius, so with t*t the push is weakest when
+            // t falls from 1 at contact to 0 at the radius, so with t*t the push is strongest when
             // closest; at half the radius it is a quarter of separationStrength.
-            float t = dist / separationRadius;
+            float t = 1f - dist / separationRadius;
             newInfluence -= dirAway * (separationStrength * t * t * Time.deltaTime);
           }
 
