@@ -95,11 +95,14 @@ public class CollectableManager : Singleton<CollectableManager>
 			}
 		}
 
-        // Every prefab passed in gets a new state, including ones already listed in
-        // m_chainPrefabs, so a repeated prefab ends up with more than one spawn state.
+        // Each prefab passed in gets a new state only if it has none yet, so a repeated prefab
+        // keeps a single spawn state.
         foreach (CollectableChain chain in prefabs)
         {
-            m_spawnStateList.Add(new CollectableSpawnState(chain));
+            if(!m_spawnStateList.Exists(s => s.chainPrefab == chain))
+            {
+                m_spawnStateList.Add(new CollectableSpawnState(chain));
+            }
         }
     }
 
@@ -412,6 +415,7 @@ public class CollectableManager : Singleton<CollectableManager>
 					float distance = d.magnitude;
 
 					state.endClearanceDistance += distance;
+					state.betweenSpawnPosition = pos;
 				}
 				else
 				{
@@ -488,7 +492,7 @@ public class CollectableManager : Singleton<CollectableManager>
 					else
 					{
 						state.betweenSpawnPosition = pos;
-						state.betweenSpawnDistance = distance;
+						state.betweenSpawnDistance = totalBetweenSpawnDistance;
 					}
 				}
 			}

@@ -34,6 +34,7 @@ public class GameplayTests
 			UnityEngine.Object.Destroy(Threat.Instance.gameObject);
 		}
 		SpawnManager.GetInstance(SpawnLayer.Game).enabled = false;
+		CollectableManager.Instance.enabled = false;
 		return session;
 	}
 
