@@ -13,7 +13,7 @@ public struct Date
 	public int year;
 
 	public bool FromString(string str){
-		Regex dateReg = new Regex(@"\<(\d+)-(\d+)-(\d+)\>/");
+		Regex dateReg = new Regex(@"(\d+)-(\d+)-(\d+)");
 		Match match = dateReg.Match(str);
 
 		if(match.Success && 
