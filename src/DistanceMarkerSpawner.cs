@@ -21,6 +21,7 @@ public class DistanceMarkerSpawner : Singleton<DistanceMarkerSpawner>
     void OnLocationLoaded()
     {
         m_lastPosX = 0;
+        m_bracketIndex = 0;
         // The first sign sits one interval of the first bracket in; brackets must hold at least
         // one entry.
         m_nextPosX = brackets[0].interval;
@@ -34,9 +35,10 @@ public class DistanceMarkerSpawner : Singleton<DistanceMarkerSpawner>
 
     void OnLocationOriginChanged(Vector3 offset)
     {
-        // Shifting the last position with the origin keeps the camera comparison in the same frame
-        // after a rebase.
+        // Shifting the last and next positions with the origin keeps the camera comparison and
+        // spawn position in the same frame after a rebase.
         m_lastPosX += (int)offset.x;
+        m_nextPosX += (int)offset.x;
     }
 
     protected override void Awake()
@@ -74,7 +76,7 @@ public class DistanceMarkerSpawner : Singleton<DistanceMarkerSpawner>
             // The last bracket is never left, so its interval repeats forever. With intervals 1000
             // then 2500 and a first maxDistance of 5000, signs fall at 1000, 2000, 3000, 4000,
             // 5000, 7500, 10000.
-            if (m_nextPosX >= brackets[m_bracketIndex].maxDistance && m_bracketIndex < brackets.Length - 1)
+            if (m_nextPosX - Location.Instance.AccumulatedOriginOffset.x >= brackets[m_bracketIndex].maxDistance && m_bracketIndex < brackets.Length - 1)
             {
                 m_bracketIndex++;
             }
