@@ -59,6 +59,7 @@ public class DustStorm : Threat
 				float remainder = distDiff - distanceModifier.distance;
 				// Any overshoot is carried into the next modifier so no distance is lost.
 				m_previousDistance = currentDistance - remainder;
+				distDiff = remainder;
 
 				m_previousFarSpeed += distanceModifier.farSpeedIncrease;
 				m_previousCloseSpeed += distanceModifier.closeSpeedIncrease;                
