@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,9 @@ public class EquipmentSuit_PlayerBase : EquipMentSuit
     public string scarfItemName;
     public string equipmentItemName;
     public string vehicleItemName;
+
+    // the players the suit bonus is currently applied to
+    private HashSet<Player> appliedPlayers = new HashSet<Player>();
 
     protected virtual void ApplyToPlayer(Player player) { }
     protected virtual void RemoveFromPlayer(Player player) { }
@@ -30,8 +34,7 @@ public class EquipmentSuit_PlayerBase : EquipMentSuit
     {
         PlayerManager.PlayerAdded -= OnPlayerAdded;
         PlayerManager.PlayerRemoved -= OnPlayerRemoved;
-        // The bonus is removed from the current player, but only if the equipped items still
-        // match.
+        // The bonus is removed from the current player, but only if it was applied to it.
         if (Player.Instance)
         {
             OnPlayerRemoved(Player.Instance);
@@ -44,13 +47,14 @@ public class EquipmentSuit_PlayerBase : EquipMentSuit
         if (CheckEquipMentSuit())
         {
             ApplyToPlayer(player);
+            appliedPlayers.Add(player);
         }
     }
 
 	// callback when player is removed
     private void OnPlayerRemoved(Player player)
     {
-        if (CheckEquipMentSuit())
+        if (appliedPlayers.Remove(player))
         {
             RemoveFromPlayer(player);
         }
