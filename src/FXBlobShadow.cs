@@ -18,9 +18,9 @@ public class FXBlobShadow : MonoBehaviour
 		if (Singleton<PhysicsManager>.Instance.GetGroundHeightAndNormal(position, ref groundHeight, ref groundNormal))
 		{
 			base.transform.rotation = GeometryUtils.QuaternionFromUp(groundNormal);
-			Vector2 normalized = position;
+			Vector3 normalized = position;
 			normalized.y = groundHeight;
-			normalized += groundNormal * offset;
+			normalized += (Vector3)(groundNormal * offset);
 			sprite.transform.position = normalized;
 			Color color = sprite.color;
 			// At 25 units above the ground with maxDistance 50, alpha is 0.5; below the ground it
