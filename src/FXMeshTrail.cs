@@ -50,9 +50,10 @@ public class FXMeshTrail : MonoBehaviour
 
 	public void Clear()
 	{
-		// Resetting to -1 makes the next segment overwrite slot 0, but the count is kept, so older
-		// poses still draw.
+		// Resetting to -1 makes the next segment overwrite slot 0, and the count is reset, so older
+		// poses no longer draw.
 		m_currentSegment = -1;
+		m_segmentCount = 0;
 		GenerateSegment(base.transform.position, base.transform.rotation);
 	}
 
