@@ -44,9 +44,9 @@ public class FishSchool : MonoBehaviour
         // Fishes will get re-randomised when it's re-enabled.
         if (m_fishInfoList != null)
         {
-            // Random.Range with ints excludes the upper bound, so at most maxFishCount - 1 fish
-            // show and equal bounds give exactly that count.
-            m_currentFishCount = Random.Range(minFishCount, maxFishCount);
+            // Random.Range with ints excludes the upper bound, so one is added to allow up to
+            // maxFishCount fish to show.
+            m_currentFishCount = Random.Range(minFishCount, maxFishCount + 1);
             for (int i = 0; i < m_currentFishCount; ++i)
             {
                 var info = m_fishInfoList[i];
