@@ -54,6 +54,6 @@ public class FloatRange
 	{
 		// Maps min to 0 and max to 1 and clamps the rest: with min 10 and max 20, 15 gives 0.5 and
 		// 25 gives 1.
-		return Mathf.Clamp01((value - min) / (max - min));
+		return Mathf.InverseLerp(min, max, value);
 	}
 }

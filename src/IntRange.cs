@@ -43,6 +43,6 @@ public class IntRange
 	{
 		// Linear position of value between min and max: with min 10 and max 20, value 15 gives 0.5
 		// and value 25 gives 1.
-		return Mathf.Clamp01((float)(value - min) / (float)(max - min));
+		return Mathf.InverseLerp(min, max, value);
 	}
 }
