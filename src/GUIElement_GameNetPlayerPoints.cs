@@ -237,7 +237,7 @@ public class GUIElement_GameNetPlayerPoints : GUIElement_Base
 		powerupReceivedSprite.width = costumeSprite.width;
 		powerupReceivedSprite.height = costumeSprite.height;
 
-		Go.to(powerupReceivedSprite, receivePowerupHideDuration, new GoTweenConfig().floatProp("alpha", 1f).setEaseType(GoEaseType.Linear));
+		Go.to(powerupReceivedSprite, receivePowerupHideDuration, new GoTweenConfig().floatProp("alpha", 0f).setEaseType(GoEaseType.Linear));
 		Go.to(powerupReceivedSprite.transform, receivePowerupHideDuration, new GoTweenConfig().scale(0.01f).setEaseType(GoEaseType.QuartIn));
 	}
 
@@ -367,7 +367,7 @@ public class GUIElement_GameNetPlayerPoints : GUIElement_Base
 
 			// Lost points: toggles off from the old top downward, floored at 0, e.g. 4 minus 2
 			// clears indices 3 and 2. Neither loop runs when added points are zero.
-			for (int i = Mathf.Max(m_startingPoints - 1, 0); i >= Mathf.Max(m_startingPoints + m_addedPoints, 0); --i)
+			for (int i = Mathf.Min(m_startingPoints, pointList.ElementCount) - 1; i >= Mathf.Max(m_startingPoints + m_addedPoints, 0); --i)
 			{
 				pointList.GetElementAt<GUIElement_CommonToggleSprite>(i).SetToggled(false, true);
 			}
