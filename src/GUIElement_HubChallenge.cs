@@ -53,10 +53,14 @@ public class GUIElement_HubChallenge : GUIElement_Base
 					descriptionLabel.text = m_objective.Description;
 					descriptionLabel.ApplyTheme(challenge.HasBasicRequirements ? descriptionEnabledTheme : descriptionDisabledTheme);
 
-					// The skip button is only switched on here, never off for a challenge.
+					// The skip button is switched on only for challenges meeting the basic requirements.
 					if (challenge.HasBasicRequirements)
 					{
 						skipButton.gameObject.SetActive(true);
+					}
+					else
+					{
+						skipButton.gameObject.SetActive(false);
 					}
 				}
 			}
