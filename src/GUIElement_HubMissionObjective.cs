@@ -20,9 +20,11 @@ public class GUIElement_HubMissionObjective : GUIElement_Base
 		// The tick is hidden first so that an element reused from an earlier objective only shows
 		// it when this one qualifies.
 		tickObject.SetActive(false);
+		rewardSprite.enabled = false;
+		giftSprite.enabled = true;
 
 		// The reward icon only replaces the gift once the objective is complete; otherwise the
-		// sprites keep whatever state they already had.
+		// gift stays shown.
 		if (objective.Reward != null && objective.IsComplete) {
 			rewardSprite.spriteName = objective.Reward.iconName;
 			rewardSprite.enabled = true;
