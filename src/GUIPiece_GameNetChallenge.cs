@@ -167,6 +167,7 @@ public class GUIPiece_GameNetChallenge : GUIPiece
     {
         CancelFlash();
         Go.killAllTweensWithTarget(pivot);
+        pivot.localScale = Vector3.one;
         HideAttention();
     }
     
@@ -252,9 +253,8 @@ public class GUIPiece_GameNetChallenge : GUIPiece
 
     void UpdateCount(int count)
     {
-        // The loop only runs for i below count, so it only toggles elements on and never toggles
-        // any back off.
-        for (int i = 0; i < count; ++i)
+        // The loop runs over every element, toggling those below count on and the rest off.
+        for (int i = 0; i < countToggleList.ElementCount; ++i)
         {
             countToggleList.GetElementAt<GUIElement_CommonToggleSprite>(i).SetToggled(i < count, true);
         }
