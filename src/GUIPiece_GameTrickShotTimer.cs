@@ -58,9 +58,8 @@ public float maxAlpha = 0.25f;
 		timerFillSprite.fillAmount = 1.0f - timerRatio;
 
 		scaleNode.localScale = Vector3.one * Mathf.Lerp(startScale, 1.0f, GoTweenUtils.easeFunctionForType(scaleEaseType)(timerRatio, 0.0f, 1.0f, 1.0f));
-		// Alpha uses the scale ease and goes up to 1; maxAlpha and alphaEaseType are not applied
-		// here.
-		alphaWidget.alpha = GoTweenUtils.easeFunctionForType(scaleEaseType)(timerRatio, 0.0f, 1.0f, 1.0f);
+		// Alpha uses the alpha ease and goes up to maxAlpha.
+		alphaWidget.alpha = GoTweenUtils.easeFunctionForType(alphaEaseType)(timerRatio, 0.0f, maxAlpha, 1.0f);
 	}
 
 	/// <summary>
