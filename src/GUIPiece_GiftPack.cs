@@ -399,7 +399,7 @@ public class GUIPiece_GiftPack : GUIPiece
             //保存花费时间
             SaveGameManager.GiftTime = System.DateTime.Now.ToString();
         }
-        Hide();
+        OnButtonClicked(CloseButton);
         GUIPiece.Get<GUIPiece_BuySucessTip>().ShowText(m_Item);
     }
 
