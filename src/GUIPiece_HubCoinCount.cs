@@ -225,12 +225,16 @@ public class GUIPiece_HubCoinCount : GUIPiece
 		base.OnHiding();
 		
 		m_coinRainCurrentCount = 0;
+		ParticleSystem.EmissionModule coinEmission = coinRainParticles.emission;
+		coinEmission.enabled = false;
 		outOfCoinsPunchPivot.localScale = Vector3.one;
 		Go.killAllTweensWithTarget(outOfCoinsPunchPivot);
 		
 		button.Clicked -= OnButtonClicked;
 
 		m_tokenRainCurrentCount = 0;
+		ParticleSystem.EmissionModule tokenEmission = tokenRainParticles.emission;
+		tokenEmission.enabled = false;
 		outOfTokensPunchPivot.localScale = Vector3.one;
 		Go.killAllTweensWithTarget(outOfTokensPunchPivot);
 		
