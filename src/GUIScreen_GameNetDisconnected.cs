@@ -58,7 +58,11 @@ public class GUIScreen_GameNetDisconnected : GUIScreen {
 			GUIScreen.Get<GUIScreen_Game>()
 		};
 
-		// Both screens are set at once, with the restart screen listed before the game screen.
+		if (m_nextScreen != null) {
+			screens[0] = m_nextScreen;
+		}
+
+		// Both screens are set at once, with the requested next screen, else the restart screen, listed before the game screen.
 		GUIScreenManager.SetScreens(screens);
 	}
 }
