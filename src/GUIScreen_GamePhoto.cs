@@ -229,9 +229,9 @@ public class GUIScreen_GamePhoto : GUIScreen
 		// example, with defaultZ -20, zoom 2 and an offset of 1, the result is -20/2 - 1 = -11.
 		float screenshotZ = this.defaultZ / zoom - Player.Instance.cameraSettings.photoZoomOffset;
 		MainCamera mainCamera = MainCamera.Instance;
-		// The product is the camera's distance times tan(fieldOfView) halved. It is clamped at
+		// The product is the camera's distance times the tangent of half the fieldOfView. It is clamped at
 		// zero so a tiny field of view or a non-negative Z can never give a negative extent.
-		float tanHalfFovY = Mathf.Max(0.0f, Mathf.Tan(mainCamera.GetComponent<Camera>().fieldOfView * Mathf.Deg2Rad) * -screenshotZ * 0.5f);
+		float tanHalfFovY = Mathf.Max(0.0f, Mathf.Tan(mainCamera.GetComponent<Camera>().fieldOfView * 0.5f * Mathf.Deg2Rad) * -screenshotZ);
 		// The visible width left around the player sets how far a full pan moves the camera.
 		// minPan is the floor, so panning still moves the view when the player fills the frame.
 		float playerVisRadius = Mathf.Max(this.minPan, tanHalfFovY - Player.Instance.cameraSettings.visualRadius);
@@ -977,8 +977,9 @@ public class GUIScreen_GamePhoto : GUIScreen
 		if (this.m_stateMachine.State == State.WaitingForShare)
 		{
 			// Back while waiting to share acts as Continue. The state then becomes HidingPhoto, so
-			// the checks below still run.
+			// the photo is still reported as taken.
 			this.OnContinueButtonClicked(this.continueButton);
+			return true;
 		}
 
 		if (this.m_stateMachine.State == State.SharingPhoto)
