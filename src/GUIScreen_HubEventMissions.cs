@@ -824,6 +824,9 @@ public class GUIScreen_HubEventMissions : GUIScreen
 				goButtonTransition.Hide();
 				tokensToPlayTransition.Hide();
 				break;
+			case State.LoadingEvents:
+				loadingIndicatorTransition.Hide();
+				break;
 			case State.OutOfTokens:
 				noTokensTransition.Hide();
 				break;
