@@ -84,12 +84,6 @@ public class GUIScreen_HubNews : GUIScreen
         // show loading before we have a response from the server
         loadingTransition.Show();
 
-        if (OnlineManager.Instance.NewsItems.Count > 0)
-        {
-            // Marks cached items as seen right away, before the server answers.
-            SaveGameManager.SetString(LastNewsItemIdKey, OnlineManager.Instance.NewsItems[0].Id);
-        }
-
         // actually send request and receive response
         OnlineManager.Instance.NewsItemsLoaded += OnNewsItemsLoaded;
         OnlineManager.Instance.LoadNews(false);
