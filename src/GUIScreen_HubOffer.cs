@@ -55,13 +55,13 @@ public class GUIScreen_HubOffer : GUIScreen
             // Unscaled time keeps the countdown running even if game time is paused or scaled.
             m_offerFinishedCloseTimer -= Time.unscaledDeltaTime;
 
-            if (m_offerFinishedCloseTimer <= 0)
-            {
-                GUIScreenManager.PopScreen();
-            }
-            else if (AdManager.HasPendingRewards())
+            if (AdManager.HasPendingRewards())
             {
                 GUIScreen.Get<GUIScreen_HubGift>().ShowPendingAdRewards(true);
+            }
+            else if (m_offerFinishedCloseTimer <= 0)
+            {
+                GUIScreenManager.PopScreen();
             }
         }
     }
