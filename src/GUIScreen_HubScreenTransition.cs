@@ -61,6 +61,7 @@ public class GUIScreen_HubScreenTransition : GUIScreen
                         });
                     }
                     m_lastScreen = screen;
+                    m_backgroundName = backgroundName;
                     m_poppedScreen = null;
                     m_nextScreen = null;
                 }
@@ -85,11 +86,12 @@ public class GUIScreen_HubScreenTransition : GUIScreen
                     }
                     else if (Get<GUIScreen_Title>().enableWorldHub)
                     {
-                        // new - title
+                        // new - hub - title
                         m_poppedScreen = null;
                         GUIScreenManager.SetScreens(new GUIScreen[]
                         {
                             this,
+                            Get<GUIScreen_Hub>(),
                             Get<GUIScreen_Title>()
                         });
                     }

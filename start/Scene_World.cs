@@ -117,11 +117,12 @@ static partial class BootScene
 		WorldActors(ctx, location, spawnManager.spawnParams, reindeer);
 		WorldRopes(ctx, spawnManager.spawnParams);
 
-		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(MainCamera));
+		GameObject camera = ctx.SceneObject("MainCamera", typeof(Camera), typeof(AudioListener), typeof(Animation), typeof(CameraTransitionHelper), typeof(MainCamera));
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0f, 0f, -50f);
 		camera.GetComponent<Camera>().fieldOfView = 26.56f;
 		camera.GetComponent<MainCamera>().audioListener = camera.GetComponent<AudioListener>();
+		camera.GetComponent<MainCamera>().transitionHelper = camera.GetComponent<CameraTransitionHelper>();
 	}
 
 	static GameObject WorldChild(GameObject parent, string name)

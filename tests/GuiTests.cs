@@ -35,8 +35,12 @@ public class GuiTests
 		session.Execute("wait 1");
 		Assert.IsType(screen, GUIScreenManager.CurrentScreen);
 		Assert.IsType<GUIScreen_HubScreenTransition>(GUIScreenManager.GetScreen(1));
-		Assert.IsType<GUIScreen_Title>(GUIScreenManager.GetScreen(2));
+		Assert.IsType<GUIScreen_Hub>(GUIScreenManager.GetScreen(2));
+		Assert.IsType<GUIScreen_Title>(GUIScreenManager.GetScreen(3));
 
+		session.Execute("back");
+		session.Execute("wait 2");
+		Assert.IsType<GUIScreen_Hub>(GUIScreenManager.CurrentScreen);
 		session.Execute("back");
 		session.Execute("wait 2");
 		Assert.IsType<GUIScreen_Title>(GUIScreenManager.CurrentScreen);

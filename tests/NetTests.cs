@@ -156,11 +156,13 @@ public class NetTests
 		session.Wait(4f);
 		Assert.Equal(BlackboardScreenState.Lobby, NetServer.Instance.ServerBlackboard.ScreenState);
 
-		// the host leaves the lobby by the back key: the joiner is told, the connection ends, the title shows again
+		// the host leaves the lobby by the back key: the joiner is told, the connection ends, the hub shows again, then the title
 		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked, joiner));
 		session.Execute("back");
 		Assert.True(Pump(session, () => joiner.Closed, joiner));
 		Assert.NotNull(joiner.Last(NetMessageType.ServerQuitting));
+		Assert.True(session.WaitForScreen("GUIScreen_Hub"));
+		session.Execute("back");
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
 		Assert.True(Pump(session, () => NetServer.Instance.State == NetState.None));
 	}
@@ -386,8 +388,10 @@ public class NetTests
 		Assert.True(Pump(session, () => session.Screen().Contains(GUIUtils.GetTermTranslation("MP_SERVER_SHUTDOWN"))));
 		Assert.False(NetClient.Instance.IsConnected);
 
-		// back at the title, the player joins the next game found: its lobby shows the new host, and nothing of the last
+		// back at the title (by the hub), the player joins the next game found: its lobby shows the new host, and nothing of the last
 		Assert.True(Pump(session, () => !GUIScreenManager.IsBlocked));
+		session.Execute("back");
+		Assert.True(session.WaitForScreen("GUIScreen_Hub"));
 		session.Execute("back");
 		Assert.True(session.WaitForScreen("GUIScreen_Title"));
 		WireHost next = new GameObject("WireHost").AddComponent<WireHost>();
