@@ -788,7 +788,7 @@ public class GUIScreen_HubSettings : GUIScreen
 		{
 			// The intro appears at most once for each instance of this screen, and only when no
 			// account is linked.
-			bool showIntro = OnlineAccount.Instances.TrueForAll(delegate(OnlineAccount a) { return !a.IsLinked; });
+			bool showIntro = OnlineAccount.Instances.Count > 0 && OnlineAccount.Instances.TrueForAll(delegate(OnlineAccount a) { return !a.IsLinked; });
 			
 			if(showIntro)
 			{
