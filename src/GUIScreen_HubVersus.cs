@@ -598,6 +598,7 @@ public class GUIScreen_HubVersus : GUIScreen
 
 				Mission_Multiplayer lastMission = m_currentMission;
 				m_currentMission = blackboardMission;
+				m_lastMission = blackboardMission;
 
 				if (m_currentMission)
 				{
@@ -952,7 +953,7 @@ public class GUIScreen_HubVersus : GUIScreen
 		bool isHosting = Singleton<NetServer>.Instance.IsHosting;
 		Singleton<NetClient>.Instance.Disconnect();
 		Singleton<NetServer>.Instance.Shutdown();
-		if (isHosting || m_discoverMode == DiscoverMode.AutoJoin)
+		if (isHosting || m_discoverMode == DiscoverMode.AutoJoin || m_discoverMode == DiscoverMode.Host)
 		{
 			GUIScreenManager.PopScreen();
 		}
