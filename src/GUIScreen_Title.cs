@@ -407,6 +407,11 @@ public class GUIScreen_Title : GUIScreen
 	private void checkLoginCount()
 	{		
 		int days = DateTime.Now.Day - SaveGameManager.CurrentLogin;
+		if (days < 0)
+		{
+			DateTime previousMonth = DateTime.Now.AddMonths(-1);
+			days += DateTime.DaysInMonth(previousMonth.Year, previousMonth.Month);
+		}
 		if (days == 1)
 		{
 			SaveGameManager.GetReward = true;
@@ -880,7 +885,10 @@ public class GUIScreen_Title : GUIScreen
 			backButtonTransition.Show();
 			UICamera.selectedObject = newSelectedObject ? newSelectedObject : backButton.gameObject;
 		}
-		UICamera.selectedObject = newSelectedObject;
+		else
+		{
+			UICamera.selectedObject = newSelectedObject;
+		}
 
 	}
 
@@ -1034,6 +1042,10 @@ public class GUIScreen_Title : GUIScreen
             {
                 GUIPiece.Get<GUIPiece_GiftPack>().PushItem(new Action(ShowYodo1Video));
             }
+            else
+            {
+                ShowYodo1Video();
+            }
 
 		}
 		else
@@ -1066,8 +1078,6 @@ public class GUIScreen_Title : GUIScreen
 	{
 		UpdateNotifications();
         novice.notificationIndicator.Count = SaveGameManager.CanAppendingReward ? 1 : 0;
-        OnClosing();
-        OnClosed();
 	}
 
 	private void UpdateNotifications()

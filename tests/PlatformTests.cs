@@ -114,10 +114,16 @@ public class PlatformTests
 	{
 		try
 		{
-			Session session = StartRun();
+			// The title's go offers the video before the run as well; skipping it starts the run.
+			Session session = TestGame.StartAtTitle();
+			Yodo1U3dUtils.ConfigParams["SWITCH_OPEN_LUCKYVIEW"] = "on";
+			UICamera.HostClick(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+			session.Execute("wait 1");
+			Assert.True(GUIPiece.Get<GUIPiece_Yodo1Video>().IsShowing);
+			UICamera.HostClick(GUIPiece.Get<GUIPiece_Yodo1Video>().skipButton.gameObject);
+			Assert.True(session.WaitForScreen("GUIScreen_Game"));
 			MissionManager.Instance.UnlockAllMainMission();
 			EndRun(session);
-			Yodo1U3dUtils.ConfigParams["SWITCH_OPEN_LUCKYVIEW"] = "on";
 			session.Execute("click submitButton");
 			session.Execute("click restartButton");
 			session.Execute("wait 1");
