@@ -109,7 +109,7 @@ public class GiftManager
 		if(CanbuyList.Count > 0){
 		CanbuyList.Sort(new Comparison<Item_Product >((Item_Product A,Item_Product B) => 
 		{
-			if(A.Order == B.Order ){return -1;}
+			if(A.Order == B.Order ){return 0;}
 			return A.Order.CompareTo( B.Order );
 		}));}
 			
@@ -125,7 +125,7 @@ public class GiftManager
 
 		SortedSet.Sort(new Comparison<Item_Product >((Item_Product a,Item_Product b) => {
 			 
-				if(	!SaveGameManager.GetGiftItemStatus(b.name) &&  !SaveGameManager.GetGiftItemStatus(a.name)){return -1;}			 
+				if(	!SaveGameManager.GetGiftItemStatus(b.name) &&  !SaveGameManager.GetGiftItemStatus(a.name)){return 0;}			 
 				return Convert.ToInt32( SaveGameManager.GetGiftItemStatus(a.name)).CompareTo( Convert.ToInt32(SaveGameManager.GetGiftItemStatus(b.name)) );
 		}));
 	}
