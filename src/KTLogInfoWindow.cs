@@ -9,16 +9,18 @@ public class KTLogInfoWindow : MonoBehaviour
   public Vector2 scrollPosition = Vector2.zero;
   public Rect winRect;
   public Rect textRect;
-  static private float with = Screen.width;
+  static private float with;
   /// <summary>
   /// Integer math: at 1080 rows, 1080*5/6 is 900, so height is 180.
   /// </summary>
-  static private float height = Screen.height - Screen.height * 5/6;
+  static private float height;
   static private string s_info = @"The info display here!";
 
     // Use this for initialization
     void Start ()
     {
+    with = Screen.width;
+    height = Screen.height - Screen.height * 5/6;
     if (Screen.height >= 1080) {
       winRect = new Rect (0, (Screen.height *5/6-20), with, height);
       textRect = new Rect (0, 20, with, height - 20);
@@ -40,12 +42,15 @@ public class KTLogInfoWindow : MonoBehaviour
   }
 
   void DoMyWindow(int windowID) {
-    GUI.BeginScrollView(textRect, 
-      scrollPosition, 
-      textRect );
     GUIStyle gs = new GUIStyle (GUI.skin.textArea);
     gs.fontSize = 28;
-    GUI.TextArea (textRect, s_info, gs);
+    float viewWidth = textRect.width - GUI.skin.verticalScrollbar.fixedWidth;
+    Rect viewRect = new Rect (0, 0, viewWidth,
+      Mathf.Max (textRect.height, gs.CalcHeight (new GUIContent (s_info), viewWidth)));
+    scrollPosition = GUI.BeginScrollView(textRect, 
+      scrollPosition, 
+      viewRect );
+    GUI.TextArea (viewRect, s_info, gs);
     GUI.EndScrollView();
   }
 

@@ -1,6 +1,6 @@
 /*
- * Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin) used by debug windows: the engine
- * is not here and no OnGUI pass runs, so nothing is drawn or clicked; the calls hand back the values given.
+ * Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, GUIContent) used by debug windows: the
+ * engine is not here and no OnGUI pass runs, so nothing is drawn or clicked; the calls hand back the values given.
  */
 using System;
 
@@ -9,13 +9,24 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public int fontSize;
+		public float fixedWidth;
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; }
+		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; fixedWidth = other.fixedWidth; }
+
+		// No font is here: a line is as high as the font size.
+		public float CalcHeight(GUIContent content, float width) { return content.text.Split('\n').Length * fontSize; }
 	}
 
 	public class GUISkin : Object
 	{
 		public GUIStyle textArea = new GUIStyle();
+		public GUIStyle verticalScrollbar = new GUIStyle();
+	}
+
+	public class GUIContent
+	{
+		public string text;
+		public GUIContent(string text) { this.text = text; }
 	}
 
 	public sealed class GUILayoutOption { }
