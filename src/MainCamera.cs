@@ -412,7 +412,7 @@ public class MainCamera : MonoBehaviour
     {
         UpdateTarget(deltaTime);
         UpdatePerspective(m_target);
-        UpdateModelLookAt(false);
+        UpdateModelLookAt(m_snapNextUpdate);
         m_snapNextUpdate = false;
     }
 
