@@ -49,6 +49,13 @@ public class MeshSpline : MonoBehaviour
             WorldPos = basePos + baseRot * (pos);
             WorldRot = baseRot * rot;
 
+            // Without a config there are no meshes to place.
+            if (!config)
+            {
+                MeshInstances = new MeshInstance[0];
+                return;
+            }
+
             // The array is reused if the mesh count matches, so repeated enabling allocates
             // nothing.
             if (MeshInstances == null || MeshInstances.Length != config.meshes.Length)
@@ -84,6 +91,8 @@ public class MeshSpline : MonoBehaviour
         /// </summary>
         public void OnOriginChanged(Vector3 offset)
         {
+            WorldPos += offset;
+
             for (int i = 0; i < MeshInstances.Length; ++i)
             {
                 MeshInstances[i].worldPos += offset;
