@@ -295,7 +295,7 @@ public class MissileBehaviour : MonoBehaviour
 					timeToRaycast = true;
 				}
 
-				if (timeToRaycast && CanSeeTarget()
+				if (timeToRaycast && Player.Instance && CanSeeTarget()
 					&& !Singleton<PhysicsManager>.Instance.IsPointInCave(Player.Instance.transform.position)
 					&& !Singleton<PhysicsManager>.Instance.IsPointInCave(transform.position))
 				{
