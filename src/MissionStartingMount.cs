@@ -157,7 +157,7 @@ public class MissionStartingMount : Reward, IObjective
     {
         if(model != null)
         {
-            model.SendVOEvent2D(VOEvent.Select, true);
+            model.SendVOEvent2D(voEvent, true);
         }
     }
 }
