@@ -58,6 +58,15 @@ public class ModelExternalNode : MonoBehaviour
 		AttachToModel();
 	}
 
+	private void OnDestroy()
+	{
+		if(model)
+		{
+			model.PreMeshChange -= OnPreMeshChange;
+			model.PostMeshChange -= OnPostMeshChange;
+		}
+	}
+
 	private void Update()
 	{
 		if(!model)
