@@ -255,7 +255,7 @@ public class ModelMesh : MonoBehaviour
         instance.transform.parent = parent;
         instance.transform.localPosition = transform.localPosition + localPosition;
         instance.transform.localRotation = Quaternion.Euler(localRotation) * transform.localRotation;
-        instance.transform.localScale = instance.transform.localScale * scale;
+        instance.transform.localScale = transform.localScale * scale;
 
         // Children take the parent's layer so they render with the same camera culling.
         TransformUtils.SetLayerRecursively(instance.transform, parent.gameObject.layer);
