@@ -84,10 +84,9 @@ public class ModelPhysics_Ski : ModelPhysics
                 m_suspensionDistance = suspensionY;
             }
 
-            m_skiRotation = Mathf.Lerp(m_skiRotation, skiRotation, skiRotationFilter * deltaTime);
+            m_skiRotation = skiRotationRange.Clamp(Mathf.Lerp(m_skiRotation, skiRotation, skiRotationFilter * deltaTime));
 
             m_suspensionAnimTransform.localPosition = m_suspensionAnimInitialLocalPos + (suspensionAnimLocalDir * m_suspensionDistance);
-            // The ski rotation is not clamped to skiRotationRange here.
             m_skiAnimTransform.localRotation = m_skiAnimInitialLocalRot * Quaternion.AngleAxis(m_skiRotation, skiAnimRotationAxis);
         }
     }
