@@ -249,7 +249,8 @@ public class ModelRenderer : MonoBehaviour
     {
         if (m_meshInstance)
         {
-            Object.Destroy(m_meshInstance.gameObject);
+            if (Application.isPlaying) { Object.Destroy(m_meshInstance.gameObject); }
+            else { Object.DestroyImmediate(m_meshInstance.gameObject); }
             // Clearing the id forces the next refresh to treat the mesh as changed.
             m_meshPrefabId = 0;
         }
