@@ -19,22 +19,22 @@ public class Modifier_Lantern : Modifier_PlayerBase
     }
 
     /// <summary>
-    /// Whatever the minimum level or player, this always answers LanternLevel.
+    /// Answers LanternLevel for an affected player when it exceeds the minimum level, else the minimum level.
     /// </summary>
     FlamePowerup.Level paoZhu(FlamePowerup.Level minLevel)
     {
 		// keep it simple
-		if( minLevel == FlamePowerup.Level.Yellow )
+		if( minLevel == FlamePowerup.Level.Yellow && Player.Instance && ShouldModifyPlayer(Player.Instance) )
 		{
 			minLevel = LanternLevel;
 		}
 
         Player player = Player.Instance;
-        if (player && ShouldModifyPlayer(player))
+        if (player && ShouldModifyPlayer(player) && LanternLevel > minLevel)
         {
             return LanternLevel;
         }
 
-        return LanternLevel;
+        return minLevel;
     }
 }
