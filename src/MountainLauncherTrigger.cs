@@ -183,7 +183,7 @@ public class MountainLauncherTrigger : MonoBehaviour
 			// predicted target in a single step.
 			float moveDistance = Mathf.Min(distance, this.launchSpeed * Time.deltaTime);
 
-			this.projectile.transform.position += (moveDistance / distance) * toTarget;
+			this.projectile.transform.position += (distance > 0.0f ? moveDistance / distance : 0.0f) * toTarget;
 
 			// The distance was measured before this step's move, so mounting happens on the step
 			// after the projectile comes within mountRadius.
