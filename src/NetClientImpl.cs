@@ -136,6 +136,10 @@ public class NetClientImpl_TNet : NetClientImpl
 
 		// 5129 is used as the port when the address gives none.
 		System.Net.IPEndPoint endPoint = TNet.Tools.ResolveEndPoint(address, 5129);
+		if (endPoint == null)
+		{
+			return false;
+		}
 
 		m_gameCode = NetUtilsTNet.GenerateGameCode(endPoint.Address);
 
