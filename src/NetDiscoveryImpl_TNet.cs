@@ -52,6 +52,7 @@ public class NetDiscoveryImpl_TNet : NetDiscoveryImpl
 		LocalLog("[NetDiscovery:TNet] Stopping wifi discovery");
 		WiFiUtils.ReleaseMulticastLock();
 		m_udpSocket.Stop();
+		m_servers.Clear();
 	}
 
 	// manage our multicast and socket locks when the app is put to sleep or woken up
@@ -71,8 +72,12 @@ public class NetDiscoveryImpl_TNet : NetDiscoveryImpl
 		m_udpSocket.Stop();
 	}
 
-	private void Destroy()
+	private void OnDestroy()
 	{
+		// still listening: destroyed without Shutdown
+		if (m_udpSocket.isActive) {
+			WiFiUtils.ReleaseMulticastLock();
+		}
 		m_udpSocket.Stop();
 	}
 
