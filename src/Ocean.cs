@@ -336,15 +336,15 @@ public class Ocean : MonoBehaviour
                     // Maps 0..1 onto a smooth 0..1 ramp; e.g. 0.5 stays 0.5, 0.25 becomes about
                     // 0.15.
                     lerp = Mathf.Sin((lerp - 0.5f) * Mathf.PI) * 0.5f + 0.5f;
-                    // In the buffer the depth is blended toward maxDepth, which can raise a
-                    // shallow depth up to maxDepth; only the middle section uses Min.
-                    depth = Mathf.Lerp(depth, depthLimiter.maxDepth, lerp);
+                    // In the buffer the depth is blended toward the capped depth, so a shallower
+                    // ground depth is never raised.
+                    depth = Mathf.Lerp(depth, Mathf.Min(depth, depthLimiter.maxDepth), lerp);
                 }
                 else if (pos.x > depthLimiter.endPos - depthLimiter.buffer)
                 {
                     float lerp = (depthLimiter.endPos - pos.x) / depthLimiter.buffer;
                     lerp = Mathf.Sin((lerp - 0.5f) * Mathf.PI) * 0.5f + 0.5f;
-                    depth = Mathf.Lerp(depth, depthLimiter.maxDepth, lerp);
+                    depth = Mathf.Lerp(depth, Mathf.Min(depth, depthLimiter.maxDepth), lerp);
                 }
                 else
                 {
@@ -644,11 +644,16 @@ public class Ocean : MonoBehaviour
         int tsunamiHeadEndIndex = m_tsunamiHeadSegmentOffset + m_tsunamiHeadSegmentCount;
         int segmentIndex = m_firstSegmentIndex;
 
+        if (m_waveInfoList.Count == 0)
+        {
+            return;
+        }
+
         for (int i = 0; i < m_segmentCount; i++)
         {
-            // Assumes waves cover the whole window in order; advances at most one wave per
-            // segment, so each wave must be at least segmentWidth long.
-            if (posx >= m_waveInfoList[waveInfoIndex].endPos)
+            // Takes waves in order, reusing the last one if the window is not yet covered;
+            // advances at most one wave per segment, so each wave must be at least segmentWidth long.
+            if (waveInfoIndex < m_waveInfoList.Count - 1 && posx >= m_waveInfoList[waveInfoIndex].endPos)
             {
                 waveInfoIndex++;
                 waveInfoChanged = false;
@@ -752,7 +757,7 @@ public class Ocean : MonoBehaviour
         // Texture u ping-pongs over 2*width segments from a world-derived start so the surface
         // texture stays fixed to the world while the mesh scrolls; the 2x window term keeps the
         // value positive.
-        int rwidth = Mathf.RoundToInt(transform.position.x - m_closeMeshLeftWidth + segmentWidth * m_segmentCount * 2) % (width * 2);
+        int rwidth = Mathf.RoundToInt((transform.position.x - m_closeMeshLeftWidth) / segmentWidth + m_segmentCount * 2) % (width * 2);
         if (rwidth > width)
         {
             rwidth = width - (rwidth - width);
