@@ -611,6 +611,14 @@ public abstract class OnlineAccount : MonoBehaviour
 		Mission.Finished += OnMissionFinished;
 	}
 
+	void OnDestroy()
+	{
+		OnlineManager.Instance.LoggedIn -= OnLoggedIn;
+		OnlineManager.Instance.LoggedOut -= OnLoggedOut;
+
+		Mission.Finished -= OnMissionFinished;
+	}
+
 	void OnLoggedIn()
 	{
 		UserIntent userIntent = LastUserIntent;
