@@ -37,19 +37,19 @@ public class OnlineAchievement_PurchasedMissionCount : OnlineAchievement
 		{
 			List<Mission> missions = MissionManager.Instance.mainMissions;
 			int count = 0;
-			// A mission counts once for each cost type it has: coin, token and money. An unlocked
-			// mission with coin and money costs adds 2.
+			// A mission counts once if it has any cost type: coin, token or money. An unlocked
+			// mission with coin and money costs adds 1.
 			foreach( Mission mission in missions )
 			{
 				if( (int)mission.CoinCost > 0 && mission.Unlocked )
 				{
 					++count;
 				}
-				if( (int)mission.TokenCost > 0 && mission.Unlocked )
+				else if( (int)mission.TokenCost > 0 && mission.Unlocked )
 				{
 					++count;
 				}
-				if( (float)mission.MoneyCost > 0.0f && mission.Unlocked )
+				else if( (float)mission.MoneyCost > 0.0f && mission.Unlocked )
 				{
 					++count;
 				}
