@@ -594,6 +594,7 @@ public class OnlineManager : MonoBehaviour
     /// </summary>
     void HandleLoggedOut()
     {
+        IsLoggedIn = false;
         m_currentTask.Abort(OnlineClient.Result.Aborted);
         m_currentTask = null;
 

@@ -158,9 +158,12 @@ public class OnlineTests
 
 		bool loggedOut = false;
 		OnlineManager.Instance.LoggedOut += () => loggedOut = true;
+		bool loggedInWhenLoggedOut = true;
+		OnlineManager.Instance.LoggedOut += () => loggedInWhenLoggedOut = OnlineManager.Instance.IsLoggedIn;
 		OnlineClient.Instance.DebugResetCookie();
 		Run(session, new OnlineTask_UpdateDevice());
 		Assert.True(loggedOut);
+		Assert.False(loggedInWhenLoggedOut);
 		Assert.True(Until(session, () => OnlineManager.Instance.IsLoggedIn && OnlineManager.Instance.CurrentTask == null && OnlineManager.Instance.QueuedTasks.Count == 0));
 		Assert.Equal(OnlineClient.Result.OK, Run(session, new OnlineTask_UpdateDevice()).LastResult);
 	}
