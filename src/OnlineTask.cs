@@ -167,10 +167,14 @@ public abstract class OnlineTask
         }
         catch (InvalidCastException)
         {
+            if (m_lastResult == OnlineClient.Result.OK && m_status != OnlineTaskStatus.Finished)
+                m_lastResult = OnlineClient.Result.Unknown;
             Finish();
         }
         catch (Exception)
         {
+            if (m_lastResult == OnlineClient.Result.OK && m_status != OnlineTaskStatus.Finished)
+                m_lastResult = OnlineClient.Result.Unknown;
             Finish();
         }
     }
