@@ -44,7 +44,7 @@ public class PassableCollisionHandler : CollisionHandler
         {
             // This measures the normal's angle from up, offset by this object's z rotation, and is
             // only done when the limit is below 180.
-            float normalAngle = GeometryUtils.NormaliseAngle180(Mathf.Abs(Mathf.Atan2(contactInfo.normal.x, contactInfo.normal.y) * Mathf.Rad2Deg) + transform.eulerAngles.z);
+            float normalAngle = Mathf.Abs(GeometryUtils.NormaliseAngle180(Mathf.Atan2(contactInfo.normal.x, contactInfo.normal.y) * Mathf.Rad2Deg + transform.eulerAngles.z));
             if (normalAngle > maxNormalAngle)
             {
                 return false;
