@@ -309,8 +309,8 @@ public class Player_SecondChance : Player
 
 		if (firstMeasurement)
 		{
-			// With no ray hits, Actor.HeightAboveGround stands in for the ground height.
-			averagedHeightAboveGround = Actor.HeightAboveGround;
+			// With no ray hits, the ground height is taken from Actor.HeightAboveGround.
+			averagedHeightAboveGround = transform.position.y - Actor.HeightAboveGround;
 		}
 
 		// Adds velocity times the lookahead time, so at 10 upward speed and 0.2 s the height reads
