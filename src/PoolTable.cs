@@ -123,8 +123,10 @@ public class PoolTable {
 
 			// Objects destroyed while waiting in the queue are dropped here and never reach the
 			// free list.
-			if( obj == null )
+			if( obj == null ) {
+				m_inUse.Remove( obj );
 				continue;
+			}
 
 			// Stop any rigidbody velocity
 			Rigidbody rb = obj.GetComponent<Rigidbody>();
@@ -181,7 +183,8 @@ public class PoolTable {
 			if( obj ) {
 				// In-use objects get OnDespawn before they are destroyed; free ones already got it
 				// when they were despawned.
-				obj.SendMessage( "OnDespawn", SendMessageOptions.DontRequireReceiver );
+				if( !m_despawnQueue.Contains( obj ) )
+					obj.SendMessage( "OnDespawn", SendMessageOptions.DontRequireReceiver );
 				GameObject.DestroyImmediate( obj );
 			}
 		}
