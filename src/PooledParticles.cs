@@ -106,7 +106,7 @@ public class PooledParticles : MonoBehaviour {
 
 	public void OnDisable() {
 		// Clear out all particles
-		ParticleEmitter[] emitters = GetComponentsInChildren<ParticleEmitter>();
+		ParticleEmitter[] emitters = GetComponentsInChildren<ParticleEmitter>( true );
 		foreach( var e in emitters ) {
 			e.ClearParticles();
 		}
