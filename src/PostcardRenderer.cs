@@ -82,6 +82,8 @@ public class PostcardRenderer : MonoBehaviour {
 
         // Each render makes a new RGB24 texture without mipmaps, sized from m_renderTex, and
         // replaces the one that Tex returned before.
+        if( m_tex2D )
+            Destroy( m_tex2D );
         m_tex2D = new Texture2D( m_renderTex.width, m_renderTex.height, TextureFormat.RGB24, false );
         m_tex2D.ReadPixels( new Rect( 0, 0, m_renderTex.width, m_renderTex.height ), 0, 0 );
         m_tex2D.Apply();
