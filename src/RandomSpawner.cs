@@ -75,6 +75,7 @@ public class RandomSpawner : MonoBehaviour
     {
         if (obj == m_instance)
         {
+            Pool.Despawned -= OnPoolDespawned;
             m_instance = null;
         }
     }
