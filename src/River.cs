@@ -136,8 +136,8 @@ public class River : MonoBehaviour
 
         int idx0 = m_firstSegmentIndex + segmentStart;
         int idx1 = m_firstSegmentIndex + segmentStart + 1;
-        Vector3 pos0 = new Vector3(posX, 0f, 0f);
-        Vector3 pos1 = new Vector3(posX + segmentWidth, 0f, 0f);
+        Vector3 pos0 = new Vector3(posX + segmentStart * segmentWidth, 0f, 0f);
+        Vector3 pos1 = new Vector3(posX + (segmentStart + 1) * segmentWidth, 0f, 0f);
         Vector3 intersect = Vector3.zero;
         // Returns the first crossing from left to right, which is not always the one nearest to
         // start.
