@@ -391,6 +391,8 @@ public class Rope : PassableCollisionHandler
 		for(int n=0; n<npcConfigs.Length; n++)
 		{
 			RopeNPCConfig config = npcConfigs[n];
+			if(Random.value > config.spawnChance)
+				continue;
 			RopeNPC prefab = config.prefab;
 
 			int spawnCount = config.spawnCount.GetRandomValue();
@@ -653,6 +655,11 @@ public class Rope : PassableCollisionHandler
 		{
 			Destroy(m_visuals);
 			m_visuals = null;
+		}
+		if(m_mesh)
+		{
+			Destroy(m_mesh);
+			m_mesh = null;
 		}
 		m_weights.Clear();
 
