@@ -71,7 +71,7 @@ public class RopeAutoCullDetached : MonoBehaviour
                     gameObject.SetActive(false);
                     // Hardpoints under a disabled object stop taking part in matching through this
                     // same visibility path, which drops them from the available list.
-                    ropeSlaves.ForEach(e => e.OnBecameVisible());
+                    ropeSlaves.ForEach(e => { if (e != null) e.OnBecameVisible(); });
                     break;
 
                 case CullMode.Rotate:
