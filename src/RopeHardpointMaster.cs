@@ -68,11 +68,10 @@ public class RopeHardpointMaster : MonoBehaviour
             {
                 if (diff.y <= verticalToleranceFar && diff.y >= -verticalToleranceFar)
                 {
-                    // The ratio uses the full -diff.x, not -diff.x minus minDistance, so it starts
-                    // above 0 at minDistance. With the defaults, diff.x = -10 gives 10/70 ≈ 0.14
-                    // and a tolerance of about 6.3. diff.x = -80 gives 80/70 ≈ 1.14, which Lerp
-                    // clamps to 1, for a tolerance of 20.
-                    float dist = (-diff.x) / (maxDistance - minDistance);
+                    // The ratio uses -diff.x minus minDistance, so it is 0 at minDistance and 1 at
+                    // maxDistance. With the defaults, diff.x = -10 gives a tolerance of 4 and
+                    // diff.x = -80 gives a tolerance of 20, matching the drawn gizmo.
+                    float dist = (-diff.x - minDistance) / (maxDistance - minDistance);
 
                     float verticalDiff = Mathf.Lerp(verticalToleranceNear, verticalToleranceFar, dist);
 
