@@ -126,7 +126,8 @@ public class RudolfManager : Singleton<RudolfManager>
         }
 
         // Candidates are only valid for the frame they were enabled in.
-        m_isLookingForRudolf = false;
+        if (m_rudolf != null)
+            m_isLookingForRudolf = false;
         m_nextPotentialRudolf = null;
         m_reindeersCreatedThisFrame = 0;
     }
