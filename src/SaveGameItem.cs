@@ -117,7 +117,7 @@ public class SaveGameItem : SaveGameElement<SaveGameItem> {
         if(HasBeenUsed) {
             result += " <used>";
         }
-        if(!HasBeenNew) {
+        if(HasBeenNew) {
             result += "[HasBeenNew] ";
         }
         return result;
