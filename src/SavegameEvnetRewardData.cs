@@ -42,6 +42,7 @@ public class SaveEventRewardData : SaveGameElement<SaveEventRewardData>, IEquata
     public SaveEventRewardData Copy()
     {
         SaveEventRewardData element = new SaveEventRewardData(index, startTime, endTime, totalTime, rewardItem, rewardCount);
+        element.signTimes = signTimes;
         return element;
     }
     public bool Merge(SaveEventRewardData other)
