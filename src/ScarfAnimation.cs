@@ -130,7 +130,7 @@ public class ScarfAnimation : MonoBehaviour
 					Vector2 movementDir = positionDelta/-distance;
 					m_targetAngle = Mathf.Atan2(movementDir.y, movementDir.x) * Mathf.Rad2Deg;
 				}
-				else if (m_needFixRotation == true && m_targetRotationCaculated == false)
+				else if (m_needFixRotation == true && m_targetRotationCaculated == false && distance > float.Epsilon)
 				{
 					Vector2 movementDir = positionDelta/-distance;
 					m_targetAngle = Mathf.Atan2(movementDir.y, movementDir.x) * Mathf.Rad2Deg;
@@ -142,7 +142,7 @@ public class ScarfAnimation : MonoBehaviour
 			}
 			else
 			{
-				m_targetAngle = 0;
+				m_targetAngle = m_filteredRotation.z;
 			}
 			
 			// Filter the rotation.
