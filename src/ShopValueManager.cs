@@ -393,7 +393,14 @@ public class ShopValueManager
 
             if (itemList.Count > 0)
             {
-                dictionary.Add(giftPack_Gifts, itemList);
+                if (dictionary.ContainsKey(giftPack_Gifts))
+                {
+                    dictionary[giftPack_Gifts].AddRange(itemList);
+                }
+                else
+                {
+                    dictionary.Add(giftPack_Gifts, itemList);
+                }
             }
         }
 
