@@ -253,8 +253,10 @@ public class SkyBox : Singleton<SkyBox>
          
         RenderSettings.ambientLight = ambientColour;
 
-        // Only the ground mesh is built here.
+        // The ground and sky meshes are built here.
         SetupGroundMesh();
+        if (skyPlaneMaterial)
+            SetupSkyMesh();
     }
 
     void LateUpdate()
