@@ -177,14 +177,14 @@ public class Spaceship : WallThreat
 			Actor actor = allActors[i];
 			
 			Vector2 saucerDistance = (Vector2)(actor.transform.position - saucerPosition);
-			// Only the positive side of X is tested, so actors left of the saucer at any distance
-			// also pass this check.
-			if( saucerDistance.x < aboveSaucerPushRegionWidth
+			// Both sides of X are tested by absolute distance, so only actors within the region
+			// width on either side pass this check.
+			if( Mathf.Abs(saucerDistance.x) < aboveSaucerPushRegionWidth
 			    && saucerDistance.y > 0 )
 			{
 				// Falls off linearly: at X distance 0 the factor is 1, at half the region width
 				// 0.5, at the full width 0.
-				float acceleration = 1.0f - Mathf.Clamp01(saucerDistance.x / aboveSaucerPushRegionWidth);
+				float acceleration = 1.0f - Mathf.Clamp01(Mathf.Abs(saucerDistance.x) / aboveSaucerPushRegionWidth);
 				actor.Velocity += new Vector2(aboveSaucerPushAcceleration * acceleration * Time.deltaTime, 0);
 			}
 		}
