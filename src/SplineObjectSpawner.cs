@@ -44,6 +44,10 @@ public class SplineObjectSpawner : MonoBehaviour
 
         var currentBag = new List<SplineObject>(totalOccurances);
         PopulateBag(currentBag);
+        if (currentBag.Count == 0)
+        {
+            return;
+        }
 
         var spline = GetComponent<Spline>();
 
