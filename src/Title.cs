@@ -117,6 +117,7 @@ public class Title : Singleton<Title>
 		if(m_isShowing)
 		{
 			m_isShowing = false;
+			Go.killAllTweensWithTarget(pivot);
 			Go.to(pivot, hideDuration, new GoTweenConfig().scale(0).setEaseType(hideEaseType));
 		}
 	}
