@@ -151,8 +151,9 @@ public class Tornado : WallThreat
 	{
 		if (y < m_spineWorldPositions[0].y)
 		{
-			Vector3 result = m_spineWorldPositions[m_spineWorldPositions.Length - 1];
+			Vector3 result = m_spineWorldPositions[0];
 			result.y = y;
+			return result;
 		}
 		for (int i = 1; i < m_spineWorldPositions.Length; i++)
 		{
@@ -285,7 +286,7 @@ public class Tornado : WallThreat
 	protected override void OnLocationOriginChanged(Vector3 offset)
 	{
 		base.OnLocationOriginChanged(offset);
-		for (int i = 1; i < m_spineWorldPositions.Length; i++)
+		for (int i = 0; i < m_spineWorldPositions.Length; i++)
 		{
 			m_spineWorldPositions[i] += offset;
 		}
