@@ -86,9 +86,9 @@ public class TornadoDebris
 			Vector3 spineIntersectPosition = m_tornado.GetSpineIntersectPosition(position2.y);
 			position2.x = spineIntersectPosition.x + Mathf.Cos(m_liftAxisAngleRad) * m_liftAxisRadius;
 			position2.z = spineIntersectPosition.z + Mathf.Sin(m_liftAxisAngleRad) * m_liftAxisRadius;
-			// Launches only once it has risen above the cone top and its orbit angle falls in
-			// liftLaunchAxisAngle, which picks the side it is thrown toward.
-			if (m_liftVerticalOffset > m_tornado.ConeHeight + m_tornado.launchConeHeightRatio && m_tornado.liftLaunchAxisAngle.IsInRange(Mathf.DeltaAngle(m_liftAxisAngleRad * 57.29578f, 180f)))
+			// Launches only once it has risen above launchConeHeightRatio of the cone height and its
+			// orbit angle falls in liftLaunchAxisAngle, which picks the side it is thrown toward.
+			if (m_liftVerticalOffset > m_tornado.ConeHeight * m_tornado.launchConeHeightRatio && m_tornado.liftLaunchAxisAngle.IsInRange(Mathf.DeltaAngle(m_liftAxisAngleRad * 57.29578f, 180f)))
 			{
 				// Tangential speed is angular speed times radius: 4 rad/s at radius 5 gives 20
 				// units/s along the orbit tangent.
