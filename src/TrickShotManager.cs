@@ -136,6 +136,7 @@ public class TrickShotManager : MonoBehaviour
     
     void OnPauseScreenOpening(GUIScreen screen)
     {
+        TimeScaleManager.SetTimeScale("game_trickshot", 1f);
         SetState(State.None);
     }
 	

@@ -320,6 +320,20 @@ public class GameplayTests
 		Assert.Equal("Trick shot!", scored);
 		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
 		Assert.Equal(1f, Time.timeScale);
+
+		// Pausing while time slows for the shot drops the shot and gives back full time on resume.
+		SpawnOnPlayer(session, "TrickShot");
+		for (int i = 0; i < 100 && TrickShotManager.Instance.CurrentState != TrickShotManager.State.Entering; i++)
+		{
+			session.Wait(EngineHost.FrameTime);
+		}
+		session.Wait(0.1f);
+		session.Execute("back");
+		session.Execute("wait 1");
+		session.Execute("back");
+		session.Execute("wait 1");
+		Assert.IsType<GUIScreen_Game>(GUIScreenManager.CurrentScreen);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
