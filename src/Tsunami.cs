@@ -109,6 +109,7 @@ public class Tsunami : Threat
 				m_previousCloseSpeed += distanceModifier.closeSpeedIncrease;
 				m_previousHeight += distanceModifier.heightIncrease;
 				m_distanceModifierIndex++;
+				num = num2;
 			}
 			else
 			{
