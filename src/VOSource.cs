@@ -232,7 +232,7 @@ public class VOSource : MonoBehaviour
     /// </summary>
     public void PlayVO(Sound[] sounds, bool interruptExistingVO, bool playOneShot)
     {
-        if (sounds.Length > 0)
+        if (sounds.Length > 0 && m_audio)
         {
             if (!playOneShot)
             {
@@ -286,6 +286,7 @@ public class VOSource : MonoBehaviour
         GameObject go = new GameObject("VOSource");
         // Parented under this transform so the new object moves with this one.
         go.transform.parent = this.transform;
+        go.transform.localPosition = Vector3.zero;
 
         if (defaultAudioSourceSettings)
         {
