@@ -163,7 +163,7 @@ public class Yodo1TutorialManager : MonoBehaviour {
 			Dictionary<string,int> para = new Dictionary<string,int> ();
 			para.Add ("rotate", 1);
 			Yodo1DataAnalytics.TrackDplusEvent<int> ("VALDEDOR_TUTORIAL", para);
-		} else if (Step == Yodo1TutorialStep.Yodo1TutorialStep_Up_Down_Left_Right) {
+		} else if (Step == Yodo1TutorialStep.Yodo1TutorialStep_EAGLE) {
 			Yodo1SDKManager.EventWithSwitchScreenAndType ("VALDEDOR_TUTORIAL_COMPLETE_TRICK", Yodo1SDKManager.EventKind.NONE, string.Empty);
 			Yodo1SDKManager.EventWithJson ("VALDEDOR_TUTORIAL", "trick");
 			Dictionary<string,int> para = new Dictionary<string,int> ();
