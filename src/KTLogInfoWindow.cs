@@ -9,7 +9,7 @@ public class KTLogInfoWindow : MonoBehaviour
   public Vector2 scrollPosition = Vector2.zero;
   public Rect winRect;
   public Rect textRect;
-  static private float with;
+  static private float width;
   /// <summary>
   /// Integer math: at 1080 rows, 1080*5/6 is 900, so height is 180.
   /// </summary>
@@ -19,11 +19,11 @@ public class KTLogInfoWindow : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-    with = Screen.width;
+    width = Screen.width;
     height = Screen.height - Screen.height * 5/6;
     if (Screen.height >= 1080) {
-      winRect = new Rect (0, (Screen.height *5/6-20), with, height);
-      textRect = new Rect (0, 20, with, height - 20);
+      winRect = new Rect (0, (Screen.height *5/6-20), width, height);
+      textRect = new Rect (0, 20, width, height - 20);
     } else {
       winRect = new Rect (0, 0, 0, 0);
       textRect = new Rect (0, 0, 0, 0);
