@@ -234,11 +234,11 @@ public class GUITitleNotification_Online : GUITitleNotification
         get {
             int rank = Singleton<RankManager>.Instance.CurrentRank;
             bool hasClickedNotification = PlayerPrefs.GetInt(HasClickedOnlineNotificationKey, 0) != 0;
-            bool isAnyAccountLinked = OnlineAccount.Instances.TrueForAll((OnlineAccount a) => {
+            bool isNoAccountLinked = OnlineAccount.Instances.TrueForAll((OnlineAccount a) => {
                 return !a.IsLinked;
             });
 
-            return rank >= minRankToShow && !hasClickedNotification && isAnyAccountLinked;
+            return rank >= minRankToShow && !hasClickedNotification && isNoAccountLinked;
         }
     }
 
