@@ -13,7 +13,7 @@ public class EquipmentSuit_PlayerBase : EquipMentSuit
     public string vehicleItemName;
 
     // the players the suit bonus is currently applied to
-    private HashSet<Player> appliedPlayers = new HashSet<Player>();
+    private HashSet<Player> m_appliedPlayers = new HashSet<Player>();
 
     protected virtual void ApplyToPlayer(Player player) { }
     protected virtual void RemoveFromPlayer(Player player) { }
@@ -47,14 +47,14 @@ public class EquipmentSuit_PlayerBase : EquipMentSuit
         if (CheckEquipMentSuit())
         {
             ApplyToPlayer(player);
-            appliedPlayers.Add(player);
+            m_appliedPlayers.Add(player);
         }
     }
 
 	// callback when player is removed
     private void OnPlayerRemoved(Player player)
     {
-        if (appliedPlayers.Remove(player))
+        if (m_appliedPlayers.Remove(player))
         {
             RemoveFromPlayer(player);
         }
