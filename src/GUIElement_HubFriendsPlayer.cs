@@ -90,8 +90,9 @@ public class GUIElement_HubFriendsPlayer : GUIElement_Base, System.IComparable<G
 		silverMedalCountLabel.text = m_player.silverMedals.ToString();
 		bronzeMedalCountLabel.text = m_player.bronzeMedals.ToString();
 
-		// Each account type is added only once; existing elements are not cleared first, so a
-		// repeated Setup keeps accounts from earlier calls.
+		// The icons are rebuilt from this player's accounts, each account type once; a row reused
+		// for another player drops the earlier player's icons.
+		accountList.ClearElements();
 		foreach (OnlinePlayer.AccountInfo accountInfo in m_player.accounts)
 		{
 			if (accountList.FindElement<GUIElement_HubFriendsPlayerAccount>((GUIElement_HubFriendsPlayerAccount a) => { return a.Account == accountInfo.account; }) == null)

@@ -39,11 +39,4 @@ public class ModelFixture : MonoBehaviour
     {
 		objects.ForEach(o => o.SetActive(m_shouldEnable));
 	}
-
-	private void OnDisable()
-	{
-		// Disabling resets to startEnabled, so event state does not survive a disable and enable
-		// cycle.
-		m_shouldEnable = startEnabled;
-	}
 }

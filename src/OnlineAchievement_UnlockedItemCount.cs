@@ -22,9 +22,8 @@ public class OnlineAchievement_UnlockedItemCount : OnlineAchievement
 			ItemSet set = ItemManager.Instance.GetItemSet( itemSetName );
 
 			int count = 0;
-			// Each item counts once per matching condition, so an unlocked item with a requirement
-			// counts 3 times. Example: 1 coin-only item plus 1 item with a requirement, both
-			// unlocked, gives 4.
+			// An unlocked item counts once if it has any cost type or a requirement. Example: 1
+			// coin-only item plus 1 item with a requirement, both unlocked, gives 2.
 			foreach( Item item in set.itemsList )
 			{
 				if( (int)item.CoinCost > 0 || item.requirements.item != null )
@@ -34,14 +33,14 @@ public class OnlineAchievement_UnlockedItemCount : OnlineAchievement
 						++count;
 					}
 				}
-				if( (int)item.TokenCost > 0 || item.requirements.item != null )
+				else if( (int)item.TokenCost > 0 || item.requirements.item != null )
 				{
 					if( item.Unlocked )
 					{
 						++count;
 					}
 				}
-				if( (float)item.MoneyCost > 0.0f || item.requirements.item != null )
+				else if( (float)item.MoneyCost > 0.0f || item.requirements.item != null )
 				{
 					if( item.Unlocked )
 					{

@@ -594,13 +594,15 @@ public class OnlineClient : MonoBehaviour
 
     /// <summary>
     /// Returns true when the callback has already been fired synchronously from the cache, and no
-    /// request should then be sent. The callback runs while m_cacheLock is held.
+    /// request should then be sent. The callback runs after m_cacheLock is released, so a request
+    /// that it sends does not take the pending requests lock inside the cache lock.
     /// </summary>
     private bool CheckCache(string relativeUrl, string postDataHash, OnRequestFinishedDelegate onFinished)
 	{
+		CachedResponse cachedResponse;
 		lock(m_cacheLock) 
 		{
-            CachedResponse cachedResponse = m_cache.Find(r => r.relativeUrl == relativeUrl && r.postDataHash == postDataHash);
+            cachedResponse = m_cache.Find(r => r.relativeUrl == relativeUrl && r.postDataHash == postDataHash);
 
             if (cachedResponse != null)
             {
@@ -612,15 +614,16 @@ public class OnlineClient : MonoBehaviour
                     CachedResponse staleCachedResponse = m_staleCache.Find(r => r.relativeUrl == relativeUrl && r.postDataHash == postDataHash);
                     if (staleCachedResponse != null)
                     {
-                        //fire callback immediately - don't worry about caching an error result for an extended period
-                        onFinished(staleCachedResponse.result, staleCachedResponse.data, staleCachedResponse.responseHeaders);
-                        return true;
+                        cachedResponse = staleCachedResponse;
                     }
                 }
-                //fire callback immediately - don't worry about caching an error result for an extended period
-                onFinished(cachedResponse.result, cachedResponse.data, cachedResponse.responseHeaders);
-                return true;
             }
+        }
+        if (cachedResponse != null)
+        {
+            //fire callback immediately - don't worry about caching an error result for an extended period
+            onFinished(cachedResponse.result, cachedResponse.data, cachedResponse.responseHeaders);
+            return true;
         }
 		return false;
 	}
@@ -1215,19 +1218,19 @@ public class OnlineClient : MonoBehaviour
 				//if this request returned an error, check to see if we have stale cached data 
 				if (postRequest.result != Result.OK)
 				{
+					CachedResponse cachedResponse;
 					lock (m_cacheLock)
 					{
-						// This stale lookup matches on relativeUrl only, not on postDataHash, so
-						// any stale entry for the URL can stand in for the failed request.
-						CachedResponse cachedResponse = m_staleCache.Find(r => r.relativeUrl == postRequest.relativeUrl);
-						if (cachedResponse != null)
-						{
-							// A failed request with a stale copy reports the stale result and data
-							// to the caller instead of the error, and the error is never
-							// delivered.
-							postRequest.onFinished(cachedResponse.result, cachedResponse.data, cachedResponse.responseHeaders);
-							continue;       //skip calling callback with error response info
-						}
+						// The stale copy must be of the same request: same relativeUrl and postDataHash.
+						cachedResponse = m_staleCache.Find(r => r.relativeUrl == postRequest.relativeUrl && r.postDataHash == postRequest.postDataHash);
+					}
+					if (cachedResponse != null)
+					{
+						// A failed request with a stale copy reports the stale result and data
+						// to the caller instead of the error, and the error is never
+						// delivered. The callback runs outside m_cacheLock, as in CheckCache.
+						postRequest.onFinished(cachedResponse.result, cachedResponse.data, cachedResponse.responseHeaders);
+						continue;       //skip calling callback with error response info
 					}
 				}
 

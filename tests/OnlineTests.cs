@@ -186,6 +186,14 @@ public class OnlineTests
 		Assert.True(Until(session, () => stale != OnlineClient.Result.InProgress));
 		Assert.Equal(OnlineClient.Result.OK, stale);
 		Assert.Same(news, staleNews);
+
+		// A POST to the same URL is another request: it gets its own error, not the GET's stale copy.
+		OnlineClient.Result posted = OnlineClient.Result.InProgress;
+		object postedData = null;
+		OnlineClient.Instance.Post("/news/combined", new System.Collections.Hashtable { { "lb_id", "x" } }, (result, data, headers) => { posted = result; postedData = data; });
+		Assert.True(Until(session, () => posted != OnlineClient.Result.InProgress));
+		Assert.NotEqual(OnlineClient.Result.OK, posted);
+		Assert.Null(postedData);
 	}
 
 	[Fact]
